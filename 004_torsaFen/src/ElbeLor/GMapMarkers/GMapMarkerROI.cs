@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Drawing;
+using GMap.NET;
+using GMap.NET.WindowsForms;
+
+namespace torsaFen.ElbeLor.GMapMarkers
+{
+    public class GMapMarkerROI : GMapMarker
+    {
+        SizeF m_TxtSize;
+
+        public string Caption
+        {
+            get
+            {
+                return m_caption;
+            }
+        }
+
+        readonly string m_wpno = "";
+        readonly string m_caption = "";
+        readonly int m_wprad = 24;
+
+        readonly Color m_wpcolor = Color.LightGray;
+
+        Dictionary<string, Bitmap> m_fontBitmaps = new Dictionary<string, Bitmap>();
+
+
+        public GMapMarkerROI(PointLatLng p, string wpno, string caption) : base(p)
+        {
+            m_wpno = wpno;
+            m_caption = caption;
+
+            if (!m_fontBitmaps.ContainsKey(caption))
+            {
+                m_fontBitmaps[caption] = MakeCaption(caption, m_wprad, out m_TxtSize);
+            }
+        }
+
+        public override void OnRender(Graphics g)
+        {
+            base.OnRender(g);
+
+            if (m_wprad == 0 || Overlay.Control == null)
+                return;
+
+            int drawRad = m_wprad / 2;
+            g.FillEllipse(Brushes.Black, LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad);
+            g.DrawArc(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
+
+            ushort d = 7;
+            drawRad += 3;
+            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y - drawRad,
+                                              LocalPosition.X - drawRad + d, LocalPosition.Y - drawRad + d);
+
+            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X + drawRad, LocalPosition.Y - drawRad,
+                                              LocalPosition.X + drawRad - d, LocalPosition.Y - drawRad + d);
+
+            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y + drawRad,
+                                              LocalPosition.X - drawRad + d, LocalPosition.Y + drawRad - d);
+
+            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X + drawRad, LocalPosition.Y + drawRad,
+                                              LocalPosition.X + drawRad - d, LocalPosition.Y + drawRad - d);
+
+
+            g.DrawImageUnscaled(m_fontBitmaps[m_caption], (int)(LocalPosition.X - m_TxtSize.Width * 0.5), (int)(LocalPosition.Y - m_TxtSize.Height * 0.5));
+            
+        }
+    }
+}

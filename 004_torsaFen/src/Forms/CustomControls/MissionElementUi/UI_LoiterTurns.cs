@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using Localization;
+using Utilities;
+using System.Windows.Forms;
+
+
+namespace torsaFen.Forms.CustomControls.MissionElementUi
+{
+    public static class UI_LoiterTurns
+    {
+        public static Control[] GenerateControls(int WaypointID, Locationwp wp, ref LanguageProvider L)
+        {
+            List<Control> controlsList = new List<Control>();
+
+            var applyActionButton = new SingleRowButtonApplyCancel(L.GetResourceValue("Apply"), L.GetResourceValue("Cancel"), true, true) { Name = "ApplyButton", Visible = false};
+
+            var loiterYawRow = new SingleRowTextBox(L.GetResourceValue("8 shape yaw (deg):"), float.IsNaN(wp.p4) ? 0 : wp.p4, 0, 359, 10);
+            var useLoiterYaw = new SingleRowCheckBox(L.GetResourceValue("Loiter 8 shape:"), L.GetResourceValue("Enable"), !float.IsNaN(wp.p4));
+            var loiterRadiusRow = new SingleRowTextBox(L.GetResourceValue("Loiter radius") + " (" + MainView.UnitsConverter.GetDistanceUnits + "):", (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3), float.IsNaN(wp.p4) ? (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000) : 151, (float)MainView.UnitsConverter.DistanceToDisplayUnits(1000), (float)MainView.UnitsConverter.DistanceToDisplayUnits(10));
+            var loiterTurnsRow = new SingleRowTextBox(L.GetResourceValue("Turns:"), wp.p1, 1, 1000, 1, true);
+            var altitudeControls = SingleRowAltitudeControl.GenerateControls(new int[] { WaypointID }, wp, () => applyActionButton.Visible = true, ref L);
+            var altitudeRow = altitudeControls.Last() as SingleRowTextBox;
+
+            loiterYawRow.Visible = useLoiterYaw.IsChecked;
+
+            loiterYawRow.OnValueChanged += (s, e) => applyActionButton.Visible = true;
+            useLoiterYaw.OnValueChanged += (sender, e) =>
+            {
+                if (useLoiterYaw.IsChecked && wp.p3 < 151) loiterRadiusRow.Value = 151;
+                loiterYawRow.Visible = useLoiterYaw.IsChecked;
+                applyActionButton.Visible = true;
+            };
+            loiterRadiusRow.OnValueChanged += (s, e) => applyActionButton.Visible = true;
+
+            loiterTurnsRow.OnValueChanged += (sender, e) => applyActionButton.Visible = true;
+
+            applyActionButton.OnApplyPressed += (sender, e) =>
+            {
+                MainView.Mission.ModifyParams(WaypointID, loiterTurnsRow.Value, float.NaN, (float)MainView.UnitsConverter.DistanceToApUnits(loiterRadiusRow.Value), useLoiterYaw.IsChecked ? loiterYawRow.Value : float.NaN);
+                MainView.Mission.ModifyParam4(WaypointID, useLoiterYaw.IsChecked ? loiterYawRow.Value : float.NaN);
+                MainView.Mission.ModifyAltitude(WaypointID, altitudeRow.Value, false);
+            };
+
+            applyActionButton.OnCancelPressed += (sender, e) =>
+            {
+                loiterYawRow.Value = float.IsNaN(wp.p4) ? 0 : wp.p4;
+                loiterRadiusRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3);
+                altitudeRow.Value = wp.alt;
+                applyActionButton.Visible = false;
+            };
+
+            controlsList.Add(applyActionButton);
+            controlsList.Add(loiterYawRow);
+            controlsList.Add(useLoiterYaw);
+            controlsList.Add(loiterRadiusRow);
+            controlsList.Add(loiterTurnsRow);
+            controlsList.AddRange(altitudeControls);
+
+            return controlsList.ToArray();
+        }
+    }
+}

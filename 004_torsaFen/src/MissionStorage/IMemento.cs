@@ -1,0 +1,10 @@
+using System;
+
+namespace torsaFen.MissionStorage
+{
+    public interface IMemento
+    {
+        MissionOriginator GetState();
+        DateTime GetDate();
+    }
+}

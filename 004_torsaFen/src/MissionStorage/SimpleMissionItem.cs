@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using Utilities;
+
+namespace torsaFen.MissionStorage
+{
+    [Serializable]
+    public class SimpleMissionItem : GenericMissionItem
+    {
+        public SimpleMissionItem()
+        {
+        }
+
+        public SimpleMissionItem(PointLatLngAlt p)
+        {
+            Position = p;
+        }
+
+        public override void Update()
+        {
+        }
+
+        public override List<Locationwp> GenerateWaypoints()
+        {
+            return null;
+        }
+    }
+}

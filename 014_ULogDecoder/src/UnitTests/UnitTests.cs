@@ -1,0 +1,63 @@
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using ULogDecoder;
+using System;
+using System.IO;
+
+namespace UnitTests
+{
+    public class DummyTestClass : ULog
+    {
+        public DummyTestClass()
+        {
+
+        }
+        public override void StoreData(object data)
+        {
+            
+        }
+    }
+
+
+    [TestClass]
+    public class ULogDecoderTests
+    {
+        private DummyTestClass dt;
+        const string _fileName = "testLog.ulg";
+
+        [TestInitialize]
+        public void Initialize()
+        {
+            dt = new DummyTestClass();
+        }
+
+        [TestMethod]
+        [ExpectedException(typeof(ArgumentException))]
+        public void OpenLog_Fail1()
+        {
+            dt.FileOpen("");
+        }
+
+        [TestMethod]
+        [ExpectedException(typeof(FileLoadException))]
+        public void OpenLog_Fail2()
+        {
+            dt.FileOpen("<File not exists>");
+        }
+
+        [TestMethod]
+        [ExpectedException(typeof(ArgumentException))]
+        public void OpenLog_Fail3()
+        {
+            dt.FileOpen(null);
+        }
+
+        [TestMethod]
+        public void OpenLog_Ok()
+        {
+            if (File.Exists(_fileName))
+                dt.FileOpen(_fileName);
+        }
+
+
+    }
+}

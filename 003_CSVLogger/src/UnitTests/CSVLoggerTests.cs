@@ -28,6 +28,7 @@ namespace UnitTests
         }
 
         [TestMethod]
+        [TestCategory("WindowsPaths")]
         public void OpenLogSession_invalidPath1()
         {
             CsvLogger logger = new CsvLogger();
@@ -36,6 +37,7 @@ namespace UnitTests
         }
 
         [TestMethod]
+        [TestCategory("WindowsPaths")]
         public void OpenLogSession_invalidPath2()
         {
             CsvLogger logger = new CsvLogger();
@@ -135,6 +137,25 @@ namespace UnitTests
             LogMessage myMessage = new LogMessage();
 
             myCsvLog.WriteLogMessage(myMessage);
+        }
+
+        [TestMethod]
+        public void StreamWriteTest_HeaderOnceThenRows()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "csvlogger_rows.csv");
+            var myCsvLog = new CsvLogger();
+            Assert.IsTrue(myCsvLog.OpenLogSession(path));
+            myCsvLog.WriteLogMessage(new LogMessage() { VehicleLattitude = 46.5f, VehicleFlightMode = "Mission" });
+            myCsvLog.WriteLogMessage(new LogMessage() { VehicleLattitude = 46.25f });
+            Assert.IsTrue(myCsvLog.CloseLogSession());
+
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.AreEqual(3, lines.Length);
+            StringAssert.Contains(lines[0], "Lattitude;");
+            StringAssert.Contains(lines[1], "46.5;");
+            StringAssert.Contains(lines[1], "Mission;");
+            StringAssert.Contains(lines[2], "46.25;");
         }
 
         [TestMethod]

@@ -1,19 +1,23 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using ULogDecoder;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text;
 
 namespace UnitTests
 {
     public class DummyTestClass : ULog
     {
+        public List<object> Stored = new List<object>();
+
         public DummyTestClass()
         {
 
         }
         public override void StoreData(object data)
         {
-            
+            Stored.Add(data);
         }
     }
 
@@ -49,6 +53,61 @@ namespace UnitTests
         public void OpenLog_Fail3()
         {
             dt.FileOpen(null);
+        }
+
+        static void WriteMessage(BinaryWriter w, char type, byte[] payload)
+        {
+            w.Write((ushort)payload.Length);
+            w.Write((byte)type);
+            w.Write(payload);
+        }
+
+        static byte[] Subscription(ushort msgId, string topic)
+        {
+            var m = new MemoryStream();
+            var w = new BinaryWriter(m);
+            w.Write((byte)0); w.Write(msgId); w.Write(Encoding.ASCII.GetBytes(topic));
+            return m.ToArray();
+        }
+
+        [TestMethod]
+        public void OpenLog_DecodesTopics()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "decoder_test.ulg");
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(new byte[] { (byte)'U', (byte)'L', (byte)'o', (byte)'g', 0x01, 0x12, 0x35, 1 });
+                w.Write((ulong)1000);
+                WriteMessage(w, 'F', Encoding.ASCII.GetBytes("camera_capture:uint64_t timestamp;double lat;double lon;"));
+                WriteMessage(w, 'A', Subscription(3, "camera_capture"));
+                WriteMessage(w, 'A', Subscription(5, "vehicle_global_position"));
+                WriteMessage(w, 'I', Encoding.ASCII.GetBytes("\u000bchar[3] ver1.0"));
+
+                var capture = new MemoryStream();
+                var c = new BinaryWriter(capture);
+                c.Write((ushort)3); c.Write((ulong)5000000); c.Write((ulong)1600000000000000);
+                c.Write(46.5); c.Write(7.25); c.Write((uint)2); c.Write(512.5f); c.Write(100f);
+                c.Write(new byte[16]); c.Write((byte)1); c.Write(new byte[3]);
+                WriteMessage(w, 'D', capture.ToArray());
+
+                var position = new MemoryStream();
+                var p = new BinaryWriter(position);
+                p.Write((ushort)5); p.Write((ulong)6000000); p.Write(46.75); p.Write(7.5); p.Write(600f);
+                WriteMessage(w, 'D', position.ToArray());
+            }
+
+            dt.FileOpen(path);
+            File.Delete(path);
+
+            Assert.AreEqual(2, dt.Stored.Count);
+            var cap = (ULog_camera_capture)dt.Stored[0];
+            Assert.AreEqual(46.5, cap.lat);
+            Assert.AreEqual(7.25, cap.lon);
+            Assert.AreEqual(512.5f, cap.alt);
+            Assert.AreEqual(2u, cap.seq);
+            var pos = (ULog_vehicle_global_position)dt.Stored[1];
+            Assert.AreEqual(46.75, pos.lat);
+            Assert.AreEqual(600f, pos.alt);
         }
 
         [TestMethod]

@@ -1,0 +1,23 @@
+// Stand-in for the GMap.NET library: a geographic point (latitude/longitude in degrees).
+namespace GMap.NET
+{
+    public struct PointLatLng
+    {
+        public static readonly PointLatLng Empty = new PointLatLng();
+
+        public PointLatLng(double lat, double lng)
+        {
+            Lat = lat;
+            Lng = lng;
+        }
+
+        public double Lat { get; set; }
+        public double Lng { get; set; }
+
+        public static bool operator ==(PointLatLng a, PointLatLng b) { return a.Lat == b.Lat && a.Lng == b.Lng; }
+        public static bool operator !=(PointLatLng a, PointLatLng b) { return !(a == b); }
+
+        public override bool Equals(object obj) { return obj is PointLatLng && this == (PointLatLng)obj; }
+        public override int GetHashCode() { return Lat.GetHashCode() ^ (Lng.GetHashCode() * 397); }
+    }
+}

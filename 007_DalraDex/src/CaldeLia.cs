@@ -235,6 +235,27 @@ namespace DalraDex
         }
 
         // Joystick handling ************************************************
+        public void StartJoystickThread()
+        {
+            if (InputMode == 0)
+                joystickControl = new JoystickControlUSB() { m_oJoyId = (uint)JoystickID };
+            else
+                joystickControl = new JoystickControlX() { m_oJoyId = (uint)XboxJoystickId };
+            joystickControl.JoystickInfo += new DeviceEventHandler(GetJoystickInfo);
+
+            JoystickThreadRunning = true;
+            m_oThread = new Thread(() =>
+            {
+                while (JoystickThreadRunning)
+                {
+                    joystickControl.Poll();
+                    Thread.Sleep(20);
+                }
+            });
+            m_oThread.IsBackground = true;
+            m_oThread.Start();
+        }
+
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, ControlThread = true)]
         public void StopJoystickThread()
         {

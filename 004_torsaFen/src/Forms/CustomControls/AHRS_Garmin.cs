@@ -353,7 +353,7 @@ namespace torsaFen.Forms.CustomControls
             GL.Disable(EnableCap.DepthTest);
             // Standard alpha blending. The translucent tape backgrounds and the transparent areas
             // of the glyph textures need it.
-            GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.Enable(EnableCap.Blend);
             // The hints go in a try so that a driver refusing one of them is logged rather than
             // stopping setup before started is set.
@@ -1337,7 +1337,7 @@ namespace torsaFen.Forms.CustomControls
                 // below.
                 if (tChar != ' ') //dont draw space!
                 {
-                    GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                    GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                     GL.Enable(EnableCap.Texture2D);
                     GL.BindTexture(TextureTarget.Texture2D, charDict[charkey].gltextureid);
                     GL.Begin(PrimitiveType.TriangleFan);

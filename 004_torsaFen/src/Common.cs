@@ -163,17 +163,17 @@ namespace torsaFen
             switch (command)
             {
                 // Make sure only condition/navigation commands are uploaded, and no restricted commands
-                case (ushort)MavLinkNet.MavCmd.NavReturnToLaunch:
-                case (ushort)MavLinkNet.MavCmd.NavDelay:
-                case (ushort)MavLinkNet.MavCmd.DoJump:
-                case (ushort)MavLinkNet.MavCmd.DoChangeSpeed:
-                case (ushort)MavLinkNet.MavCmd.DoLandStart:
-                case (ushort)MavLinkNet.MavCmd.DoSetRoiLocation:
-                case (ushort)MavLinkNet.MavCmd.DoDigicamControl:
-                case (ushort)MavLinkNet.MavCmd.DoSetCamTriggDist:
+                case (ushort)MavLinkNet.MavCmd.RETURN_TO_LAUNCH:
+                case (ushort)MavLinkNet.MavCmd.NAV_DELAY:
+                case (ushort)MavLinkNet.MavCmd.DO_JUMP:
+                case (ushort)MavLinkNet.MavCmd.DO_CHANGE_SPEED:
+                case (ushort)MavLinkNet.MavCmd.DO_LAND_START:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_ROI_LOCATION:
+                case (ushort)MavLinkNet.MavCmd.DO_DIGICAM_CONTROL:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_CAM_TRIGG_DIST:
                 case (ushort)MavLinkNet.MavCmd.SetCameraMode:
-                case (ushort)MavLinkNet.MavCmd.DoVtolTransition:
-                case (ushort)MavLinkNet.MavCmd.NavRallyPoint:
+                case (ushort)MavLinkNet.MavCmd.DO_VTOL_TRANSITION:
+                case (ushort)MavLinkNet.MavCmd.RALLY_POINT:
                     return false;
             }
 
@@ -194,16 +194,16 @@ namespace torsaFen
             // matched as raw numbers.
             switch (command)
             {
-                case (ushort)MavLinkNet.MavCmd.NavReturnToLaunch:
-                case (ushort)MavLinkNet.MavCmd.NavDelay:
-                case (ushort)MavLinkNet.MavCmd.DoJump:
-                case (ushort)MavLinkNet.MavCmd.DoChangeSpeed:
-                case (ushort)MavLinkNet.MavCmd.DoLandStart:
-                case (ushort)MavLinkNet.MavCmd.DoSetRoiLocation:
+                case (ushort)MavLinkNet.MavCmd.RETURN_TO_LAUNCH:
+                case (ushort)MavLinkNet.MavCmd.NAV_DELAY:
+                case (ushort)MavLinkNet.MavCmd.DO_JUMP:
+                case (ushort)MavLinkNet.MavCmd.DO_CHANGE_SPEED:
+                case (ushort)MavLinkNet.MavCmd.DO_LAND_START:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_ROI_LOCATION:
                 case (ushort)MavLinkNet.MavCmd.DoSetRoi:
-                case (ushort)MavLinkNet.MavCmd.DoDigicamControl:
-                case (ushort)MavLinkNet.MavCmd.DoSetCamTriggDist:
-                case (ushort)MavLinkNet.MavCmd.DoVtolTransition:
+                case (ushort)MavLinkNet.MavCmd.DO_DIGICAM_CONTROL:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_CAM_TRIGG_DIST:
+                case (ushort)MavLinkNet.MavCmd.DO_VTOL_TRANSITION:
                 case 50000:
                 case 50001:
                     return true;
@@ -219,17 +219,17 @@ namespace torsaFen
             // including DoSetRoi, keep wp_defined_frame.
             switch (command)
             {
-                case (ushort)MavLinkNet.MavCmd.NavReturnToLaunch:
-                case (ushort)MavLinkNet.MavCmd.NavDelay:
-                case (ushort)MavLinkNet.MavCmd.DoJump:
-                case (ushort)MavLinkNet.MavCmd.DoChangeSpeed:
-                case (ushort)MavLinkNet.MavCmd.DoLandStart:
-                case (ushort)MavLinkNet.MavCmd.DoDigicamControl:
-                case (ushort)MavLinkNet.MavCmd.DoSetCamTriggDist:
+                case (ushort)MavLinkNet.MavCmd.RETURN_TO_LAUNCH:
+                case (ushort)MavLinkNet.MavCmd.NAV_DELAY:
+                case (ushort)MavLinkNet.MavCmd.DO_JUMP:
+                case (ushort)MavLinkNet.MavCmd.DO_CHANGE_SPEED:
+                case (ushort)MavLinkNet.MavCmd.DO_LAND_START:
+                case (ushort)MavLinkNet.MavCmd.DO_DIGICAM_CONTROL:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_CAM_TRIGG_DIST:
                 case (ushort)MavLinkNet.MavCmd.SetCameraMode:
-                case (ushort)MavLinkNet.MavCmd.DoVtolTransition:
+                case (ushort)MavLinkNet.MavCmd.DO_VTOL_TRANSITION:
                     return MavLinkNet.MavFrame.Mission;
-                case (ushort)MavLinkNet.MavCmd.DoSetRoiLocation:
+                case (ushort)MavLinkNet.MavCmd.DO_SET_ROI_LOCATION:
                     return MavLinkNet.MavFrame.Global;
                 default:
                     return wp_defined_frame;

@@ -55,7 +55,7 @@ namespace torsaFen
 
             SeldaTra.ColorTheme cp = new SeldaTra.ColorTheme()
             {
-                Theme = MainView.isDayMode ? SeldaTra.ColorTheme.ColorScheme.Light : SeldaTra.ColorTheme.ColorScheme.Dark
+                Theme = MainView.isDayMode ? SeldaTra.ColorTheme.ColorScheme.Day : SeldaTra.ColorTheme.ColorScheme.Night
             };
 
             cp.ApplyTheme(((Forms.Dialogs.ProgressReporterDialog)dp).Controls);

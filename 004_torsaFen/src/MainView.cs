@@ -33,7 +33,6 @@ using torsaFen.SeldaTra.Lic;
 using torsaFen.Forms.Docking;
 using torsaFen.Forms;
 using torsaFen.MissionStorage;
-using Songbird;
 
 namespace torsaFen
 {
@@ -208,13 +207,14 @@ namespace torsaFen
 
             m_mainViewInstance = this;
 
+            InitWindowMenu();
+
             try
             {
                 ReadPlugins();
             }
             catch { }
 
-            InitWindowMenu();
             RestoreDockLayout();
             BuildWindowMenu();
             ToggleMapCacheMode();
@@ -431,6 +431,8 @@ namespace torsaFen
             string configDir = Path.DirectorySeparatorChar  + "torsaFen" + Path.DirectorySeparatorChar ;
             string appDir = personal + configDir;
             string dockConfigFile = Path.Combine(appDir, "dockpanel.config");
+            if (!File.Exists(dockConfigFile))
+                return new List<string>();
             DockPanelState dockPanelState = SerializerHelper.Deserialize<DockPanelState>(dockConfigFile);
             List<string> keys = new List<string>();
             foreach (var r in dockPanelState.Regions)
@@ -483,7 +485,7 @@ namespace torsaFen
         public bool RestartApp()
         {
             var mainModule = Process.GetCurrentProcess().MainModule;
-            var fileName = mainModule.FileName;
+            var fileName = Application.ExecutablePath; // under Mono MainModule is the mono binary
             Close();
 
             Process p = new Process();
@@ -1820,7 +1822,7 @@ namespace torsaFen
                     { 
                         try
                         {
-                            MavConnection.DoCommand(MavCmd.DoDigicamControl, 0, 0, 0, 0, 1, 0, 1,5);
+                            MavConnection.DoCommand(MavCmd.DO_DIGICAM_CONTROL, 0, 0, 0, 0, 1, 0, 1,5);
                         }
                         catch
                         {
@@ -1888,7 +1890,7 @@ namespace torsaFen
         private void upDateReminder()
         {
             UpdateWizard updateWizard = new UpdateWizard();
-            updateWizard.updateURL = "https://gcs-updates.example/pub/gcs/";
+            updateWizard.updateURL = (Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "pub/gcs/";
            
             using (UpdateWizard updater = updateWizard)
 
@@ -1899,7 +1901,7 @@ namespace torsaFen
 
                 try
                 {
-                    SoftwareVersion service = updater.CheckForUpdateService("https://gcs-updates.example/gcs-manager/SoftwareVersion/latest").Result;
+                    SoftwareVersion service = updater.CheckForUpdateService((Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "gcs-manager/SoftwareVersion/latest").Result;
 
                     string[] localVer = System.Windows.Forms.Application.ProductVersion.Split('.');
 
@@ -1927,7 +1929,7 @@ namespace torsaFen
         private void checkForUpdatesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             UpdateWizard updateWizard = new UpdateWizard();
-            updateWizard.updateURL = "https://gcs-updates.example/pub/gcs/";
+            updateWizard.updateURL = (Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "pub/gcs/";
             using (UpdateWizard updater = updateWizard)
             {
                 bool updateRequired = false;
@@ -1935,7 +1937,7 @@ namespace torsaFen
                 string remoteVersion = "";
                 try
                 {
-                    SoftwareVersion service = updater.CheckForUpdateService("https://gcs-updates.example/gcs-manager/SoftwareVersion/latest").Result;
+                    SoftwareVersion service = updater.CheckForUpdateService((Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "gcs-manager/SoftwareVersion/latest").Result;
                     
                     string[] localVer = System.Windows.Forms.Application.ProductVersion.Split('.');
 
@@ -2436,7 +2438,7 @@ namespace torsaFen
                 }
                 else
                 {
-                    System.Windows.MessageBox.Show("Please check uav file. Wrong format.");
+                    System.Windows.Forms.MessageBox.Show("Please check uav file. Wrong format.");
                     return null;
                 }
             }
@@ -2450,7 +2452,7 @@ namespace torsaFen
 
             if (portname.Length == 0)
             {
-                System.Windows.MessageBox.Show("Please select Port");
+                System.Windows.Forms.MessageBox.Show("Please select Port");
                 return null;
             }
 

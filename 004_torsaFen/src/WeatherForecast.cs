@@ -23,8 +23,8 @@ namespace torsaFen
         private float _visibility;
         private const string API_KEY = "YOUR_OPENWEATHERMAP_API_KEY";
 
-        private const string CurrentUrl = "https://api.openweathermap.org/data/2.5/weather?q=@LOC@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
-        private const string CurrentUrlLatLng = "https://api.openweathermap.org/data/2.5/weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
+        private static string CurrentUrl => (Utilities.Settings.Instance["WeatherServiceUrl"] ?? "https://api.openweathermap.org/") + "data/2.5/weather?q=@LOC@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
+        private static string CurrentUrlLatLng => (Utilities.Settings.Instance["WeatherServiceUrl"] ?? "https://api.openweathermap.org/") + "data/2.5/weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
 
         public float Temperature
         {

@@ -223,7 +223,7 @@ namespace TrimPlugin
 
             // The first command parameter, 1, asks for an autopilot reboot under MAVLink's
             // preflight reboot command.
-            MainView.MavConnection.DoCommand(MavLinkNet.MavCmd.PreflightRebootShutdown, 1.0f, 0f, 0f, 0f, 0f, 0f, 0f, 5);
+            MainView.MavConnection.DoCommand(MavLinkNet.MavCmd.PREFLIGHT_REBOOT_SHUTDOWN, 1.0f, 0f, 0f, 0f, 0f, 0f, 0f, 5);
 			this.Close();
         }
 

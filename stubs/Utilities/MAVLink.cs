@@ -37,4 +37,13 @@ public class MAVLink
         GLOBAL = 0,
         GLOBAL_RELATIVE_ALT = 3,
     }
+
+    public enum MAV_VTOL_STATE : byte
+    {
+        UNDEFINED = 0,
+        TRANSITION_TO_FW = 1,
+        TRANSITION_TO_MC = 2,
+        MC = 3,
+        FW = 4,
+    }
 }

@@ -1,8 +1,6 @@
 using DarkUI.Controls;
-using DICT;
 using DLogger;
 using torsaFen.SeldaTra;
-using torsaFen.JalnoFen;
 using torsaFen.MissionStorage;
 using Newtonsoft.Json;
 using System.Collections.Generic;
@@ -20,7 +18,6 @@ using QGGrid = torsaFen.CytaTia.MissionFile.QGGrid;
 using QGMission = torsaFen.CytaTia.MissionFile.QGMission;
 using QGMissionItem = torsaFen.CytaTia.MissionFile.QGMissionItem;
 using QGCameraSetting = torsaFen.CytaTia.MissionFile.QGCameraSetting;
-using TaskParams = DICT.TaskParams;
 
 namespace torsaFen.CytaTia
 {

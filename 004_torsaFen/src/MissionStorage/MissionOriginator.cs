@@ -1,9 +1,3 @@
-using coordinates_test.MissionStorage;
-using ExtendedControls;
-using torsaFen.Mission;
-using Mavlink.Net;
-using QGroundControl.Mission;
-using QGroundControl.Types;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

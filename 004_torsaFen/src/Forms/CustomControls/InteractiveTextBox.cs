@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using torsaFen.Classes;
 
 namespace torsaFen.Forms.CustomControls {
     public sealed partial class InteractiveTextBox : UserControl {

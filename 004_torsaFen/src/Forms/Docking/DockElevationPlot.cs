@@ -20,7 +20,7 @@ using System.Windows.Forms;
 
 using Utilities;
 
-using static Common;
+using static torsaFen.Common;
 
 using Axis = OxyPlot.Axes.Axis;
 

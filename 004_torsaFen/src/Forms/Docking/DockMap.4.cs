@@ -14,8 +14,6 @@ using torsaFen.ElbeLor;
 using torsaFen.ElbeLor.GMapMarkers;
 using DarkUI.Docking;
 using DarkUI.Controls;
-using DoubleBuffered = torsaFen.Controls.DoubleBuffered;
-using Microsoft.WindowsAPICodePack.ApplicationServices;
 using System.Threading;
 
 namespace torsaFen.Forms.Docking
@@ -612,7 +610,7 @@ namespace torsaFen.Forms.Docking
             if (MainView.MavConnection.ParamList["NAV_LOITER_RAD"] != null)
                 radius = MainView.MavConnection.ParamList["NAV_LOITER_RAD"].GetValue();
 
-            MainView.MavConnection.CurrentState.SetTargetGlobalInt(radius); // Uses default location
+            MainView.MavConnection.CurrentState.SetTargetGlobalInt(radius, MainView.MavConnection.CurrentState.GuidedPositionYaw); // Uses default location
         }
         #endregion
     }

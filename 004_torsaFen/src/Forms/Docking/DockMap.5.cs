@@ -1,7 +1,6 @@
 using DarkUI.Controls;
 using DarkUI.Docking;
 using DarkUI.Forms;
-using torsaFen.Devices;
 using torsaFen.Forms.CustomControls;
 using GMap.NET;
 using GMap.NET.WindowsForms;
@@ -15,7 +14,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
 using Utilities;
-using static torsaFen.DTM.Decoders;
 
 namespace torsaFen.Forms.Docking
 {

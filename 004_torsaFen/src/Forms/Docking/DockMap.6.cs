@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using torsaFen.Forms.Dialogs;
 using MavLinkNet;
 using Localization;
+using static MAVLink;
 
 namespace torsaFen.Forms.Docking
 {

@@ -8,7 +8,6 @@ namespace torsaFen.Forms.Docking
     using GMap.NET.WindowsForms;
     using GMap.NET.WindowsForms.Markers;
     using GMap.NET.WindowsForms.ToolTips;
-    using MissionPlanner.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Drawing;

@@ -6,12 +6,10 @@ using System.Windows.Forms;
 using torsaFen.Forms.CustomControls;
 using torsaFen.ElbeLor;
 using torsaFen.ElbeLor.GMapMarkers;
-using torsaFen.Items;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using Localization;
-using MissionPlanner.Controls;
-using static DockWaypointManager;
+using static torsaFen.Forms.Docking.DockWaypointManager;
 using static torsaFen.Forms.CustomControls.InteractiveTextBox;
 
 namespace torsaFen.Forms.Docking

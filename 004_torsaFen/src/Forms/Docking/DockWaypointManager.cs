@@ -1060,8 +1060,8 @@ namespace torsaFen.Forms.Docking
 				WaypointInfoLabel.Visible = true;
 				switch (waypoint.id)
 				{
-					case (ushort)MavCmd.TAKEOFF:
-					case (ushort)MavCmd.VTOL_TAKEOFF:
+					case (ushort)MavCmd.NAV_TAKEOFF:
+					case (ushort)MavCmd.NAV_VTOL_TAKEOFF:
 						WaypointInfoLabel.Text = L.GetResourceValue("Takeoff in VTOL mode, transition to forward flight and fly to the specified location.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1096,8 +1096,8 @@ namespace torsaFen.Forms.Docking
 							)
 						);
 						break;
-					case (ushort)MavCmd.LAND:
-					case (ushort)MavCmd.VTOL_LAND:
+					case (ushort)MavCmd.NAV_LAND:
+					case (ushort)MavCmd.NAV_VTOL_LAND:
 						WaypointInfoLabel.Text = L.GetResourceValue("Transition to VTOL and land.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1116,7 +1116,7 @@ namespace torsaFen.Forms.Docking
 						DynamicControls.Height = 27;
 						break;
 
-					case (ushort)MavCmd.LOITER_TO_ALT:
+					case (ushort)MavCmd.NAV_LOITER_TO_ALT:
 						WaypointInfoLabel.Text = L.GetResourceValue("Loiter around specified position until altitude reached.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1128,7 +1128,7 @@ namespace torsaFen.Forms.Docking
 						);
 						break;
 
-					case (ushort)MavCmd.LOITER_TIME:
+					case (ushort)MavCmd.NAV_LOITER_TIME:
 						WaypointInfoLabel.Text = L.GetResourceValue("Loiter around specified position for amount of time.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1140,7 +1140,7 @@ namespace torsaFen.Forms.Docking
 						);
 						break;
 
-					case (ushort)MavCmd.LOITER_UNLIM:
+					case (ushort)MavCmd.NAV_LOITER_UNLIM:
 						WaypointInfoLabel.Text = L.GetResourceValue("Loiter around specified position indefinitely.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1152,7 +1152,7 @@ namespace torsaFen.Forms.Docking
 						);
 						break;
 
-					case (ushort)MavCmd.LOITER_TURNS:
+					case (ushort)MavCmd.NAV_LOITER_TURNS:
 						WaypointInfoLabel.Text = L.GetResourceValue("Loiter around this specified position for N turns.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1164,7 +1164,7 @@ namespace torsaFen.Forms.Docking
 						);
 						break;
 
-					case (ushort)MavCmd.SURVEYGRID:
+					case (ushort)MavCmd.SURVEY_MISSION:
 						LatLonPanelVisible = false;
 						var surveygridWaypoint = MainView.Mission.GetWaypoint(storage_item_index) as SurveyMissionItem;
 
@@ -1238,7 +1238,7 @@ namespace torsaFen.Forms.Docking
 						);
 						break;
 
-					case (ushort)MavCmd.SET_ROI_LOCATION:
+					case (ushort)MavCmd.DO_SET_ROI_LOCATION:
 						WaypointInfoLabel.Text = L.GetResourceValue("Point camera at location.");
 						DynamicControls.Controls.Clear();
 						DynamicControls.Controls.AddRange(
@@ -1249,7 +1249,7 @@ namespace torsaFen.Forms.Docking
 							)
 						);
 						break;
-					case (ushort)MavCmd.DELAY:
+					case (ushort)MavCmd.NAV_DELAY:
 						LatLonPanelVisible = false;
 						WaypointInfoLabel.Text = L.GetResourceValue("Delay until the specified time is reached.");
 						DynamicControls.Controls.Clear();

@@ -160,7 +160,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
             {
                 cGrid.DoTerrainFollowing = false;
                 cGrid.frame = 0; // MAV_FRAME_GLOBAL
-                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.MAV_FRAME_GLOBAL, false);
+                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.Global, false);
                 // The label uses the same order of tests as the constructor call: frame 3 means
                 // relative, otherwise the terrain flag chooses between over-terrain and absolute.
                 corridorAltitude.LabelText = cGrid.frame == 3 ? "Altitude Relative (m):" :
@@ -171,7 +171,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
             {
                 cGrid.DoTerrainFollowing = false;
                 cGrid.frame = 3; // MAV_FRAME_GLOBAL_RELATIVE_ALT
-                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.MAV_FRAME_GLOBAL_RELATIVE_ALT, false);
+                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.GlobalRelativeAlt, false);
                 corridorAltitude.LabelText = cGrid.frame == 3 ? "Altitude Relative (m):" :
                     cGrid.DoTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):";
                 surveyAltitudeRange.Height = cGrid.DoTerrainFollowing ? corridorAltitude.Height : 0;
@@ -182,7 +182,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                 // distinguishes it from the absolute mode.
                 cGrid.DoTerrainFollowing = true;
                 cGrid.frame = 0; // MAV_FRAME_GLOBAL
-                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.MAV_FRAME_GLOBAL, false);
+                MainView.Mission.ModifyWaypointFrame(WaypointID, MavLinkNet.MavFrame.Global, false);
                 corridorAltitude.LabelText = cGrid.frame == 3 ? "Altitude Relative (m):" :
                     cGrid.DoTerrainFollowing ? "Over Terrain (m):" : "Altitude Absolute (m):";
                 surveyAltitudeRange.Height = cGrid.DoTerrainFollowing ? corridorAltitude.Height : 0;

@@ -14,8 +14,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             SingleRowCheckBox geofenceModeRow =
                 new SingleRowCheckBox(L.GetResourceValue("Fence rule:"),
                     L.GetResourceValue("EXCLUSION"),
-                    (wp.id == (ushort)MissionPlanner.Controls.PreFlight.FlightPlannerOld.MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION ||
-                    wp.id == (ushort)MissionPlanner.Controls.PreFlight.FlightPlannerOld.MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION) ? true:false);
+                    (wp.id == (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION ||
+                    wp.id == (ushort)MAVLink.MAV_CMD.FENCE_CIRCLE_EXCLUSION) ? true:false);
 
             //Rule listener
             geofenceModeRow.OnValueChanged += (_sender, _e) =>

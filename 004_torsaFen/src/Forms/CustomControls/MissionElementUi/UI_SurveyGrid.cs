@@ -17,7 +17,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             SingleRowTable groundResWidth = new SingleRowTable(L.GetResourceValue("GroundRes Width(m):"), sGrid.GroundRes.GroundResWidth.ToString("0.0"));
             SingleRowTable groundResHeight = new SingleRowTable(L.GetResourceValue("GroundRes Height(m):"), sGrid.GroundRes.GroundResHeight.ToString("0.0"));
 
-            SingleRowLabelBox altitudeWarningBox = new SingleRowLabelBox(L.GetResourceValue("Note: for the best results and to achieve a 3cm accuracy and precision, it is advised to plan your mission at a height of 50 meters."))
+            SingleRowLabelBox altitudeWarningBox = new SingleRowLabelBox(L.GetResourceValue("Note: for the best results and to achieve a 3cm accuracy and precision, it is advised to plan your mission at a height of 50 meters."), null)
             {
                 Visible = sGrid.Altitude > sGrid.Camera.maxRecomendedHeight
                 && sGrid.Camera.payloadType == PhotoCamera.PayloadType.Lidar,

@@ -157,7 +157,7 @@ namespace torsaFen
         {
             _speechSynth = new System.Speech.Synthesis.SpeechSynthesizer();
             _speechSynth.Rate = 2;
-            _speechSynth.SelectVoiceByHints(System.Speech.Synthesis.VoiceGender.Female, System.Speech.Synthesis.VoiceAge.Adult, 0, new System.Globalization.CultureInfo("en-EN"));
+            _speechSynth.SelectVoiceByHints(System.Speech.Synthesis.VoiceGender.Female, System.Speech.Synthesis.VoiceAge.Adult, 0, new System.Globalization.CultureInfo("en"));
 
             _lastMessage = "";
             _enabled = true;

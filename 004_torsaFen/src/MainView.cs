@@ -946,7 +946,7 @@ namespace torsaFen
 
                 if ((ping.Send("google.com", 1000, buffer, options).Status != IPStatus.Success) &&
                     (ping.Send("youtube.com", 1000, buffer, options).Status != IPStatus.Success) &&
-                    (ping.Send("8.8.8.8", 1000, buffer, options).Status != IPStatus.Success))
+                    (ping.Send(Utilities.Settings.Instance["NetworkCheckHost"] ?? "8.8.8.8", 1000, buffer, options).Status != IPStatus.Success))
                 {
                     //All IP-base services are offline - assuming Mode = Offline
 

@@ -60,13 +60,13 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
-        public void WrongKey_LinkOpensButNoHeartbeatArrives()
+        public void WrongKey_NoHeartbeatArrivesAndTheConnectionFails()
         {
             int port;
             using (StartVehicle(out port, Convert.ToBase64String(new byte[32])))
             {
                 MAVConnection c = Connect(port, Convert.ToBase64String(Enumerable.Repeat((byte)7, 32).ToArray()));
-                Assert.IsTrue(c.IsConnected);
+                Assert.IsFalse(c.IsConnected);
                 Assert.IsTrue(c.CurrentState.HeartBeat.IsEmpty);
                 c.StopConnectionThread();
             }

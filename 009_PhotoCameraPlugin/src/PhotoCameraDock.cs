@@ -56,9 +56,9 @@ namespace PhotoCameraPlugin
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
         }
 
-        private void Mission_CollectionChanged(object sender, MissionStorage.Mission.CollectionChangedEventArguments e)
+        private void Mission_CollectionChanged(object sender, torsaFen.MissionStorage.Mission.CollectionChangedEventArguments e)
         {
-            if (e.Action == MissionStorage.Mission.Action.Clear)
+            if (e.Action == torsaFen.MissionStorage.Mission.Action.Reset)
                 photoFootprintOverlay.Clear();
         }
 

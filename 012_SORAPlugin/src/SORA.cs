@@ -101,7 +101,7 @@ namespace SORAPlugin
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
         }
 
-        private void Mission_CollectionChanged(object sender, MissionStorage.Mission.CollectionChangedEventArguments e)
+        private void Mission_CollectionChanged(object sender, torsaFen.MissionStorage.Mission.CollectionChangedEventArguments e)
         {
             Task.Run(() => CalculateVolumes());
         }
@@ -293,21 +293,13 @@ namespace SORAPlugin
             return offsetPolys;
         }
 
-        /// <summary>
-        /// Offset callback that derives the offset from the Z value of the point
-        /// </summary>
-        /// <param name="pt"></param>
-        /// <param name="offset"></param>
-        private static void OffsetCallback64(Point64 pt, ref double offset)
-        {
-            offset = pt.Z * 0.5f;
-        }
         private static List<List<utmpos>> GenerateOffsets(List<utmpos> utmpositions, double offset, int utmzone, List<PointLatLngAlt> points = null)
         {
             bool terrainSample = points != null && points.Count == utmpositions.Count;
 
             Path64 utmCoords = new Path64();
             Paths64 offsetted = new Paths64();
+            Dictionary<Point64, double> pointOffsets = new Dictionary<Point64, double>();
 
             for (int i = 0; i < utmpositions.Count; i++)
             {
@@ -324,14 +316,15 @@ namespace SORAPlugin
                     itemOffset = offset + relativeAlt;
                 }
 
-                utmCoords.Add(new Point64((long)item.x, (long)item.y, itemOffset));
+                utmCoords.Add(new Point64((long)item.x, (long)item.y));
+                pointOffsets[utmCoords[i]] = itemOffset;
             }
 
             ClipperOffset co = new ClipperOffset(2, 0, false, false);
 
             co.AddPath(utmCoords, JoinType.Round, EndType.Round);
             if (terrainSample)
-                co.OffsetCallback = OffsetCallback64;
+                co.DeltaCallback = (path, norms, curr, prev) => pointOffsets[path[curr]];
             co.Execute(offset, offsetted);
 
             List<List<utmpos>> offsettedPolygon = new List<List<utmpos>>();

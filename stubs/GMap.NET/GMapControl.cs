@@ -493,12 +493,6 @@ namespace GMap.NET.WindowsForms
             base.OnMouseEnter(e);
         }
 
-        protected override void OnMouseLeave(EventArgs e)
-        {
-            SetMarkerUnderMouse(null);
-            base.OnMouseLeave(e);
-        }
-
         protected override void OnMouseDown(MouseEventArgs e)
         {
             if (CanDragMap && e.Button == DragButton)

@@ -45,6 +45,7 @@ namespace Vehicle
         private uint mainMode = MainAuto, subMode = SubLoiter;
         private byte vtolState = VtolMc;
         private double consumedMah;
+        private ulong armedUs;
         private int imageIndex;
         private readonly Dictionary<MavMissionType, List<UasMissionItemInt>> plans = new Dictionary<MavMissionType, List<UasMissionItemInt>>
         {
@@ -218,6 +219,8 @@ namespace Vehicle
             Send(new UasWindCov { TimeUsec = BootMs * 1000UL, WindX = (float)windN, WindY = (float)windE });
             Send(new UasEstimatorStatus { TimeUsec = BootMs * 1000UL, PosHorizAccuracy = gpsOn ? 0.8f : 12f, PosVertAccuracy = 1.2f, Flags = 0x3FF });
             Send(new UasVibration { TimeUsec = BootMs * 1000UL, VibrationX = 3 + tick % 7 * 0.1f, VibrationY = 3.5f, VibrationZ = 5 });
+            // PX4 puts the arming time, in microseconds since boot, into the "UTC" fields.
+            Send(new UasFlightInformation { TimeBootMs = BootMs, ArmingTimeUtc = armedUs, TakeoffTimeUtc = armedUs });
         }
 
         private UasHeartbeat Heartbeat()
@@ -508,6 +511,7 @@ namespace Vehicle
             {
                 case MavCmd.COMPONENT_ARM_DISARM:
                     if (p1 == 0 && alt > homeAlt + 0.5 && p2 != 21196) return MavResult.DENIED;
+                    if (p1 != 0 && !armed) armedUs = BootMs * 1000UL;
                     armed = p1 != 0;
                     StatusText(MavSeverity.Info, armed ? "Armed by external command" : "Disarmed by external command");
                     Send(Heartbeat());

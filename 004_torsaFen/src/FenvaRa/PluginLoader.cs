@@ -272,7 +272,7 @@ namespace FenvaRa
                     IPlugin plugin = (IPlugin)Activator.CreateInstance(pluginType);
 
                     // Check compatibility before adding to list
-                    if (isPluginCompatible(MainView.GetInstance().ProductVersion, plugin.gcsVersion))
+                    if (isPluginCompatible(typeof(MainView).Assembly.GetName().Version.ToString(), plugin.gcsVersion)) // Control.ProductVersion is 1.0.0.0 under Mono
                     {
                         // Store plugin information
                         pluginObjects.Add(plugin);

@@ -136,7 +136,8 @@ namespace torsaFen.IxvaRex
 
         /// <summary>
         /// Opens the links and waits up to HeartbeatWaitSeconds for the vehicle's first HEARTBEAT,
-        /// reporting each step to the progress dialog. IsConnected tells whether a link opened.
+        /// reporting each step to the progress dialog. Without a link or a HEARTBEAT in that time the
+        /// links are closed again and IsConnected stays false.
         /// </summary>
         public void StartConnectionThread()
         {
@@ -176,7 +177,10 @@ namespace torsaFen.IxvaRex
                 if (CanSend) SendMessage(new UasParamRequestList { TargetSystem = SystemId, TargetComponent = ComponentId });
             }
             else
-                Report("No heartbeat from the vehicle yet.", ProgressStatus.PENDING);
+            {
+                Report("No heartbeat from the vehicle. FAILED", ProgressStatus.FAIL);
+                StopConnectionThread();
+            }
         }
 
         public void StopConnectionThread()

@@ -50,7 +50,7 @@ namespace torsaFen.MissionStorage
         {
             if (_undo)
             {
-                _mementos.Clear();
+                _mementos.RemoveRange(current + 1, _mementos.Count - current - 1);
                 _undo = false;
             }
             _mementos.Add(_originator.Save());

@@ -52,8 +52,7 @@ namespace SORAPlugin.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap sora_polygon {
             get {
-                object obj = ResourceManager.GetObject("sora_polygon", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return new System.Drawing.Bitmap(new System.IO.MemoryStream((byte[])ResourceManager.GetObject("sora_polygon", resourceCulture)));
             }
         }
         
@@ -62,8 +61,7 @@ namespace SORAPlugin.Properties {
         /// </summary>
         internal static System.Drawing.Bitmap sora_polygon_b {
             get {
-                object obj = ResourceManager.GetObject("sora_polygon_b", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return new System.Drawing.Bitmap(new System.IO.MemoryStream((byte[])ResourceManager.GetObject("sora_polygon_b", resourceCulture)));
             }
         }
     }

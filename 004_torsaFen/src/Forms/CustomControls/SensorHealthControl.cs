@@ -68,6 +68,9 @@ namespace torsaFen.Forms.CustomControls
             ToolTipText = toolTipText;
         }
 
+        // The item's own origin on the Graphics it is painted with (Mono translates it to the item).
+        private Matrix origin = new Matrix();
+
         public SensorHealthControl() : base()
         {
         }
@@ -77,11 +80,11 @@ namespace torsaFen.Forms.CustomControls
             g.TranslateTransform(x + 4, y + 3);
             g.RotateTransform(45);
             g.DrawEllipse(new Pen(color, 2.0f), 0, 0, 23, 7);
-            g.ResetTransform();
+            g.Transform = origin;
             g.TranslateTransform(x + 20, y + 8);
             g.RotateTransform(135);
             g.DrawEllipse(new Pen(color, 2.0f), 0, 0, 23, 7);
-            g.ResetTransform();
+            g.Transform = origin;
             g.FillEllipse(new SolidBrush(color), x + 8, y + 12, 3, 3);
         }
 
@@ -98,7 +101,7 @@ namespace torsaFen.Forms.CustomControls
             g.DrawLine(new Pen(color, 1.0f), -11, 20, -6, 20);
             g.DrawLine(new Pen(color, 1.0f), 11, 20, 9, 15);
             g.DrawLine(new Pen(color, 1.0f), 11, 20, 6, 20);
-            g.ResetTransform();
+            g.Transform = origin;
         }
 
         private void DrawCompassIndicator(Graphics g, Color color, int x = 0, int y = 0)
@@ -106,7 +109,7 @@ namespace torsaFen.Forms.CustomControls
             g.TranslateTransform(x + 5, y + 3);
             g.DrawLines(new Pen(color, 2.0f), new PointF[] { new Point(0, 20), new Point(0, 9), new Point(1, 9), new Point(7, 19), new Point(8, 19), new Point(8, 8) });
             g.FillPolygon(new SolidBrush(color), new PointF[] { new Point(-2, 6), new Point(10, 6), new Point(4, -1) });
-            g.ResetTransform();
+            g.Transform = origin;
         }
 
         private void DrawBaroIndicator(Graphics g, Color color, int x = 0, int y = 0)
@@ -117,13 +120,14 @@ namespace torsaFen.Forms.CustomControls
             g.DrawLine(new Pen(color, 2.0f), 7, 12, 7, 3);
             g.DrawArc(new Pen(color, 2.0f), 3, 2, 4, 4, 180, 180);
             g.FillEllipse(new SolidBrush(color), 2, 12, 6, 6);
-            g.ResetTransform();
+            g.Transform = origin;
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             Graphics g = e.Graphics;
+            origin = g.Transform;
 
             g.SmoothingMode = SmoothingMode.AntiAlias;
 

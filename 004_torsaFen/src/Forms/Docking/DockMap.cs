@@ -268,6 +268,24 @@ namespace torsaFen.Forms.Docking
         public DockMap()
             {
             InitializeComponent();
+
+            // Mono does not move a hidden anchored control when the map is resized and anchors it from
+            // where it stood once shown; place it from its designed distances to the edges instead.
+            Size designed = ClientSize;
+            foreach (Control hidden in Controls)
+            {
+                if (hidden.Visible) continue;
+                Control c = hidden;
+                Point at = c.Location;
+                c.VisibleChanged += (s, e) =>
+                {
+                    if (!c.Visible) return;
+                    AnchorStyles a = c.Anchor;
+                    int dw = ClientSize.Width - designed.Width, dh = ClientSize.Height - designed.Height;
+                    c.Location = new Point(at.X + ((a & AnchorStyles.Left) != 0 ? 0 : (a & AnchorStyles.Right) != 0 ? dw : dw / 2),
+                        at.Y + ((a & AnchorStyles.Top) != 0 ? 0 : (a & AnchorStyles.Bottom) != 0 ? dh : dh / 2));
+                };
+            }
             ElbeLor.InitializeMap(MainMap);
 
             MainMap.MaxZoom = 21;

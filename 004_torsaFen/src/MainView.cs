@@ -391,7 +391,7 @@ namespace torsaFen
                 _dockMap.MainMap.Zoom = 7;
 
             //Load settings
-            if (Settings.Instance["PortName"] != "")
+            if (!string.IsNullOrEmpty(Settings.Instance["PortName"]))
                 CMB_ConnectionDropDown.Text = Settings.Instance["PortName"];
             else
                 CMB_ConnectionDropDown.Text = "AUTO";
@@ -944,7 +944,7 @@ namespace torsaFen
                 byte[] buffer = new byte[32];
                 PingOptions options = new PingOptions();
 
-                if ((ping.Send("google.com", 1000, buffer, options).Status != IPStatus.Success) &&
+                if ((ping.Send(Utilities.Settings.Instance["NetworkCheckHost"] ?? "google.com", 1000, buffer, options).Status != IPStatus.Success) &&
                     (ping.Send("youtube.com", 1000, buffer, options).Status != IPStatus.Success) &&
                     (ping.Send(Utilities.Settings.Instance["NetworkCheckHost"] ?? "8.8.8.8", 1000, buffer, options).Status != IPStatus.Success))
                 {

@@ -35,6 +35,12 @@ namespace MavLinkNet
 
         /// <summary>System id of the sender: set on receipt; when set on an outgoing message, the frame carries it.</summary>
         public byte SenderSystemId { get; set; }
+
+        /// <summary>A new message has its array fields at their wire length, zero-filled, as a received one has them.</summary>
+        protected UasMessage()
+        {
+            MessageLayout.Of(GetType()).AllocateArrays(this);
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -124,6 +130,12 @@ namespace MavLinkNet
         }
 
         public static MessageLayout Of(Type t) { return byType[t]; }
+
+        public void AllocateArrays(UasMessage message)
+        {
+            foreach (Field f in fields)
+                if (f.IsArray) f.Property.SetValue(message, Array.CreateInstance(f.Property.PropertyType.GetElementType(), f.Count));
+        }
 
         public static MessageLayout ById(int id)
         {

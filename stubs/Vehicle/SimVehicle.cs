@@ -195,6 +195,7 @@ namespace Vehicle
                     NavBearing = (short)heading, TargetBearing = (short)Bearing(lat, lon, targetLat, targetLon),
                     WpDist = (ushort)Math.Min(dist, 65535), AltError = (float)(targetAlt - alt)
                 });
+                Send(new UasPositionTargetGlobalInt { TimeBootMs = BootMs, LatInt = (int)(targetLat * 1e7), LonInt = (int)(targetLon * 1e7), Alt = (float)targetAlt, CoordinateFrame = (byte)MavFrame.GlobalInt });
             }
             if (tick % 10 != 0) return;
             Send(Heartbeat());

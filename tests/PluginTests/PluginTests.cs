@@ -50,6 +50,7 @@ namespace PluginTests
         [AssemblyInitialize]
         public static void Init(TestContext context)
         {
+            Settings.Instance["NetworkCheckHost"] = "127.0.0.1"; // the online check pings this machine
             view = new MainView();
             view.Show();
             Settings.Instance["srtmdir"] = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "plugintests-srtm")).FullName;

@@ -374,6 +374,16 @@ namespace torsaFen.IxvaRex
                 var handler = OnParameterReceived;
                 if (handler != null) handler(this, param);
             }
+            else if (m is UasPositionTargetGlobalInt)
+            {
+                // The vehicle's target position; the loiter radius and yaw kept in YawRate and Yaw stay the ground station's.
+                var t = (UasPositionTargetGlobalInt)m;
+                UasPositionTargetGlobalInt p = cs.PositionTargetGlobalInt;
+                if (p.LatInt != t.LatInt || p.LonInt != t.LonInt || p.Alt != t.Alt) cs.TargetGlobalIntUpdated = true;
+                p.LatInt = t.LatInt;
+                p.LonInt = t.LonInt;
+                p.Alt = t.Alt;
+            }
             else if (m is UasActuatorControlTarget)
             {
                 var a = (UasActuatorControlTarget)m;

@@ -133,7 +133,7 @@ namespace torsaFen.Forms.Dialogs
         /// </summary>
         public void RunBackgroundOperation()
         {
-            ThreadPool.QueueUserWorkItem(RunBackgroundOperation);
+            Shown += (s, e) => ThreadPool.QueueUserWorkItem(RunBackgroundOperation);
 
             ShowDialog();
         }

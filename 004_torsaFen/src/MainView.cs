@@ -46,7 +46,7 @@ namespace torsaFen
         private bool isFullscreen = false;
         public static readonly DLogger.ILogger log = DLogger.LogManager.GetLogger();
         Localization.LanguageProvider L = new Localization.LanguageProvider(typeof(MainView));
-        public static bool isDayMode = true;
+        public static bool isDayMode = false;
         public static bool isRadioLinkShow = false;
 
         public static bool isGuidedModeSet = false;
@@ -1088,7 +1088,7 @@ namespace torsaFen
 
             // save settings
             Settings.Instance["PortName"] = CMB_ConnectionDropDown.Text;
-            Settings.Instance["ColorTheme"] = (!isDayMode) ? "Light" : "Dark";
+            Settings.Instance["ColorTheme"] = isDayMode ? "Light" : "Dark";
             if (TelemetryWarningTimeout > 0)
                 Settings.Instance["TelemetryWarningTimeout"] = TelemetryWarningTimeout.ToString();
             else

@@ -87,6 +87,23 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void HandlerWaitingForTheCaller_DoesNotHoldUpItsAnswer()
+        {
+            MAVConnection c;
+            using (StartVehicle(out c))
+            {
+                // Like a plug-in's Control.Invoke while the UI thread waits in GetParam, SetParam or DoCommand.
+                var callerDone = new ManualResetEventSlim();
+                c.OnPacketReceived += (s, p) => callerDone.Wait(10000);
+                Assert.IsNotNull(c.GetParam("PWM_AUX_TRIM1", 1, 1500));
+                Assert.IsTrue(c.SetParam("PWM_AUX_TRIM2", 0.05));
+                Assert.IsTrue(c.DoCommand(MavCmd.PREFLIGHT_REBOOT_SHUTDOWN, 1, 0, 0, 0, 0, 0, 0, 1));
+                callerDone.Set();
+                c.StopConnectionThread();
+            }
+        }
+
+        [TestMethod]
         public void ProgressDialog_ClosesWhenItsWorkFailsAtOnce()
         {
             // The serial port scan fails at once when a port refuses to open.

@@ -1,8 +1,9 @@
 // Stand-in for the drone: the simulated PX4 VTOL behind Program. A point mass flies toward its
 // current target (mission item, reposition point, loiter point, home, landing point) ten times a
-// second; it streams the telemetry a ground station shows and answers parameters, commands, the
-// mission protocol (MISSION and FENCE), the log protocol and HIL_GPS. Every frame goes through
-// MavLinkNet's codec.
+// second; it streams the telemetry a ground station shows (with the simulator's true state in
+// HIL_STATE_QUATERNION, a 4S flight pack and a 4S payload pack cell by cell, and the HEARTBEAT of
+// a camera, component 100) and answers parameters, commands, the mission protocol (MISSION and
+// FENCE), the log protocol and HIL_GPS. Every frame goes through MavLinkNet's codec.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,12 +122,12 @@ namespace Vehicle
 
         #region sending
 
-        private void Send(UasMessage message)
+        private void Send(UasMessage message, byte componentId = 1)
         {
             lock (sync)
             {
                 if (gcs == null || DateTime.Now < silentUntil) return;
-                byte[] frame = codec.Serialize(message, systemId, 1);
+                byte[] frame = codec.Serialize(message, systemId, componentId);
                 if (tlog != null)
                 {
                     long us = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / 10;
@@ -167,9 +168,11 @@ namespace Vehicle
         {
             bool inAir = alt > homeAlt + 0.5;
             double groundSpeed = Math.Sqrt(speedN * speedN + speedE * speedE);
+            double roll = inAir ? Math.Min(0.4, groundSpeed * 0.01) : 0, pitch = climb * 0.02, yaw = heading * Math.PI / 180;
+            double airspeed = Math.Sqrt(Math.Pow(speedN - windN, 2) + Math.Pow(speedE - windE, 2));
             if (tick % 2 == 0)
             {
-                Send(new UasAttitude { TimeBootMs = BootMs, Roll = (float)(inAir ? Math.Min(0.4, groundSpeed * 0.01) : 0), Pitch = (float)(climb * 0.02), Yaw = (float)(heading * Math.PI / 180) });
+                Send(new UasAttitude { TimeBootMs = BootMs, Roll = (float)roll, Pitch = (float)pitch, Yaw = (float)yaw });
                 Send(new UasGlobalPositionInt
                 {
                     TimeBootMs = BootMs, Lat = (int)(lat * 1e7), Lon = (int)(lon * 1e7), Alt = (int)(alt * 1000), RelativeAlt = (int)((alt - homeAlt) * 1000),
@@ -180,7 +183,7 @@ namespace Vehicle
             {
                 Send(new UasVfrHud
                 {
-                    Airspeed = (float)Math.Sqrt(Math.Pow(speedN - windN, 2) + Math.Pow(speedE - windE, 2)), Groundspeed = (float)groundSpeed,
+                    Airspeed = (float)airspeed, Groundspeed = (float)groundSpeed,
                     Alt = (float)alt, Climb = (float)climb, Heading = (short)heading, Throttle = (ushort)(armed ? (inAir ? 55 : 10) : 0)
                 });
                 Send(new UasGpsRawInt
@@ -188,6 +191,15 @@ namespace Vehicle
                     TimeUsec = BootMs * 1000UL, Lat = (int)(lat * 1e7), Lon = (int)(lon * 1e7), Alt = (int)(alt * 1000), Eph = 80, Epv = 120,
                     Vel = (ushort)(groundSpeed * 100), Cog = (ushort)(heading * 100), FixType = (byte)(gpsOn ? 3 : 1), SatellitesVisible = (byte)(gpsOn ? 14 : 0),
                     HAcc = 800, VAcc = 1200, VelAcc = 200
+                });
+                // The simulator's true state (Euler angles to a w, x, y, z quaternion).
+                double cr = Math.Cos(roll / 2), sr = Math.Sin(roll / 2), cp = Math.Cos(pitch / 2), sp = Math.Sin(pitch / 2), cy = Math.Cos(yaw / 2), sy = Math.Sin(yaw / 2);
+                Send(new UasHilStateQuaternion
+                {
+                    TimeUsec = BootMs * 1000UL, Lat = (int)(lat * 1e7), Lon = (int)(lon * 1e7), Alt = (int)(alt * 1000),
+                    AttitudeQuaternion = new[] { (float)(cr * cp * cy + sr * sp * sy), (float)(sr * cp * cy - cr * sp * sy), (float)(cr * sp * cy + sr * cp * sy), (float)(cr * cp * sy - sr * sp * cy) },
+                    Vx = (short)(speedN * 100), Vy = (short)(speedE * 100), Vz = (short)(-climb * 100),
+                    IndAirspeed = (ushort)(airspeed * 100), TrueAirspeed = (ushort)(airspeed * 100), Zacc = -1000
                 });
                 double dist = Distance(lat, lon, targetLat, targetLon);
                 Send(new UasNavControllerOutput
@@ -197,23 +209,21 @@ namespace Vehicle
                 });
                 Send(new UasPositionTargetGlobalInt { TimeBootMs = BootMs, LatInt = (int)(targetLat * 1e7), LonInt = (int)(targetLon * 1e7), Alt = (float)targetAlt, CoordinateFrame = (byte)MavFrame.GlobalInt });
             }
+            double capacity = Param("BAT1_CAPACITY"), remaining = Math.Max(0, 100 - consumedMah * 100 / capacity);
+            short centiamps = (short)(armed ? 1500 : 50);
+            // The payload pack draws a fifth of the flight pack's current; it reports half a second after it.
+            if (tick % 10 == 5) Send(Battery(1, capacity, consumedMah / 5, (short)(centiamps / 5)));
             if (tick % 10 != 0) return;
             Send(Heartbeat());
-            double capacity = Param("BAT1_CAPACITY"), remaining = Math.Max(0, 100 - consumedMah * 100 / capacity);
-            ushort millivolts = (ushort)(4 * (3500 + 700 * remaining / 100));
-            short centiamps = (short)(armed ? 1500 : 50);
+            Send(new UasHeartbeat { Type = (MavType)30, Autopilot = MavAutopilot.Invalid, SystemStatus = UasState.MAV_STATE_ACTIVE }, 100);  // MAV_TYPE_CAMERA
+            UasBatteryStatus flight = Battery(0, capacity, consumedMah, centiamps);
             uint sensors = 1 | 2 | 4 | 8 | 16 | (gpsOn ? 32u : 0) | 1024 | 2048 | 4096 | 8192 | 16384 | 32768 | 65536 | 2097152 | 33554432 | 268435456;
             Send(new UasSysStatus
             {
                 OnboardControlSensorsPresent = sensors, OnboardControlSensorsEnabled = sensors, OnboardControlSensorsHealth = sensors,
-                Load = 350, VoltageBattery = millivolts, CurrentBattery = centiamps, BatteryRemaining = (sbyte)remaining
+                Load = 350, VoltageBattery = (ushort)flight.Voltages.Take(4).Sum(v => v), CurrentBattery = centiamps, BatteryRemaining = (sbyte)remaining
             });
-            Send(new UasBatteryStatus
-            {
-                Id = 0, Voltages = new ushort[] { millivolts, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue, ushort.MaxValue },
-                CurrentBattery = centiamps, CurrentConsumed = (int)consumedMah, BatteryRemaining = (sbyte)remaining, Temperature = 2500,
-                TimeRemaining = (int)((capacity - consumedMah) / (centiamps * 10.0) * 3600)
-            });
+            Send(flight);
             Send(new UasHomePosition { Latitude = (int)(homeLat * 1e7), Longitude = (int)(homeLon * 1e7), Altitude = (int)(homeAlt * 1000), Q = new float[] { 1, 0, 0, 0 } });
             Send(new UasExtendedSysState { VtolState = vtolState, LandedState = (byte)(inAir ? 2 : 1) });
             Send(new UasMissionCurrent { Seq = currentSeq, Total = (ushort)plans[MavMissionType.MISSION].Count });
@@ -222,6 +232,19 @@ namespace Vehicle
             Send(new UasVibration { TimeUsec = BootMs * 1000UL, VibrationX = 3 + tick % 7 * 0.1f, VibrationY = 3.5f, VibrationZ = 5 });
             // PX4 puts the arming time, in microseconds since boot, into the "UTC" fields.
             Send(new UasFlightInformation { TimeBootMs = BootMs, ArmingTimeUtc = armedUs, TakeoffTimeUtc = armedUs });
+        }
+
+        /// <summary>BATTERY_STATUS of a 4S pack: cells from 4.10 V full to 3.50 V empty, a few millivolts apart.</summary>
+        private static UasBatteryStatus Battery(byte id, double capacity, double consumedMah, short centiamps)
+        {
+            double remaining = Math.Max(0, 100 - consumedMah * 100 / capacity);
+            ushort[] cells = Enumerable.Repeat(ushort.MaxValue, 10).ToArray();
+            for (int i = 0; i < 4; i++) cells[i] = (ushort)(3500 + 6 * remaining - 4 * i);
+            return new UasBatteryStatus
+            {
+                Id = id, Voltages = cells, CurrentBattery = centiamps, CurrentConsumed = (int)consumedMah, BatteryRemaining = (sbyte)remaining,
+                Temperature = (short)(2500 + 300 * id), TimeRemaining = (int)((capacity - consumedMah) / (centiamps * 10.0) * 3600)
+            };
         }
 
         private UasHeartbeat Heartbeat()

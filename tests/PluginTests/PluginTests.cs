@@ -150,7 +150,8 @@ namespace PluginTests
                     var status = cs.BatteryStatusVehicle;
                     Assert.AreEqual(status.Voltages.Count(v => v != 65535), display.BatteryCellsCount);
                     Assert.AreEqual(status.Temperature, display.BatteryTemperature);
-                    Assert.IsTrue(double.IsNaN(display.CellsVoltages_2[0]));
+                    Assert.AreEqual(4, display.BatteryCellsCount);
+                    Assert.IsTrue(WaitFor(() => display.CellsVoltages_2[0] == cs.BatteryStatusPayload.Voltages[0] / 1000.0), "the payload battery (id 1)");
                 }
             }
         }
@@ -244,14 +245,16 @@ namespace PluginTests
         [TestMethod]
         public void Trim_StepsAreWrittenAndConfirmedWithinLimit()
         {
-            // Built before connecting: built while connected, its parameter handler Invokes onto this
-            // thread while GetParam blocks it, so every read would wait out its timeout.
             var type = typeof(TrimPlugin.TrimPlugin).Assembly.GetType("TrimPlugin.TrimConfig");
-            var trim = (Control)Activator.CreateInstance(type, true);
             var aileronLeft = type.GetProperty("AileronLeft");
             using (var link = new Link())
-            using (Host(trim))
             {
+                // Built while connected, as from the Settings menu: its parameter handler Invokes onto
+                // this thread while the panel's GetParam calls block it.
+                var trim = (Control)Activator.CreateInstance(type, true);
+                var watch = Stopwatch.StartNew();
+                Form host = Host(trim);
+                Assert.IsTrue(watch.ElapsedMilliseconds < 3000, "opening took " + watch.ElapsedMilliseconds + " ms");
                 var up = Field<Button>(trim, "BTN_AileronLeftUp");
                 up.PerformClick();
                 Assert.AreEqual(-0.01f, (float)aileronLeft.GetValue(trim), 1e-6);
@@ -262,6 +265,7 @@ namespace PluginTests
                 Field<Button>(trim, "BTN_AileronLeftDown").PerformClick();
                 Assert.AreEqual(0.195f, (float)aileronLeft.GetValue(trim), 1e-6);
                 Assert.AreEqual(0.195, Convert.ToDouble(link.Mav.GetParam("PWM_AUX_TRIM1", 3, 1500).GetValue()), 1e-6);
+                host.Close();
             }
         }
 

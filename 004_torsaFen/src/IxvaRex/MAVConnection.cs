@@ -5,7 +5,8 @@
  * for the vehicle's first HEARTBEAT. Every received packet of the vehicle's system updates
  * CurrentState and is passed on through OnPacketReceived. Commands, parameters, mode and mission
  * current changes are sent and their answers awaited (COMMAND_ACK, PARAM_VALUE, HEARTBEAT,
- * MISSION_CURRENT).
+ * MISSION_CURRENT). The events are raised in order on an events thread of their own, so a handler
+ * that waits for the UI thread (Control.Invoke) never holds up an answer the UI thread awaits.
  *
  * Addresses: serial://PORT:BAUD, udp://ADDR:PORT:LISTENPORT:KEY (datagrams go to ADDR:PORT and are
  * received on LISTENPORT, 0 or empty for any free port), tlog://FILE.
@@ -16,6 +17,7 @@
  * since 1970-01-01 UTC; it is replayed at the recorded pace.
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
@@ -46,6 +48,7 @@ namespace torsaFen.IxvaRex
         private readonly Queue<int> recentOrder = new Queue<int>();
         private readonly ManualResetEventSlim firstHeartbeat = new ManualResetEventSlim();
         private Timer secondTimer;
+        private BlockingCollection<Action> events;
         private long rxBytes, txBytes, rxPackets;
         private volatile bool running;
 
@@ -145,6 +148,8 @@ namespace torsaFen.IxvaRex
             running = true;
             CurrentState.ResetInternals();
             firstHeartbeat.Reset();
+            var queue = events = new BlockingCollection<Action>();
+            new Thread(() => RaiseEvents(queue)) { IsBackground = true, Name = "MAVLink events " + ConnectionName }.Start();
             foreach (Func<Link> factory in linkFactories)
             {
                 Link link = null;
@@ -167,6 +172,7 @@ namespace torsaFen.IxvaRex
             if (!IsConnected)
             {
                 running = false;
+                queue.CompleteAdding();
                 return;
             }
             secondTimer = new Timer(_ => EverySecond(), null, 0, 1000);
@@ -189,6 +195,7 @@ namespace torsaFen.IxvaRex
             IsConnected = false;
             if (secondTimer != null) secondTimer.Dispose();
             secondTimer = null;
+            if (events != null) events.CompleteAdding();
             lock (links)
             {
                 foreach (Link link in links) link.Close();
@@ -278,13 +285,29 @@ namespace torsaFen.IxvaRex
                 }
                 else if (heartbeat == null)
                     UpdateState(m);
-                var handler = OnPacketReceived;
-                if (handler != null) handler(this, packet);
+                Post(() => OnPacketReceived?.Invoke(this, packet));
             }
             lock (waiters)
             {
                 foreach (Waiter w in waiters)
                     if (!w.Done.IsSet && w.Match(m)) { w.Result = m; w.Done.Set(); }
+            }
+        }
+
+        /// <summary>Queues an event for the events thread; once the connection is stopped it is dropped.</summary>
+        private void Post(Action raise)
+        {
+            BlockingCollection<Action> queue = events;
+            try { if (queue != null) queue.Add(raise); }
+            catch (InvalidOperationException) { }
+        }
+
+        private static void RaiseEvents(BlockingCollection<Action> queue)
+        {
+            foreach (Action raise in queue.GetConsumingEnumerable())
+            {
+                try { raise(); }
+                catch (Exception ex) { System.Diagnostics.Debug.WriteLine("MAVConnection: " + ex); }
             }
         }
 
@@ -298,10 +321,7 @@ namespace torsaFen.IxvaRex
             bool first = !firstHeartbeat.IsSet;
             firstHeartbeat.Set();
             if (!first && armed != cs.armedStatePrev)
-            {
-                var handler = OnArmingStateChanged;
-                if (handler != null) handler(this, armed);
-            }
+                Post(() => OnArmingStateChanged?.Invoke(this, armed));
             cs.armedStatePrev = armed;
         }
 
@@ -342,8 +362,8 @@ namespace torsaFen.IxvaRex
             {
                 uint before = cs.VehicleVTOL_Status;
                 cs.ExtendedSysState = (UasExtendedSysState)m;
-                var handler = OnVtolStatusChanged;
-                if (before != cs.VehicleVTOL_Status && handler != null) handler(this, cs.VehicleVTOL_Status);
+                uint now = cs.VehicleVTOL_Status;
+                if (before != now) Post(() => OnVtolStatusChanged?.Invoke(this, now));
             }
             else if (m is UasBatteryStatus)
             {
@@ -371,8 +391,7 @@ namespace torsaFen.IxvaRex
                 var param = new MAVLinkParam(v.ParamId, v.ParamValue, v.ParamType);
                 ParamList[param.Name] = param;
                 ParamList.TotalReported = v.ParamCount;
-                var handler = OnParameterReceived;
-                if (handler != null) handler(this, param);
+                Post(() => OnParameterReceived?.Invoke(this, param));
             }
             else if (m is UasPositionTargetGlobalInt)
             {

@@ -102,7 +102,7 @@ namespace MavLinkNet
     }
 
     /// <summary>MAV_AUTOPILOT</summary>
-    public enum MavAutopilot : byte { Generic = 0, Ardupilotmega = 3, Invalid = 8, Px4 = 12 }
+    public enum MavAutopilot : byte { Generic = 0, Invalid = 8, Px4 = 12 }
 
     /// <summary>STORAGE_STATUS</summary>
     public enum StorageStatus : byte { Empty = 0, Unformatted = 1, Ready = 2, NotSupported = 3 }

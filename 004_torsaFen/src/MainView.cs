@@ -484,8 +484,7 @@ namespace torsaFen
 
         public bool RestartApp()
         {
-            var mainModule = Process.GetCurrentProcess().MainModule;
-            var fileName = Application.ExecutablePath; // under Mono MainModule is the mono binary
+            var fileName = Application.ExecutablePath; // under Mono the process's main module is the mono binary
             Close();
 
             Process p = new Process();
@@ -1890,7 +1889,7 @@ namespace torsaFen
         private void upDateReminder()
         {
             UpdateWizard updateWizard = new UpdateWizard();
-            updateWizard.updateURL = (Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "pub/gcs/";
+            updateWizard.updateURL = UpdateWizard.ServerUrl + "pub/gcs/";
            
             using (UpdateWizard updater = updateWizard)
 
@@ -1901,7 +1900,7 @@ namespace torsaFen
 
                 try
                 {
-                    SoftwareVersion service = updater.CheckForUpdateService((Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "gcs-manager/SoftwareVersion/latest").Result;
+                    SoftwareVersion service = updater.CheckForUpdateService(UpdateWizard.ServerUrl + "gcs-manager/SoftwareVersion/latest").Result;
 
                     string[] localVer = System.Windows.Forms.Application.ProductVersion.Split('.');
 
@@ -1929,7 +1928,7 @@ namespace torsaFen
         private void checkForUpdatesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             UpdateWizard updateWizard = new UpdateWizard();
-            updateWizard.updateURL = (Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "pub/gcs/";
+            updateWizard.updateURL = UpdateWizard.ServerUrl + "pub/gcs/";
             using (UpdateWizard updater = updateWizard)
             {
                 bool updateRequired = false;
@@ -1937,7 +1936,7 @@ namespace torsaFen
                 string remoteVersion = "";
                 try
                 {
-                    SoftwareVersion service = updater.CheckForUpdateService((Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "gcs-manager/SoftwareVersion/latest").Result;
+                    SoftwareVersion service = updater.CheckForUpdateService(UpdateWizard.ServerUrl + "gcs-manager/SoftwareVersion/latest").Result;
                     
                     string[] localVer = System.Windows.Forms.Application.ProductVersion.Split('.');
 

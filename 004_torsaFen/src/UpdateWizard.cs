@@ -18,6 +18,9 @@ namespace torsaFen
         public string UpdateFile;
         public bool updateFailed;
 
+        /// <summary>Root of the update server (setting "UpdateServerUrl"); the extension repository lives there too.</summary>
+        public static string ServerUrl => Utilities.Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/";
+
         private readonly HttpClient client = new HttpClient();
 
         /// <summary>

@@ -23,8 +23,9 @@ namespace torsaFen
         private float _visibility;
         private const string API_KEY = "YOUR_OPENWEATHERMAP_API_KEY";
 
-        private static string CurrentUrl => (Utilities.Settings.Instance["WeatherServiceUrl"] ?? "https://api.openweathermap.org/") + "data/2.5/weather?q=@LOC@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
-        private static string CurrentUrlLatLng => (Utilities.Settings.Instance["WeatherServiceUrl"] ?? "https://api.openweathermap.org/") + "data/2.5/weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
+        private static string ServiceUrl => Utilities.Settings.Instance["WeatherServiceUrl"] ?? "https://api.openweathermap.org/";
+        private static string CurrentUrl => ServiceUrl + "data/2.5/weather?q=@LOC@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
+        private static string CurrentUrlLatLng => ServiceUrl + "data/2.5/weather?lat=@LAT@&lon=@LNG@&mode=xml&units=metric&APPID=YOUR_OPENWEATHERMAP_API_KEY";
 
         public float Temperature
         {

@@ -1,9 +1,7 @@
-// Stand-in for the MavLinkNet library: the serial-port and UDP transports. Each reads on a background
-// thread, raises OnPacketReceived (on that thread) for every valid packet, and sends framed messages.
+// Stand-in for the MavLinkNet library: the serial-port transport. It reads on a background thread,
+// raises OnPacketReceived (on that thread) for every valid packet, and sends framed messages.
 using System;
 using System.IO.Ports;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace MavLinkNet
@@ -130,59 +128,6 @@ namespace MavLinkNet
             {
                 if (port != null && port.IsOpen) port.Close();
             }
-        }
-    }
-
-    public class MavLinkUdpTransport : MavLinkTransport
-    {
-        private UdpClient client;
-        private IPEndPoint target, lastSender;
-
-        /// <summary>Where frames are sent. When empty, frames go back to whoever sent the last datagram.</summary>
-        public string TargetHost { get; set; }
-        public int TargetPort { get; set; }
-        /// <summary>Local UDP port to receive on (0: any free port).</summary>
-        public int ListeningPort { get; set; }
-
-        public override void Initialize()
-        {
-            if (!string.IsNullOrEmpty(TargetHost))
-            {
-                IPAddress address;
-                if (!IPAddress.TryParse(TargetHost, out address))
-                    address = Array.Find(Dns.GetHostAddresses(TargetHost), a => a.AddressFamily == AddressFamily.InterNetwork);
-                target = new IPEndPoint(address, TargetPort);
-            }
-            client = new UdpClient(new IPEndPoint(IPAddress.Any, ListeningPort));
-            StartReader(ReadLoop, "MAVLink UDP " + ListeningPort);
-        }
-
-        private void ReadLoop()
-        {
-            while (!disposed)
-            {
-                try
-                {
-                    IPEndPoint from = null;
-                    byte[] data = client.Receive(ref from);
-                    lastSender = from;
-                    Received(data, data.Length);
-                }
-                catch (SocketException) { }   // e.g. an ICMP port-unreachable reported on Windows
-                catch (ObjectDisposedException) { break; }
-            }
-        }
-
-        protected override void SendFrame(byte[] frame)
-        {
-            IPEndPoint to = target ?? lastSender;
-            if (to != null) client.Send(frame, frame.Length, to);
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            client?.Close();
         }
     }
 }

@@ -529,11 +529,7 @@ namespace torsaFen.IxvaRex
         /// <summary>Sends COMMAND_LONG and waits for its COMMAND_ACK; true when the vehicle accepted it.</summary>
         public bool DoCommand(MavCmd command, float p1, float p2, float p3, float p4, float p5, float p6, float p7, int retries = 3)
         {
-            var message = new UasCommandLong
-            {
-                TargetSystem = SystemId, TargetComponent = ComponentId, Command = command,
-                Param1 = p1, Param2 = p2, Param3 = p3, Param4 = p4, Param5 = p5, Param6 = p6, Param7 = p7
-            };
+            UasCommandLong message = CommandLong(command, p1, p2, p3, p4, p5, p6, p7);
             var ack = SendAndWait(m => m is UasCommandAck && ((UasCommandAck)m).Command == command,
                 () => { SendMessage(message); message.Confirmation++; }, retries, 1500) as UasCommandAck;
             if (ack != null && ack.Result == MavResult.ACCEPTED) return true;
@@ -544,11 +540,16 @@ namespace torsaFen.IxvaRex
         /// <summary>Sends COMMAND_LONG once without waiting for an answer.</summary>
         public void DoCommandFast(MavCmd command, float p1, float p2, float p3, float p4, float p5, float p6, float p7)
         {
-            SendMessage(new UasCommandLong
+            SendMessage(CommandLong(command, p1, p2, p3, p4, p5, p6, p7));
+        }
+
+        private UasCommandLong CommandLong(MavCmd command, float p1, float p2, float p3, float p4, float p5, float p6, float p7)
+        {
+            return new UasCommandLong
             {
                 TargetSystem = SystemId, TargetComponent = ComponentId, Command = command,
                 Param1 = p1, Param2 = p2, Param3 = p3, Param4 = p4, Param5 = p5, Param6 = p6, Param7 = p7
-            });
+            };
         }
 
         public bool DoARM(bool arm, bool force)

@@ -26,7 +26,7 @@ namespace torsaFen.ModuleManager
             return _instance;
         }
 
-        private static string RepositoryUrl => (Utilities.Settings.Instance["UpdateServerUrl"] ?? "https://gcs-updates.example/") + "gcs-manager/ModuleRepository/";
+        private static string RepositoryUrl => UpdateWizard.ServerUrl + "gcs-manager/ModuleRepository/";
 
         public async Task<List<ModulePackage>> GetAllPackages()
         {

@@ -34,11 +34,24 @@ namespace torsaFen.Tests
             var commands = item.GenerateWaypoints();
             Assert.AreEqual(5 * 6, commands.Count);
             Assert.AreEqual(10, commands.Count(c => c.id == Trigger));
+            // per lane: S, SM (camera on at the trigger distance), ME, E (camera off)
+            CollectionAssert.AreEqual(new[] { Waypoint, Waypoint, Trigger, Waypoint, Waypoint, Trigger }, commands.Take(6).Select(c => c.id).ToArray());
+            Assert.AreEqual("StartT", commands[1].Tag);
+            Assert.AreEqual(30f, commands[2].p1);
+            Assert.AreEqual("StopT", commands[4].Tag);
+            Assert.AreEqual(0f, commands[5].p1);
 
             item.CalculateFootPrints = true;
             item.Update();
             Assert.AreEqual(5 * 7, item.ImagesCount); // a photo every 30 m along each 200 m lane
             Assert.AreEqual(item.ImagesCount, item.FootPrintPoints.Count);
+
+            item.Overshoot = 0; // camera on once at the start, off at the end
+            commands = item.GenerateWaypoints();
+            Assert.AreEqual(5 * 2 + 2, commands.Count);
+            Assert.AreEqual(30f, commands[1].p1);
+            Assert.AreEqual(Trigger, commands.Last().id);
+            Assert.AreEqual(0f, commands.Last().p1);
         }
 
         [TestMethod]
@@ -59,6 +72,11 @@ namespace torsaFen.Tests
             item.isGrid = false;
             item.Update();
             Assert.AreEqual(3, item.Grid.Count);
+
+            item.isGrid = true;
+            item.Overshoot = 10; // per lane: S, SM + camera on, bend, ME, E + camera off
+            CollectionAssert.AreEqual(new[] { Waypoint, Waypoint, Trigger, Waypoint, Waypoint, Waypoint, Trigger },
+                item.GenerateWaypoints().Take(7).Select(c => c.id).ToArray());
         }
 
         [TestMethod]
@@ -119,32 +137,6 @@ namespace torsaFen.Tests
             var triangle = new List<PointLatLngAlt> { SW, SW.gps_offset(300, 0), SW.gps_offset(0, 200) };
             Assert.AreEqual(30000, GridHelpers.CalculatePolygonArea(triangle), 150);
             Assert.AreEqual(0, GridHelpers.CalculatePolygonArea(Rectangle().Take(2).ToList()));
-        }
-
-        [TestMethod]
-        public void GenerateWaypoints_SwitchesTheCameraPerLane()
-        {
-            var item = new SurveyMissionItem { Bounds = Rectangle(), Spacing = 30, TrigDist = 25, Overshoot = 20 };
-            var commands = item.GenerateWaypoints();
-            // per lane: S, SM (camera on at the trigger distance), ME, E (camera off)
-            Assert.AreEqual(7 * 6, commands.Count);
-            CollectionAssert.AreEqual(new[] { Waypoint, Waypoint, Trigger, Waypoint, Waypoint, Trigger }, commands.Take(6).Select(c => c.id).ToArray());
-            Assert.AreEqual("StartT", commands[1].Tag);
-            Assert.AreEqual(25f, commands[2].p1);
-            Assert.AreEqual("StopT", commands[4].Tag);
-            Assert.AreEqual(0f, commands[5].p1);
-
-            item.Overshoot = 0; // camera on once at the start, off at the end
-            commands = item.GenerateWaypoints();
-            Assert.AreEqual(7 * 2 + 2, commands.Count);
-            Assert.AreEqual(Trigger, commands[1].id);
-            Assert.AreEqual(25f, commands[1].p1);
-            Assert.AreEqual(Trigger, commands.Last().id);
-            Assert.AreEqual(0f, commands.Last().p1);
-
-            var corridor = new CorridorMissionItem(SW, 100) { isGrid = true, Width = 0, TrigDist = 25, Overshoot = 10 };
-            CollectionAssert.AreEqual(new[] { Waypoint, Waypoint, Trigger, Waypoint, Waypoint, Waypoint, Trigger },
-                corridor.GenerateWaypoints().Select(c => c.id).ToArray()); // S, SM + on, bend, ME, E + off
         }
 
         [TestMethod]

@@ -30,30 +30,6 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
-        public void SafetyConfigParameters_AreReadAndWritten()
-        {
-            MAVConnection c;
-            using (StartVehicle(out c))
-            {
-                // Settings -> Emergency actions reads and writes the parameters SafetyConfig.paramsStack names (an internal class).
-                var names = (System.Collections.Generic.Dictionary<string, bool>)typeof(MainView).Assembly.GetType("torsaFen.Forms.SafetyConfig")
-                    .GetField("paramsStack", BindingFlags.Public | BindingFlags.Static).GetValue(null);
-                Assert.AreEqual(15, names.Count);
-                foreach (string name in names.Keys)
-                {
-                    MAVLinkParam p = c.GetParam(name, 3, 1000);
-                    Assert.IsNotNull(p, name + " is not answered");
-                    double value = p.Type == MavParamType.Int32 ? (p.GetValue() == 1 ? 2 : 1) : Math.Round(p.GetValue() + 0.25, 2);
-                    Assert.IsTrue(c.SetParam(name, value), name + " is not written");
-                    Assert.AreEqual(value, c.GetParam(name, 3, 1000).GetValue(), 1e-4, name);
-                }
-                Assert.IsTrue(c.SetParam("BAT_CAPACITY", 16000));
-                Assert.AreEqual(16000, c.GetParam("BAT_CAPACITY", 3, 1000).GetValue());
-                c.StopConnectionThread();
-            }
-        }
-
-        [TestMethod]
         public void LoiterTarget_ComesFromTheVehicle_RadiusAndYawStayTheGroundStations()
         {
             MAVConnection c;

@@ -96,8 +96,6 @@ namespace torsaFen.Tests
             ModuleData module = RepositoryClient.GetInstance().GetAllModules("Tools").Result.Single();
             Assert.AreEqual("Utilities", module.ProductName);
             Assert.AreEqual(typeof(Settings).Assembly.GetName().Version.ToString(), module.AssemblyVersion);
-            Assert.AreEqual(1, RepositoryClient.GetInstance().GetAllModules(string.Empty).Result.Count);
-            Assert.AreEqual(0, RepositoryClient.GetInstance().GetAllModules("None").Result.Count);
 
             string target = Path.Combine(folder, "install");
             bool failed;

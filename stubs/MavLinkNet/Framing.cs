@@ -320,13 +320,6 @@ namespace MavLinkNet
             return frame;
         }
 
-        /// <summary>Feeds one byte; returns the packet it completes, or null.</summary>
-        public MavLinkPacketBase Parse(byte b)
-        {
-            buf[count++] = b;
-            return NextPacket();
-        }
-
         /// <summary>Feeds bytes; returns every packet they complete, in order.</summary>
         public List<MavLinkPacketBase> Parse(byte[] data, int offset, int length)
         {
@@ -338,9 +331,6 @@ namespace MavLinkNet
             }
             return packets;
         }
-
-        /// <summary>Drops any partial frame held.</summary>
-        public void Reset() { count = 0; }
 
         private MavLinkPacketBase NextPacket()
         {

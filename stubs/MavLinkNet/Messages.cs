@@ -39,15 +39,6 @@ namespace MavLinkNet
         public uint OnboardControlSensorsHealthExtended { get; set; }
     }
 
-    // SET_MODE
-    [Msg(11, 89)]
-    public class UasSetMode : UasMessage
-    {
-        public uint CustomMode { get; set; }
-        public byte TargetSystem { get; set; }
-        public UasModeFlag BaseMode { get; set; }
-    }
-
     // PARAM_REQUEST_READ
     [Msg(20, 214)]
     public class UasParamRequestRead : UasMessage
@@ -270,15 +261,6 @@ namespace MavLinkNet
         public uint OpaqueId { get; set; }
     }
 
-    // MISSION_CLEAR_ALL
-    [Msg(45, 232)]
-    public class UasMissionClearAll : UasMessage
-    {
-        public byte TargetSystem { get; set; }
-        public byte TargetComponent { get; set; }
-        [Ext] public MavMissionType MissionType { get; set; }
-    }
-
     // MISSION_ACK
     [Msg(47, 153)]
     public class UasMissionAck : UasMessage
@@ -398,25 +380,6 @@ namespace MavLinkNet
         public float Climb { get; set; }
         public short Heading { get; set; }
         public ushort Throttle { get; set; }
-    }
-
-    // COMMAND_INT
-    [Msg(75, 158)]
-    public class UasCommandInt : UasMessage
-    {
-        public float Param1 { get; set; }
-        public float Param2 { get; set; }
-        public float Param3 { get; set; }
-        public float Param4 { get; set; }
-        public int X { get; set; }
-        public int Y { get; set; }
-        public float Z { get; set; }
-        [Wire(typeof(ushort))] public MavCmd Command { get; set; }
-        public byte TargetSystem { get; set; }
-        public byte TargetComponent { get; set; }
-        public MavFrame Frame { get; set; }
-        public byte Current { get; set; }
-        public byte Autocontinue { get; set; }
     }
 
     // COMMAND_LONG
@@ -775,24 +738,6 @@ namespace MavLinkNet
         [Len(4)] public ushort[] VoltagesExt { get; set; }
         public byte Mode { get; set; }
         public uint FaultBitmask { get; set; }
-    }
-
-    // AUTOPILOT_VERSION
-    [Msg(148, 178)]
-    public class UasAutopilotVersion : UasMessage
-    {
-        public ulong Capabilities { get; set; }
-        public ulong Uid { get; set; }
-        public uint FlightSwVersion { get; set; }
-        public uint MiddlewareSwVersion { get; set; }
-        public uint OsSwVersion { get; set; }
-        public uint BoardVersion { get; set; }
-        public ushort VendorId { get; set; }
-        public ushort ProductId { get; set; }
-        [Len(8)] public byte[] FlightCustomVersion { get; set; }
-        [Len(8)] public byte[] MiddlewareCustomVersion { get; set; }
-        [Len(8)] public byte[] OsCustomVersion { get; set; }
-        [Ext, Len(18)] public byte[] Uid2 { get; set; }
     }
 
     // ESTIMATOR_STATUS

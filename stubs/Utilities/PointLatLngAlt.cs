@@ -36,11 +36,6 @@ namespace Utilities
 
         public PointLatLngAlt(Locationwp wp) : this(wp.lat, wp.lng, wp.alt) { }
 
-        public PointLatLngAlt(PointLatLngAlt p) : this(p.Lat, p.Lng, p.Alt)
-        {
-            Tag = p.Tag;
-        }
-
         public static implicit operator PointLatLng(PointLatLngAlt p)
         {
             return p == null ? PointLatLng.Empty : new PointLatLng(p.Lat, p.Lng);

@@ -426,12 +426,6 @@ namespace Vehicle
                 // A reboot: silent for a moment after the answer.
                 if (c.Command == MavCmd.PREFLIGHT_REBOOT_SHUTDOWN && result == MavResult.ACCEPTED) silentUntil = DateTime.Now.AddSeconds(3);
             }
-            else if (m is UasCommandInt)
-            {
-                var c = (UasCommandInt)m;
-                Ack(c.Command, Command(c.Command, c.Param1, c.Param2, c.Param3, c.Param4, c.X / 1e7, c.Y / 1e7, c.Z));
-            }
-            else if (m is UasSetMode) SetMode(((UasSetMode)m).CustomMode);
             else if (m is UasParamRequestList)
                 for (int i = 0; i < parameters.Count; i++) SendParam(i);
             else if (m is UasParamRequestRead)
@@ -479,13 +473,6 @@ namespace Vehicle
                     Seq = i.Seq, Frame = i.Frame, Command = i.Command, Current = i.Current, Autocontinue = i.Autocontinue, MissionType = i.MissionType,
                     Param1 = i.Param1, Param2 = i.Param2, Param3 = i.Param3, Param4 = i.Param4, X = (int)(i.X * 1e7), Y = (int)(i.Y * 1e7), Z = i.Z
                 });
-            }
-            else if (m is UasMissionClearAll)
-            {
-                var c = (UasMissionClearAll)m;
-                plans[c.MissionType].Clear();
-                if (c.MissionType == MavMissionType.MISSION) currentSeq = 0;
-                Send(new UasMissionAck { TargetSystem = 255, TargetComponent = 190, MissionType = c.MissionType, Type = MavMissionResult.OK });
             }
             else if (m is UasMissionSetCurrent)
             {

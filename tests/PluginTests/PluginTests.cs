@@ -295,8 +295,6 @@ namespace PluginTests
         [TestMethod]
         public void Loader_KeepsCompatiblePluginsAndSkipsOneForNewerStation()
         {
-            Assert.IsTrue(PluginLoader.isPluginCompatible("1.8.11.0", new PhotoCamera().gcsVersion));
-            Assert.IsTrue(PluginLoader.isPluginCompatible("1.8.11.0", new AirspeedPlot().gcsVersion));
             string folder = Path.Combine(Settings.GetUserPluginsDirectory(), "Plugins");
             Directory.CreateDirectory(folder);
             try

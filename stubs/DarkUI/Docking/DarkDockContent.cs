@@ -16,12 +16,6 @@ namespace DarkUI.Docking
 
     public class DockContentEventArgs : EventArgs
     {
-        public DockContentEventArgs(DarkDockContent content)
-        {
-            Content = content;
-        }
-
-        public DarkDockContent Content { get; }
     }
 
     public class DarkDockContent : UserControl

@@ -45,7 +45,7 @@ namespace DarkUI.Docking
         {
             group.AddContent(content);
             content.DockPanel = this;
-            ContentAdded?.Invoke(this, new DockContentEventArgs(content));
+            ContentAdded?.Invoke(this, new DockContentEventArgs());
             content.RaiseDockChanged();
         }
 
@@ -61,7 +61,7 @@ namespace DarkUI.Docking
                     ((DarkDockRegion)group.Parent).RemoveGroup(group);
             }
             content.DockPanel = null;
-            ContentRemoved?.Invoke(this, new DockContentEventArgs(content));
+            ContentRemoved?.Invoke(this, new DockContentEventArgs());
             content.RaiseDockChanged();
         }
 

@@ -3,8 +3,7 @@
  * successful camera_capture records (in log order) are paired with the folder's JPEG photos sorted
  * by file name: the n-th capture goes with the n-th photo, and extra captures or photos stay
  * unpaired. The pairs are listed, and "Write geotags" writes each photo's latitude, longitude and
- * altitude to geotags.csv in the photo folder, because Mono's libgdiplus keeps no EXIF tags when it
- * saves a JPEG.
+ * altitude into that photo's EXIF GPS tags.
  */
 using System;
 using System.Collections.Generic;
@@ -21,8 +20,6 @@ namespace GeotaggingPlugin
 {
     public class GeotaggingUI : DarkDocument
     {
-        public const string TagFileName = "geotags.csv";
-
         /// <summary>Keeps the camera_capture records the decoder hands over.</summary>
         class CaptureLog : ULog
         {
@@ -58,15 +55,19 @@ namespace GeotaggingPlugin
             return photos.Zip(captures, (p, c) => new KeyValuePair<string, ULog_camera_capture>(p, c)).ToList();
         }
 
-        /// <summary>Writes "file,latitude,longitude,altitude" lines to geotags.csv in the folder and returns its path.</summary>
-        public static string WriteTags(string folder, List<KeyValuePair<string, ULog_camera_capture>> pairs)
+        /// <summary>Writes each capture's latitude, longitude and altitude into its photo's EXIF.</summary>
+        public static void WriteTags(List<KeyValuePair<string, ULog_camera_capture>> pairs)
         {
-            string path = Path.Combine(folder, TagFileName);
-            var lines = new List<string> { "file,latitude,longitude,altitude" };
-            lines.AddRange(pairs.Select(p => string.Format(CultureInfo.InvariantCulture, "{0},{1:R},{2:R},{3:R}",
-                Path.GetFileName(p.Key), p.Value.lat, p.Value.lon, p.Value.alt)));
-            File.WriteAllLines(path, lines);
-            return path;
+            foreach (var p in pairs)
+                using (var file = TagLib.File.Create(p.Key))
+                {
+                    file.GetTag(TagLib.TagTypes.TiffIFD, true);
+                    var tag = (TagLib.Image.CombinedImageTag)file.Tag;
+                    tag.Latitude = p.Value.lat;
+                    tag.Longitude = p.Value.lon;
+                    tag.Altitude = p.Value.alt;
+                    file.Save();
+                }
         }
 
         private readonly DarkLabel LB_Log = new DarkLabel { AutoSize = true, Text = "No flight log" };
@@ -110,8 +111,8 @@ namespace GeotaggingPlugin
             {
                 try
                 {
-                    string path = WriteTags(folder, pairs);
-                    DarkMessageBox.ShowInformation(pairs.Count + " positions written to " + path, "Geo tagging tool");
+                    WriteTags(pairs);
+                    DarkMessageBox.ShowInformation(pairs.Count + " positions written to the photos in " + folder, "Geo tagging tool");
                 }
                 catch (Exception ex)
                 {

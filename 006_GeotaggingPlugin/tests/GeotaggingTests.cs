@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -68,16 +69,18 @@ namespace GeotaggingPlugin.Tests
             WritePhotos("IMG_3.jpg", "IMG_1.jpg", "img_2.JPG");
 
             var pairs = GeotaggingUI.Pair(GeotaggingUI.ReadPhotos(dir), GeotaggingUI.ReadCaptures(log));
-            string path = GeotaggingUI.WriteTags(dir, pairs);
+            GeotaggingUI.WriteTags(pairs);
 
             // The failed capture (result 0) is skipped; photos go by file name.
-            CollectionAssert.AreEqual(new[]
-            {
-                "file,latitude,longitude,altitude",
-                "IMG_1.jpg,46.5,7.25,500",
-                "img_2.JPG,47,7.5,502",
-                "IMG_3.jpg,47.25,7.625,503"
-            }, File.ReadAllLines(path));
+            CollectionAssert.AreEqual(new[] { "46.5000000,7.2500000,500.0", "47.0000000,7.5000000,502.0", "47.2500000,7.6250000,503.0" },
+                new[] { "IMG_1.jpg", "img_2.JPG", "IMG_3.jpg" }.Select(name =>
+                {
+                    using (var file = TagLib.File.Create(Path.Combine(dir, name)))
+                    {
+                        var tag = (TagLib.Image.CombinedImageTag)file.Tag;
+                        return string.Format(CultureInfo.InvariantCulture, "{0:F7},{1:F7},{2:F1}", tag.Latitude, tag.Longitude, tag.Altitude);
+                    }
+                }).ToArray());
         }
 
         [TestMethod]

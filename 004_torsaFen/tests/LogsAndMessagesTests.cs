@@ -26,7 +26,7 @@ namespace torsaFen.Tests
         public static void Start(TestContext context)
         {
             int port = 15100 + new Random().Next(400);
-            vehicle = new SimVehicle(port);
+            vehicle = new SimVehicle(port, 1, null, Path.Combine(Path.GetTempPath(), "logs-test-" + Guid.NewGuid().ToString("N") + ".tlog"));
             vehicle.Start();
             connection = new MAVConnection(null, "udp://127.0.0.1:" + port + "::", 0, "main");
             mavManager = typeof(MainView).GetField("mavManager", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -39,10 +39,11 @@ namespace torsaFen.Tests
         {
             mavManager.GetType().GetMethod("RemoveConnection").Invoke(mavManager, new object[] { connection });
             vehicle.Dispose();
+            File.Delete(vehicle.TlogPath);
         }
 
         [TestMethod]
-        public void LogList_AndDownload_EqualTheVehiclesLog()
+        public void LogList_AndDownload_EqualTheVehiclesRecording()
         {
             var controller = new LogDownloadController(MainView.MavConnection);
             Dictionary<ushort, UasLogEntry> logs = null;
@@ -51,7 +52,6 @@ namespace torsaFen.Tests
             Assert.IsTrue(listed.Wait(10000));
             Assert.AreEqual(1, logs.Count);
             UasLogEntry entry = logs.Values.Single();
-            Assert.AreEqual(4000u, entry.Size);
 
             string file = Path.GetTempFileName();
             bool? result = null;
@@ -59,7 +59,11 @@ namespace torsaFen.Tests
             controller.DownloadLogFromVehicle(ok => { result = ok; done.Set(); }, entry.Id, file, entry.Size);
             Assert.IsTrue(done.Wait(30000));
             Assert.AreEqual(true, result);
-            CollectionAssert.AreEqual(File.ReadAllBytes(vehicle.LogPath), File.ReadAllBytes(file));
+            // The recording goes on; the log is what it held when the list was read.
+            byte[] recorded = new byte[entry.Size];
+            using (var tlog = new FileStream(vehicle.TlogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                Assert.AreEqual(recorded.Length, tlog.Read(recorded, 0, recorded.Length));
+            CollectionAssert.AreEqual(recorded, File.ReadAllBytes(file));
             File.Delete(file);
         }
 

@@ -4,7 +4,8 @@
 //   mono Vehicle.exe --port 14550 [--sysid 1] [--key BASE64] [--tlog FILE] [--home LAT,LON,ALT]
 // --key: the ground station's AES-256 key; each datagram is then AES-256-CBC (PKCS7) of the MAVLink
 // bytes, preceded by its random 16-byte IV. Everything sent is also written to a .tlog (each frame
-// preceded by its time, 8 bytes big-endian, microseconds since 1970-01-01 UTC).
+// preceded by its time, 8 bytes big-endian, microseconds since 1970-01-01 UTC); that recording is
+// the log it offers for download, until the ground station erases its logs.
 using System;
 using System.Globalization;
 using System.IO;

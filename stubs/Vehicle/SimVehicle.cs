@@ -37,7 +37,6 @@ namespace Vehicle
         private DateTime silentUntil = DateTime.MinValue;
 
         public string TlogPath { get; private set; }
-        public string LogPath { get; private set; }
 
         // Vehicle state (under sync).
         private double lat, lon, alt, homeLat, homeLon, homeAlt, speedN, speedE, climb, heading;
@@ -57,7 +56,8 @@ namespace Vehicle
         private MavMissionType uploadType;
         private DateTime uploadActivity;
         private int uploadRetries;
-        private byte[] logData;
+        private byte[] logData = new byte[0];
+        private bool logErased;
 
         // PX4 parameters the ground station reads and writes: name, type, value.
         private readonly List<Tuple<string, MavParamType, float>> parameters = new List<Tuple<string, MavParamType, float>>();
@@ -95,10 +95,6 @@ namespace Vehicle
 
         public void Start()
         {
-            // A log for LOG_REQUEST_DATA: deterministic bytes, not a multiple of 90 long.
-            logData = Enumerable.Range(0, 4000).Select(i => (byte)(i * 7 + i / 256)).ToArray();
-            LogPath = Path.Combine(Path.GetTempPath(), "vehicle-" + port + ".log");
-            File.WriteAllBytes(LogPath, logData);
             if (TlogPath != null) tlog = new FileStream(TlogPath, FileMode.Create, FileAccess.Write, FileShare.Read);
             udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
             running = true;
@@ -306,7 +302,7 @@ namespace Vehicle
             if (step > 0.01) heading = (bearing * 180 / Math.PI + 360) % 360;
             lat += speedN * dt / EarthRadius * 180 / Math.PI;
             lon += speedE * dt / (EarthRadius * Math.Cos(lat * Math.PI / 180)) * 180 / Math.PI;
-            double dz = Math.Max(-Math.Min(3 * dt, alt - targetAlt), Math.Min(3 * dt, targetAlt - alt));
+            double dz = Math.Max(-3 * dt, Math.Min(3 * dt, targetAlt - alt));
             climb = dz / dt;
             alt = Math.Max(homeAlt, alt + dz);
             if (land && alt <= homeAlt + 0.01)
@@ -496,6 +492,19 @@ namespace Vehicle
             }
             else if (m is UasLogRequestList)
             {
+                // The log is what the .tlog recorded so far; LOG_REQUEST_DATA serves this copy, so its
+                // bytes are the ones LOG_ENTRY counts even while the recording goes on.
+                logData = new byte[0];
+                if (tlog != null && !logErased)
+                {
+                    tlog.Flush();
+                    using (var file = new FileStream(TlogPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var copy = new MemoryStream())
+                    {
+                        file.CopyTo(copy);
+                        logData = copy.ToArray();
+                    }
+                }
                 Send(logData.Length > 0
                     ? new UasLogEntry { Id = 0, NumLogs = 1, LastLogNum = 0, Size = (uint)logData.Length, TimeUtc = (uint)(boot.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalSeconds }
                     : new UasLogEntry { Id = 0, NumLogs = 0, LastLogNum = 0 });
@@ -515,7 +524,7 @@ namespace Vehicle
                     if (n < 90) break;
                 } while (ofs < end);
             }
-            else if (m is UasLogErase) { logData = new byte[0]; File.WriteAllBytes(LogPath, logData); }
+            else if (m is UasLogErase) { logData = new byte[0]; logErased = true; }
             else if (m is UasHilGps)
             {
                 // With its GPS ignored the vehicle takes the ground station's position fix.

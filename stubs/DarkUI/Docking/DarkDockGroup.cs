@@ -95,10 +95,16 @@ namespace DarkUI.Docking
                 int x = 0;
                 foreach (var c in _group._contents)
                 {
-                    int w = TextRenderer.MeasureText(c.DockText ?? string.Empty, Font).Width + 16;
+                    int w = TextRenderer.MeasureText(Caption(c), Font).Width + 16;
                     yield return new KeyValuePair<DarkDockContent, Rectangle>(c, new Rectangle(x, 0, w, Height));
                     x += w + 1;
                 }
+            }
+
+            /// <summary>The content's DockText; a content that sets none is named by its Name.</summary>
+            private static string Caption(DarkDockContent content)
+            {
+                return string.IsNullOrEmpty(content.DockText) ? content.Name : content.DockText;
             }
 
             protected override void OnPaint(PaintEventArgs e)
@@ -111,7 +117,7 @@ namespace DarkUI.Docking
                     bool active = tab.Key == _group.ActiveContent;
                     using (var b = new SolidBrush(active ? Colors.BlueBackground : Colors.MediumBackground))
                         g.FillRectangle(b, tab.Value);
-                    TextRenderer.DrawText(g, tab.Key.DockText ?? string.Empty, Font, tab.Value, active ? Colors.LightText : Colors.DisabledText,
+                    TextRenderer.DrawText(g, Caption(tab.Key), Font, tab.Value, active ? Colors.LightText : Colors.DisabledText,
                         TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
                 }
                 var close = CloseBox;

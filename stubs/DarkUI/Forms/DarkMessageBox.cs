@@ -29,7 +29,9 @@ namespace DarkUI.Forms
             Padding = new Padding(12);
 
             var picture = new PictureBox { Image = icon.ToBitmap(), Size = new Size(32, 32), Location = new Point(12, 12) };
-            var label = new DarkLabel { Text = text, AutoSize = true, MaximumSize = new Size(400, 0), Location = new Point(56, 12) };
+            // Wrapped at 400 pixels and as tall as that takes (Mono gives an AutoSize label under MaximumSize one line only).
+            var label = new DarkLabel { Text = text, Location = new Point(56, 12) };
+            label.Size = TextRenderer.MeasureText(text, label.Font, new Size(400, 0), TextFormatFlags.WordBreak);
             Controls.Add(picture);
             Controls.Add(label);
 
@@ -38,8 +40,8 @@ namespace DarkUI.Forms
                 FlowDirection = FlowDirection.RightToLeft,
                 AutoSize = true,
                 AutoSizeMode = AutoSizeMode.GrowAndShrink,
-                Location = new Point(12, 12 + System.Math.Max(32, label.PreferredSize.Height) + 12),
-                MinimumSize = new Size(System.Math.Max(label.PreferredSize.Width + 44, 200), 0)
+                Location = new Point(12, 12 + System.Math.Max(32, label.Height) + 12),
+                MinimumSize = new Size(System.Math.Max(label.Width + 44, 200), 0)
             };
             var list = new List<DarkButton>();
             foreach (var b in Buttons(buttons))

@@ -1680,6 +1680,7 @@ namespace torsaFen
                 openFileDialog.FileName = "export";
 
                 DialogResult result = openFileDialog.ShowDialog();
+                if (result != DialogResult.OK) return;
 
                 Mission.SaveToFile_CSV(openFileDialog.FileName);
             }
@@ -1694,6 +1695,7 @@ namespace torsaFen
                 openFileDialog.FileName = Mission.MissionFilename.Length > 0 ? Mission.MissionFilename : "untitled";
 
                 DialogResult result = openFileDialog.ShowDialog();
+                if (result != DialogResult.OK) return;
 
                 Mission.SaveToFile(openFileDialog.FileName);
                 Text = "Drone Intelligence " + getAppVersion() + "  [" + Mission.MissionFilename + "]";

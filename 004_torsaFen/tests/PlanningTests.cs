@@ -174,6 +174,29 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void WaypointManager_DeleteFromTheListIsOneUndoStep()
+        {
+            for (int i = 0; i < 4; i++)
+                Add(Tool.WAYPOINT, P.gps_offset(500 * i, 0));
+            M.ModifyAltitude(3, 120);
+            using (var panel = new DarkDockPanel())
+            using (var manager = new DockWaypointManager())
+            {
+                panel.AddContent(manager);
+                panel.CreateControl();
+                Field<DarkUI.Controls.DarkListView>(manager, "WaypointList").SelectedIndices.AddRange(new[] { 1, 2 });
+                Call(manager, "deleteSelectedMissionElements");   // as the context menu's Delete and the Delete key do
+                Call(manager, "UnHookMissionEvents");
+            }
+            Assert.AreEqual(2, M.WaypointCount);
+            M.Undo();   // brings back the two, and only them
+            Assert.AreEqual(4, M.WaypointCount);
+            Assert.AreEqual(120f, M.GetWaypoint(3).Waypoint.alt);
+            M.Redo();
+            Assert.AreEqual(2, M.WaypointCount);
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();

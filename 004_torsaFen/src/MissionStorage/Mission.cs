@@ -188,8 +188,8 @@ namespace torsaFen.MissionStorage
                 CollectionChanged(sender, e);
             }
 
-            // Create new backup point 
-            if (e.Action != Action.Load)
+            // Create new backup point, but not where undo, redo or a load has just replaced the mission
+            if (e.Action != Action.Load || sender != this)
                 caretaker.Backup();
 
             // Build new backup ontop of first backup

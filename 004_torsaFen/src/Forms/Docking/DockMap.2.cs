@@ -529,7 +529,7 @@ namespace torsaFen.Forms.Docking
                                         L.GetResourceValue("Set next waypoint to LAND?"),
                                         L.GetResourceValue("Yes"),
                                         L.GetResourceValue("No"));
-                                    if (result.Result == DialogResult.No) return;
+                                    if (result.Result == DialogResult.Abort) return;
                                 }
                             }
 

@@ -404,7 +404,7 @@ namespace ULogDecoder
 
             char[] buffer = new char[4096];
 
-            using (BinaryReader f = new BinaryReader(File.OpenRead(filename)))
+            using (BinaryReader f = new BinaryReader(File.OpenRead(filename), Encoding.GetEncoding("ISO-8859-1")))
             {
 
                 ULog_file_header fl = ByteToType<ULog_file_header>(f);

@@ -82,6 +82,10 @@ namespace UnitTests
                 WriteMessage(w, 'A', Subscription(3, "camera_capture"));
                 WriteMessage(w, 'A', Subscription(5, "vehicle_global_position"));
                 WriteMessage(w, 'I', Encoding.ASCII.GetBytes("\u000bchar[3] ver1.0"));
+                var logged = new MemoryStream();
+                var l = new BinaryWriter(logged);   // a logged message holding a byte of 0x80 or more
+                l.Write((byte)'6'); l.Write((ulong)2000000); l.Write(Encoding.UTF8.GetBytes("12.5\u00b0"));
+                WriteMessage(w, 'L', logged.ToArray());
 
                 var capture = new MemoryStream();
                 var c = new BinaryWriter(capture);
@@ -96,7 +100,7 @@ namespace UnitTests
                 WriteMessage(w, 'D', position.ToArray());
             }
 
-            dt.FileOpen(path);
+            Assert.IsTrue(System.Threading.Tasks.Task.Run(() => dt.FileOpen(path)).Wait(10000), "FileOpen did not return");
             File.Delete(path);
 
             Assert.AreEqual(2, dt.Stored.Count);
@@ -108,31 +112,6 @@ namespace UnitTests
             var pos = (ULog_vehicle_global_position)dt.Stored[1];
             Assert.AreEqual(46.75, pos.lat);
             Assert.AreEqual(600f, pos.alt);
-        }
-
-        [TestMethod]
-        public void OpenLog_StringWithByteAbove0x7F()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "decoder_test_degree.ulg");
-            using (var w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write(new byte[] { (byte)'U', (byte)'L', (byte)'o', (byte)'g', 0x01, 0x12, 0x35, 1 });
-                w.Write((ulong)1000);
-                var logged = new MemoryStream();
-                var l = new BinaryWriter(logged);
-                l.Write((byte)'6'); l.Write((ulong)2000000); l.Write(Encoding.UTF8.GetBytes("12.5\u00b0"));
-                WriteMessage(w, 'L', logged.ToArray());
-                WriteMessage(w, 'A', Subscription(5, "vehicle_global_position"));
-
-                var position = new MemoryStream();
-                var p = new BinaryWriter(position);
-                p.Write((ushort)5); p.Write((ulong)6000000); p.Write(46.75); p.Write(7.5); p.Write(600f);
-                WriteMessage(w, 'D', position.ToArray());
-            }
-
-            Assert.IsTrue(System.Threading.Tasks.Task.Run(() => dt.FileOpen(path)).Wait(10000), "FileOpen did not return");
-            File.Delete(path);
-            Assert.AreEqual(46.75, ((ULog_vehicle_global_position)dt.Stored[0]).lat);
         }
 
         [TestMethod]

@@ -166,6 +166,16 @@ namespace AirspeedPlotPlugin
             // events
             MainView.ColorModeSwitched += MainView_ColorModeSwitched;
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MainView.ColorModeSwitched -= MainView_ColorModeSwitched;
+                components?.Dispose();
+            }
+            base.Dispose(disposing);
+        }
         private void MainView_ColorModeSwitched(object sender, EventArgs e)
         {
            

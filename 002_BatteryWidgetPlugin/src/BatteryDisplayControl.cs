@@ -85,32 +85,39 @@ namespace BatteryWidgetPlugin
                 int cell_width = (this.Width - this.Height) / BatteryCellsCount;
                 if (cell_width > 50) cell_width = 50;
 
-                DrawTextInRectTop(g, new Rectangle(this.Height, 15, (this.Width - this.Height), this.Height), "Cells Voltage".ToUpper(), 8, "Consolas", FontStyle.Regular, new SolidBrush(CaptionColor));
+                using (SolidBrush captionBrush = new SolidBrush(CaptionColor))
+                    DrawTextInRectTop(g, new Rectangle(this.Height, 15, (this.Width - this.Height), this.Height), "Cells Voltage".ToUpper(), 8, "Consolas", FontStyle.Regular, captionBrush);
                 for (int i = 0; i < BatteryCellsCount; i++)
                 {
                     DrawCellVoltage(g, this.Height + (i * cell_width) - 5, 5, cell_width, this.Height - 20, 10, 3, CellsVoltages[i], CellsVoltages_2[i]);
                 }
             }
-            g.DrawLine(new Pen(this.FrameColor, 1), 20, this.Height-1, this.Width-20, this.Height-1);
+            using (Pen framePen = new Pen(this.FrameColor, 1))
+                g.DrawLine(framePen, 20, this.Height-1, this.Width-20, this.Height-1);
         }
         private void DrawPercentage(Graphics g, int locationX, int locationY, int width, int height, int padding)
         {
             Rectangle bounds = new Rectangle(locationX + padding, locationY + padding, width - (padding * 2), height - (padding * 2));
             int angle = MathHelper.map(BatteryPercentage, 0, 100, 0, 360);
-            g.DrawArc(new Pen(FrameColor, 1), bounds, 0, 360);
+            using (Pen framePen = new Pen(FrameColor, 1))
+                g.DrawArc(framePen, bounds, 0, 360);
             Color angleColor = Color.LimeGreen;
             if (BatteryPercentage >= 15 && BatteryPercentage < 30) angleColor = Color.Orange;
             if (BatteryPercentage < 15) angleColor = Color.Red;
-            g.DrawArc(new Pen(angleColor, 4), bounds, 0, angle);
+            using (Pen anglePen = new Pen(angleColor, 4))
+                g.DrawArc(anglePen, bounds, 0, angle);
             if (BatteryTemperature != 32767) batTemperature = (BatteryTemperature * 0.01f).ToString("0.0").Replace(',', '.') + "C";
-            DrawTextInRectMiddle(g, bounds, batTemperature, 12, "Consolas", FontStyle.Bold, new SolidBrush(ValueColor));
-            DrawTextInRectTop(g, bounds, "Temperature".ToUpper(), 8, "Consolas", FontStyle.Regular, new SolidBrush(CaptionColor));
+            using (SolidBrush valueBrush = new SolidBrush(ValueColor))
+                DrawTextInRectMiddle(g, bounds, batTemperature, 12, "Consolas", FontStyle.Bold, valueBrush);
+            using (SolidBrush captionBrush = new SolidBrush(CaptionColor))
+                DrawTextInRectTop(g, bounds, "Temperature".ToUpper(), 8, "Consolas", FontStyle.Regular, captionBrush);
 
         }
         private void DrawCellVoltage(Graphics g, int locationX, int locationY, int width, int height, int paddingTop, int paddingLeft, double value, double value2 = double.NaN)
         {
             Rectangle bounds = new Rectangle(locationX + paddingLeft, locationY + paddingTop, width - (paddingLeft * 2), height - (paddingTop * 2));
-            g.DrawRectangle(new Pen(FrameColor, 1), bounds);
+            using (Pen framePen = new Pen(FrameColor, 1))
+                g.DrawRectangle(framePen, bounds);
             int voltageBarWidth = bounds.Width - 4;
             if (!double.IsNaN(value2))
             {
@@ -133,35 +140,42 @@ namespace BatteryWidgetPlugin
                 g.FillRectangle(barColor, bounds.X + 2, bounds.Y + bounds.Height - valueHeight, voltageBarWidth, valueHeight - 2);
             }
             if (Double.IsNaN(value)) value = 0;
-            DrawTextInRectBottom(g, bounds, value.ToString("0.00") + "V", 6, "Consolas", FontStyle.Regular, new SolidBrush(ValueColor));
+            using (SolidBrush valueBrush = new SolidBrush(ValueColor))
+                DrawTextInRectBottom(g, bounds, value.ToString("0.00") + "V", 6, "Consolas", FontStyle.Regular, valueBrush);
 
         }
         private void DrawTextInRectBottom(Graphics g, Rectangle bounds, string text, int fontSize, string fontFamily, FontStyle fontStyle, Brush textColor)
         {
-            Font font = new Font(fontFamily, fontSize, fontStyle);
-            Size txtSize = TextRenderer.MeasureText(text, font);
+            using (Font font = new Font(fontFamily, fontSize, fontStyle))
+            {
+                Size txtSize = TextRenderer.MeasureText(text, font);
 
-            g.DrawString(text, font, textColor,
-                  bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
-                  bounds.Y + bounds.Height + txtSize.Height);
+                g.DrawString(text, font, textColor,
+                      bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
+                      bounds.Y + bounds.Height + txtSize.Height);
+            }
         }
         private void DrawTextInRectTop(Graphics g, Rectangle bounds, string text, int fontSize, string fontFamily, FontStyle fontStyle, Brush textColor)
         {
-            Font font = new Font(fontFamily, fontSize, fontStyle);
-            Size txtSize = TextRenderer.MeasureText(text, font);
+            using (Font font = new Font(fontFamily, fontSize, fontStyle))
+            {
+                Size txtSize = TextRenderer.MeasureText(text, font);
 
-            g.DrawString(text, font, textColor,
-                  bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
-                  bounds.Y - txtSize.Height - 5);
+                g.DrawString(text, font, textColor,
+                      bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
+                      bounds.Y - txtSize.Height - 5);
+            }
         }
         private void DrawTextInRectMiddle(Graphics g, Rectangle bounds, string text, int fontSize, string fontFamily, FontStyle fontStyle, Brush textColor)
         {
-            Font font = new Font(fontFamily, fontSize, fontStyle);
-            Size txtSize = TextRenderer.MeasureText(text, font);
+            using (Font font = new Font(fontFamily, fontSize, fontStyle))
+            {
+                Size txtSize = TextRenderer.MeasureText(text, font);
 
-            g.DrawString(text, font, textColor,
-                  bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
-                  bounds.Y + (bounds.Height - txtSize.Height) * 0.5f);
+                g.DrawString(text, font, textColor,
+                      bounds.X + (bounds.Width - txtSize.Width) * 0.5f + 2,
+                      bounds.Y + (bounds.Height - txtSize.Height) * 0.5f);
+            }
 
         }
 

@@ -27,13 +27,17 @@ namespace BatteryWidgetPlugin
         #region Events
         private void HookEvents()
         {
-            MainView.Connected += (object sender, EventArgs e) => OnConnectEventHandle();
-            MainView.Disconnected += (object sender, EventArgs e) => OnDisconnectEventHandle();
+            MainView.Connected += MainView_Connected;
+            MainView.Disconnected += MainView_Disconnected;
             if (MainView.GetInstance().IsConnected)
                 SubscribeToMessage();
             this.Resize += (object sender, EventArgs e) => UpdateUI();
-            torsaFen.MainView.ColorModeSwitched += (object sender, EventArgs e) =>
-            {
+            torsaFen.MainView.ColorModeSwitched += MainView_ColorModeSwitched;
+        }
+        private void MainView_Connected(object sender, EventArgs e) => OnConnectEventHandle();
+        private void MainView_Disconnected(object sender, EventArgs e) => OnDisconnectEventHandle();
+        private void MainView_ColorModeSwitched(object sender, EventArgs e)
+        {
                 if (MainView.isDayMode)
                 {
                     batteryDisplay.ValueColor = Color.White;
@@ -46,7 +50,21 @@ namespace BatteryWidgetPlugin
                     batteryDisplay.FrameColor = Color.DimGray;
                     batteryDisplay.CaptionColor = Color.DimGray;
                 }
-            };
+        }
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MainView.Connected -= MainView_Connected;
+                MainView.Disconnected -= MainView_Disconnected;
+                torsaFen.MainView.ColorModeSwitched -= MainView_ColorModeSwitched;
+                if (isSubscribed && MainView.MavConnection != null)
+                {
+                    MainView.MavConnection.OnPacketReceived -= MAV_OnPacketReceived;
+                    isSubscribed = false;
+                }
+            }
+            base.Dispose(disposing);
         }
         #endregion
         #region On Connet/Disconnect
@@ -92,7 +110,8 @@ namespace BatteryWidgetPlugin
         private void MAV_OnPacketReceived(object sender, MavLinkPacketBase packet)
         {
             var message = packet.Message;
-            Task.Run(() =>
+            if (!IsHandleCreated || IsDisposed) return;
+            BeginInvoke((Action)(() =>
             {
                 if (message is UasBatteryStatus)
                 {
@@ -105,7 +124,7 @@ namespace BatteryWidgetPlugin
                     UpdateUI();
                 }
                 
-            });   
+            }));   
         }
 
         #endregion

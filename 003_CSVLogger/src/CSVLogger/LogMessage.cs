@@ -319,7 +319,7 @@ namespace CSVLogger
             PropertyInfo[] myPropertyInfo = typeof(LogMessage).GetProperties();
             foreach (PropertyInfo info in myPropertyInfo)
             {
-                builder.AppendFormat("{0};", info.GetValue(this));
+                builder.AppendFormat("{0};", csvField(info.GetValue(this)));
             }
 
             return builder.ToString();
@@ -368,6 +368,19 @@ namespace CSVLogger
         private string ftoa(float value)
         {
             return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Local Helper Function for quoting a text field that holds separators, quotes or line breaks
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static object csvField(object value)
+        {
+            string s = value as string;
+            if (s == null || s.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
+                return value;
+            return "\"" + s.Replace("\"", "\"\"") + "\"";
         }
     }
 

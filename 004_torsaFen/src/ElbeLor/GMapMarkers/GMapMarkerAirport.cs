@@ -59,8 +59,10 @@ namespace torsaFen.ElbeLor.GMapMarkers
             int sv = (int)Math.Abs(tpix.X - LocalPosition.X);
 
             if (sp > 0 && sp < 200000000 && Overlay.Control.Zoom > 3) {
-                g.DrawEllipse(new Pen(Color.Red, 1), rec_x, rec_y, sp, sv);
-                g.FillPie(new SolidBrush(Color.FromArgb(25, Color.Red)), rec_x, rec_y, sp, sv, 0, 360);
+                using (var pen = new Pen(Color.Red, 1))
+                    g.DrawEllipse(pen, rec_x, rec_y, sp, sv);
+                using (var brush = new SolidBrush(Color.FromArgb(25, Color.Red)))
+                    g.FillPie(brush, rec_x, rec_y, sp, sv, 0, 360);
             }
 
         }

@@ -160,7 +160,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 // inner_size_off the radius in pixels: at 0.5 px/m a 100 m radius gives 100 and
                 // 50.
                 GPoint cpt_2_gpt = new GPoint((int)(c_calibration_gpt.X - pixelDensity_x * c_cpt_radius * 2), c_calibration_gpt.Y);
-                int inner_wid = (int)Math.Abs(cpt_2_gpt.X - c_calibration_gpt.X);
+                int inner_wid = (int)(c_calibration_gpt.X - cpt_2_gpt.X);
                 int inner_size_off = inner_wid / 2;
                 // A numeric yaw together with a radius of 150 or more selects the figure-eight;
                 // every other case gets the circle.
@@ -179,22 +179,26 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             if (!m_editable) return;
 
-            //Draw corners
-            foreach (var x in m_points)
+            using (SolidBrush whiteBrush = new SolidBrush(Color.White))
+            using (Pen blackPen = new Pen(Color.Black, 2))
             {
-                g.FillEllipse(new SolidBrush(Color.White), x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
-                g.DrawEllipse(new Pen(Color.Black, 2), x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
-            }
-            //Draw midpoints
-            foreach (var x in m_midPoints)
-            {
-                //Draw midpoint
-                g.FillEllipse(new SolidBrush(Color.White), x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
-                g.DrawEllipse(new Pen(Color.Black, 2), x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
-                // These two short lines draw a plus sign inside the midpoint handle, 3 pixels in
-                // from its edge.
-                g.DrawLine(new Pen(Color.Black, 2), (int)x.X - wprad_offset + 3, (int)x.Y, (int)x.X + wprad_offset - 3, (int)x.Y);
-                g.DrawLine(new Pen(Color.Black, 2), (int)x.X, (int)x.Y - wprad_offset + 3, (int)x.X, (int)x.Y + wprad_offset - 3);
+                //Draw corners
+                foreach (var x in m_points)
+                {
+                    g.FillEllipse(whiteBrush, x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
+                    g.DrawEllipse(blackPen, x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
+                }
+                //Draw midpoints
+                foreach (var x in m_midPoints)
+                {
+                    //Draw midpoint
+                    g.FillEllipse(whiteBrush, x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
+                    g.DrawEllipse(blackPen, x.X - wprad_offset, x.Y - wprad_offset, m_wprad, m_wprad);
+                    // These two short lines draw a plus sign inside the midpoint handle, 3 pixels in
+                    // from its edge.
+                    g.DrawLine(blackPen, (int)x.X - wprad_offset + 3, (int)x.Y, (int)x.X + wprad_offset - 3, (int)x.Y);
+                    g.DrawLine(blackPen, (int)x.X, (int)x.Y - wprad_offset + 3, (int)x.X, (int)x.Y + wprad_offset - 3);
+                }
             }
         }
 
@@ -211,10 +215,10 @@ namespace torsaFen.ElbeLor.GMapMarkers
             else
                 p.EndCap = LineCap.ArrowAnchor;
             g.DrawArc(p,
-                (int)(location.X - loiterRadius),
-                (int)(location.Y - loiterRadius),
-                (int)(loiterRadius * 2),
-                (int)(loiterRadius * 2),
+                (int)(location.X - Math.Abs(loiterRadius)),
+                (int)(location.Y - Math.Abs(loiterRadius)),
+                (int)(Math.Abs(loiterRadius) * 2),
+                (int)(Math.Abs(loiterRadius) * 2),
                 0, 350);
         }
 

@@ -142,28 +142,34 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             ReGenerateBoundPoints();
 
-            if (m_fenceType == 1)  // fenceExclusion
-                g.FillPolygon(new SolidBrush(Color.FromArgb(50, Color.Red)), m_polygon);
-
-            g.DrawPolygon(new Pen(Color.Red, 2), m_polygon);
-
-            if (m_editable)
+            using (var fillBrush = new SolidBrush(Color.FromArgb(50, Color.Red)))
+            using (var redPen = new Pen(Color.Red, 2))
+            using (var whiteBrush = new SolidBrush(Color.White))
+            using (var blackPen = new Pen(Color.Black, 2))
             {
-                foreach (var item in m_points)
+                if (m_fenceType == 1)  // fenceExclusion
+                    g.FillPolygon(fillBrush, m_polygon);
+
+                g.DrawPolygon(redPen, m_polygon);
+
+                if (m_editable)
                 {
-                    g.FillEllipse(new SolidBrush(Color.White), item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
-                    g.DrawEllipse(new Pen(Color.Black, 2), item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
+                    foreach (var item in m_points)
+                    {
+                        g.FillEllipse(whiteBrush, item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
+                        g.DrawEllipse(blackPen, item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
+                    }
                 }
-            }
 
-            if (m_editable)
-            {
-                foreach (var item in m_midPoints)
+                if (m_editable)
                 {
-                    g.FillEllipse(new SolidBrush(Color.White), item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
-                    g.DrawEllipse(new Pen(Color.Black, 2), item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
-                    g.DrawLine(new Pen(Color.Black, 2), item.X - drawRad + 3, item.Y, item.X + drawRad - 3, item.Y);
-                    g.DrawLine(new Pen(Color.Black, 2), item.X, item.Y - drawRad + 3, item.X, item.Y + drawRad - 3);
+                    foreach (var item in m_midPoints)
+                    {
+                        g.FillEllipse(whiteBrush, item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
+                        g.DrawEllipse(blackPen, item.X - drawRad, item.Y - drawRad, (float)m_wprad, (float)m_wprad);
+                        g.DrawLine(blackPen, item.X - drawRad + 3, item.Y, item.X + drawRad - 3, item.Y);
+                        g.DrawLine(blackPen, item.X, item.Y - drawRad + 3, item.X, item.Y + drawRad - 3);
+                    }
                 }
             }
         }

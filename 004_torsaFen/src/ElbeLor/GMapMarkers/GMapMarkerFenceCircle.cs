@@ -68,17 +68,17 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             
             if (m_fenceType == 1)  // fenceExclusion
-                g.FillEllipse(new SolidBrush(Color.FromArgb(50, Color.Red)), LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp);
+                using (var fillBrush = new SolidBrush(Color.FromArgb(50, Color.Red))) g.FillEllipse(fillBrush, LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp);
 
             if (sp > 0)
-                g.DrawArc(new Pen(Color.Red, 2), LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp, 0, 360);
+                using (var arcPen = new Pen(Color.Red, 2)) g.DrawArc(arcPen, LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp, 0, 360);
 
             if (m_editable)
             {
                 m_radiusScroller = new GPoint(LocalPosition.X + rec, LocalPosition.Y);
 
-                g.FillEllipse(new SolidBrush(Color.White), (float)(m_radiusScroller.X - 8), (float)(m_radiusScroller.Y - 8), 16, 16);
-                g.DrawEllipse(new Pen(Color.Black, 2), (float)(m_radiusScroller.X - 8), (float)(m_radiusScroller.Y - 8), 16, 16);
+                using (var whiteBrush = new SolidBrush(Color.White)) g.FillEllipse(whiteBrush, (float)(m_radiusScroller.X - 8), (float)(m_radiusScroller.Y - 8), 16, 16);
+                using (var blackPen = new Pen(Color.Black, 2)) g.DrawEllipse(blackPen, (float)(m_radiusScroller.X - 8), (float)(m_radiusScroller.Y - 8), 16, 16);
             }
         }
     }

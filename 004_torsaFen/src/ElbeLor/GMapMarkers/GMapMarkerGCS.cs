@@ -28,6 +28,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
             g.DrawImageUnscaled(m_icon, -2, -m_icon.Height + 2);
 
             g.Transform = objtransform;
+            objtransform.Dispose();
         }
     }
 }

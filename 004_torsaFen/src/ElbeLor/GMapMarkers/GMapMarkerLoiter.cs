@@ -71,6 +71,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
         /// </summary>
         public bool RadiusPicker(int x, int y, int picker_offset = 15)
         {
+            if (!m_isEditable || m_loiterRadius == 0)
+                return false;
             if (Math.Abs(x - m_radiusScroller.X) < picker_offset && Math.Abs(y - m_radiusScroller.Y) < picker_offset)
             {
                 return true;
@@ -168,7 +170,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 int nextWaypointId = MainView.MavConnection.CurrentState.NextWaypoint - 1;
                 m_brush = m_waypointId == nextWaypointId ? Brushes.DarkGreen : Brushes.Black;
                 if (m_waypointId == nextWaypointId) 
-                    g.DrawArc(new Pen(Color.Orange, 2), LocalPosition.X - 15, LocalPosition.Y - 15, 30, 30, 0, 360);
+                    using (Pen ringPen = new Pen(Color.Orange, 2))
+                        g.DrawArc(ringPen, LocalPosition.X - 15, LocalPosition.Y - 15, 30, 30, 0, 360);
             }
 
             if (m_loiterRadius != 0)
@@ -189,7 +192,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 if (!float.IsNaN(m_loiterYaw) && m_loiterRadius > 150)  //draw 8 shaped loiter plot
                 {
                     Draw8ShapePattern(g, inner_size_off);
-                    g.DrawArc(new Pen(Color.FromArgb(150, 200, 200, 200), 1), LocalPosition.X - inner_size_off, LocalPosition.Y - inner_size_off, inner_wid, inner_wid, 0, 359);
+                    using (Pen circlePen = new Pen(Color.FromArgb(150, 200, 200, 200), 1))
+                        g.DrawArc(circlePen, LocalPosition.X - inner_size_off, LocalPosition.Y - inner_size_off, inner_wid, inner_wid, 0, 359);
                 }
                 else if (inner_size_off != 0 && inner_wid != 0)
                 {
@@ -201,6 +205,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     else
                         p1.EndCap = LineCap.ArrowAnchor;
                     g.DrawArc(p1, LocalPosition.X - inner_size_off, LocalPosition.Y - inner_size_off, inner_wid, inner_wid, 0, 350);
+                    p1.Dispose();
                 }
 
                 // inner_size_off is never negative, so the handle sits on the right edge of the
@@ -209,14 +214,17 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 {
                     //draw point for user to drag to adjust radius
                     m_radiusScroller = new GPoint(LocalPosition.X + inner_size_off, LocalPosition.Y);
-                    g.FillEllipse(new System.Drawing.SolidBrush(System.Drawing.Color.White), m_radiusScroller.X - 8, m_radiusScroller.Y - 8, 16, 16);
-                    g.DrawEllipse(new Pen(Color.Black, 2), m_radiusScroller.X - 8, m_radiusScroller.Y - 8, 16, 16);
+                    using (SolidBrush handleBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White))
+                        g.FillEllipse(handleBrush, m_radiusScroller.X - 8, m_radiusScroller.Y - 8, 16, 16);
+                    using (Pen handlePen = new Pen(Color.Black, 2))
+                        g.DrawEllipse(handlePen, m_radiusScroller.X - 8, m_radiusScroller.Y - 8, 16, 16);
                 }
             }
 
             // draw Marker
             g.FillEllipse(m_brush, LocalPosition.X - 12, LocalPosition.Y - 12, 24, 24);
-            g.DrawArc(new Pen(Color.Orange, 2), LocalPosition.X - 12, LocalPosition.Y - 12, 24, 24, 0, 360);
+            using (Pen markerPen = new Pen(Color.Orange, 2))
+                g.DrawArc(markerPen, LocalPosition.X - 12, LocalPosition.Y - 12, 24, 24, 0, 360);
 
             // The caption bitmap is centred on the marker using the size stored with it.
             g.DrawImageUnscaled(m_fontBitmaps[m_caption], (int)(LocalPosition.X - m_TxtSize.Width * 0.5), (int)(LocalPosition.Y - m_TxtSize.Height * 0.5));

@@ -166,7 +166,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     (long)(loiterMarker.X - (pxPerM * loiterRadius) * 2),
                     loiterMarker.Y);
 
-                var pixelRadius = (int)Math.Abs(bezierStartingMapPosition.X - loiterMarker.X);
+                var pixelRadius = (int)Math.Abs(bezierStartingMapPosition.X - loiterMarker.X) * Math.Sign(loiterRadius);
                 var radiusInt = pixelRadius / 2;
 
                 if (!float.IsNaN(l.p4) && l.p3 >= 150)
@@ -201,14 +201,19 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     if (point.Y < minY)
                         minY = point.Y;
 
-                    g.FillEllipse(new SolidBrush(Color.White), (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
-                    g.DrawEllipse(new Pen(Color.Black, 2), (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                    using (var handleBrush = new SolidBrush(Color.White))
+                    using (var handlePen = new Pen(Color.Black, 2))
+                    {
+                        g.FillEllipse(handleBrush, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                        g.DrawEllipse(handlePen, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                    }
                 }
                 // Rendering of polygon, at this time also adding the polyon label outline
                 if (!string.IsNullOrEmpty(m_textInfo) && MainView._dockMap.MainMap.Zoom > 14)
                 {
 
-                    var textBoxFont = new Font(FontFamily.GenericSansSerif, 11);
+                    using (var textBoxFont = new Font(FontFamily.GenericSansSerif, 11))
+                    {
 
                     var txtsize = TextRenderer.MeasureText(m_textInfo, textBoxFont);
 
@@ -220,6 +225,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
                     g.DrawString(m_textInfo, textBoxFont, Brushes.White,
                         new PointF(minXMaxXMid, minYMaxYMid));
+                    }
                 }
             }
 
@@ -241,8 +247,9 @@ namespace torsaFen.ElbeLor.GMapMarkers
             else
                 p.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
 
-            g.DrawArc(p,(float)location.X - loiterRadius, (float)location.Y - loiterRadius,
-                          loiterRadius * 2, loiterRadius * 2, 0, 350);
+            var r = Math.Abs(loiterRadius);
+            g.DrawArc(p,(float)location.X - r, (float)location.Y - r,
+                          r * 2, r * 2, 0, 350);
         }
 
         void Draw8ShapePattern(Graphics g, GPoint location, int loiterRadius, float loiterYaw)

@@ -81,10 +81,12 @@ namespace torsaFen.ElbeLor.GMapMarkers
             }
 
             if (m_waypointId == nextWPIdx || (m_caption.Equals("H") && m_isActive))
-                g.DrawArc(new Pen(Color.Orange, 2), LocalPosition.X - 15, LocalPosition.Y - 15, 30, 30, 0, 360);
+                using (Pen activePen = new Pen(Color.Orange, 2))
+                    g.DrawArc(activePen, LocalPosition.X - 15, LocalPosition.Y - 15, 30, 30, 0, 360);
 
             g.FillEllipse(bgBrush, LocalPosition.X - pointRad, LocalPosition.Y - pointRad, m_wprad, m_wprad);
-            g.DrawArc(new Pen(m_wpcolor, 2), LocalPosition.X - pointRad, LocalPosition.Y - pointRad, m_wprad, m_wprad, 0, 360);
+            using (Pen wpPen = new Pen(m_wpcolor, 2))
+                g.DrawArc(wpPen, LocalPosition.X - pointRad, LocalPosition.Y - pointRad, m_wprad, m_wprad, 0, 360);
 
             g.DrawImageUnscaled(m_fontBitmaps[m_caption],
                 (int)(LocalPosition.X - m_TxtSize.Width * 0.5),

@@ -154,22 +154,28 @@ namespace FenvaRa
                                         {
                                             bool wasFailed;
                                             ExtractToDirectory(za, Utilities.Settings.GetUserPluginsDirectory(), true, out wasFailed);
+                                            if (wasFailed) sbLog.AppendLine("ExtractPengingPlugins(): some entries of " + s + " were not extracted.");
                                         }
                                     }
                                 }
                                 catch (Exception ex) { sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message); }
 
-                                // The archive is deleted whether or not extraction succeeded, so a
-                                // failed update is not retried.
-                                File.Delete(s);
+                                // The archive is deleted whether or not extraction succeeded; a
+                                // failed extraction is logged above.
+                                try { File.Delete(s); }
+                                catch (Exception ex) { sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message); }
                             }
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        // A failed read keeps the list, so the updates not yet applied are
+                        // retried at the next start.
+                        sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message);
+                        return true;
+                    }
                 }
 
-                // Any other error ends the loop through the silent catch above, and the list file
-                // is removed regardless.
                 File.Delete(filename);
             }
 
@@ -198,16 +204,17 @@ namespace FenvaRa
                 // Reads the assembly identity from the file, and Assembly.Load then loads it by
                 // that name. A load failure is logged as an incompatibility and the file is
                 // skipped.
-                AssemblyName assemblyName = AssemblyName.GetAssemblyName(pluginLibraryFile);
+                AssemblyName assemblyName = null;
 
                 try
                 {
+                    assemblyName = AssemblyName.GetAssemblyName(pluginLibraryFile);
                     Assembly assembly = Assembly.Load(assemblyName);
                     plugins.Add(assembly);
                 }
                 catch
                 {
-                    sbLog.AppendLine("Plugin " + assemblyName.Name + " is not compatible with current GCS version.");
+                    sbLog.AppendLine("Plugin " + (assemblyName != null ? assemblyName.Name : Path.GetFileNameWithoutExtension(pluginLibraryFile)) + " is not compatible with current GCS version.");
                 }
             }
 

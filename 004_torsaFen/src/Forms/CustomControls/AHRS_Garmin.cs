@@ -718,12 +718,14 @@ namespace torsaFen.Forms.CustomControls
             // 30, so 90 lands at 5 + 4.92 * 60 ≈ 300 from the strip's left edge.
             float width = (drawArea.Width - 10) / 120.0f;
             float Offds = (value - 60);
+            float homeRel = ((_homeBearing - value) % 360f + 540f) % 360f - 180f;
             //bearing
             if (!float.IsNaN(_homeBearing))
             {
-                // A home bearing below the visible window gets a sky-blue triangle at the left
-                // end. One above it gets a triangle at the right end.
-                if (_homeBearing < Offds)
+                // A home bearing more than 60 degrees left of the heading, measured the short
+                // way round, gets a sky-blue triangle at the left end. One more than 60 degrees
+                // right of it gets a triangle at the right end.
+                if (homeRel < -60f)
                 {
                     float pointa = drawArea.Left + 5 + width * (0f);
                     float pointb = drawArea.Bottom - 5;
@@ -734,7 +736,7 @@ namespace torsaFen.Forms.CustomControls
                     new PointF(pointa, drawArea.Top+18)
                     });
                 }
-                if (_homeBearing > value + 60)
+                if (homeRel > 60f)
                 {
                     float pointa = drawArea.Left + 5 + width * 120f;
                     float pointb = drawArea.Bottom - 5;
@@ -861,7 +863,7 @@ namespace torsaFen.Forms.CustomControls
             if (drawArea.Height != 0)
             {
                 // The gradient brush is built only for a band with non-zero height.
-                FillRectangle(new LinearGradientBrush(drawArea, SkyStartColor, SkyEndColor, LinearGradientMode.Vertical), drawArea);
+                using (LinearGradientBrush skyBrush = new LinearGradientBrush(drawArea, SkyStartColor, SkyEndColor, LinearGradientMode.Vertical)) FillRectangle(skyBrush, drawArea);
             }
             // Ground
             drawArea = new RectangleF(
@@ -873,11 +875,11 @@ namespace torsaFen.Forms.CustomControls
             // Ground runs from the horizon to +Height, in the same rotated frame as the sky.
             if (drawArea.Height != 0)
             {
-                FillRectangle(new LinearGradientBrush(drawArea, GroundStartColor, GroundEndColor, LinearGradientMode.Vertical), drawArea);
+                using (LinearGradientBrush groundBrush = new LinearGradientBrush(drawArea, GroundStartColor, GroundEndColor, LinearGradientMode.Vertical)) FillRectangle(groundBrush, drawArea);
             }
 
             //ground white line
-            DrawLine(new Pen(Color.White, 2), -halfwidth * 2, PitchOff + 0, halfwidth * 2, PitchOff + 0);
+            using (Pen horizonPen = new Pen(Color.White, 2)) DrawLine(horizonPen, -halfwidth * 2, PitchOff + 0, halfwidth * 2, PitchOff + 0);
 
             GL.LoadIdentity();
         }

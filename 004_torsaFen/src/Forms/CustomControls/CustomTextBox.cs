@@ -185,7 +185,7 @@ namespace torsaFen.Forms.CustomControls
             {
                 // A failed parse leaves val at 0, so text such as "abc" becomes 0 + 5 = 5 with the
                 // default increment.
-                float.TryParse(InputField.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
+                float.TryParse(InputField.Text.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
                 val = val + _increment;
                 if (val > _maxValue) val = _maxValue;
                 InputField.Text = val.ToString(CultureInfo.InvariantCulture);
@@ -200,7 +200,7 @@ namespace torsaFen.Forms.CustomControls
         {
             try
             {
-                float.TryParse(InputField.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
+                float.TryParse(InputField.Text.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
                 val = val - _increment;
                 if (val < _minValue) val = _minValue;
                 // The zero floor applies after the MinValue clamp; with text "3" and increment 5,
@@ -234,7 +234,7 @@ namespace torsaFen.Forms.CustomControls
             // Rejected text returns before the colouring and the event, so the field keeps its
             // previous colours.
             if (!ValidateInput(InputField.Text)) return;
-            float.TryParse(InputField.Text, NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
+            float.TryParse(InputField.Text.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out float val);
             if (val > _maxValue || val < _minValue)
             {
                 InputField.BackColor = System.Drawing.Color.Red;

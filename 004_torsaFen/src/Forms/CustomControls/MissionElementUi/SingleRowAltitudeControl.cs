@@ -38,6 +38,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 MenuItem menurel = new MenuItem(L.GetResourceValue("Relative"));
                 menuabs.Click += (s, e) =>
                 {
+                    if (wp.frame == 0)
+                        return;
                     // Adds terrain height to the current altitude and rounds up: terrain 123.4 and
                     // alt 50 give 174. The altitude is set before the frame is switched to Global.
                     float absalt = (float)Math.Ceiling(srtm.getAltitude(wp.lat, wp.lng, 16).alt + wp.alt);
@@ -61,6 +63,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                         Text = L.GetResourceValue("Altitude AGL") + ": " + agl.ToString("0.00"),
                         Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold)
                     };
+                    Color aglFore = aglInfo.ForeColor;
                     // Each edit fetches terrain height again and recomputes the readout from the
                     // row's current value.
                     altitudeRow.OnValueChanged += (sender, e) =>
@@ -71,6 +74,11 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                         {
                             aglInfo.BackColor = System.Drawing.Color.Red;
                             aglInfo.ForeColor = System.Drawing.Color.White;
+                        }
+                        else
+                        {
+                            aglInfo.ResetBackColor();
+                            aglInfo.ForeColor = aglFore;
                         }
                     };
                     if (agl <= 0)

@@ -109,6 +109,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             userInputComboBox.SelectedValueChanged += (sender, e) => {
                 // Both fields are set before the event is raised, so handlers see the new
                 // selection.
+                if (userInputComboBox.SelectedIndex < 0) return;
                 _selectedIndex = userInputComboBox.SelectedIndex;
                 _selectedValue = userInputComboBox.Items[_selectedIndex].ToString();
                 onValueChanged(EventArgs.Empty);

@@ -72,6 +72,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                 (float)MainView.UnitsConverter.DistanceToDisplayUnits(10),
                 true);
 
+            corridorSpacingRow.Enabled = cGrid.isGrid;
+
             // Trigger distance
             string triggerDistanceText = L.GetResourceValue("Trigger distance") + " (" + MainView.UnitsConverter.GetDistanceUnits + "):";
             SingleRowTextBox corridorTriggerDistanceRow = new SingleRowTextBox(
@@ -241,7 +243,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                 // skipped and the typed percentages are kept.
                 if (cGrid.Camera.Sidelap == (int)corridorSidelap.Value && cGrid.Camera.Overlap == (int)corridorOverlap.Value)
                 {
-                    if (corridorTriggerDistanceRow.Value != cGrid.TrigDist || corridorSpacingRow.Value != cGrid.Spacing)
+                    if (corridorTriggerDistanceRow.Value != (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist) || corridorSpacingRow.Value != (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing))
                     {
                         // TrigDist must be stored before GetOverlap, which is passed
                         // cGrid.TrigDist; the same holds for Spacing and GetSidelap.
@@ -260,8 +262,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
 
                 // The rows are then reloaded from Spacing and TrigDist as UpdateCameraSettings
                 // left them.
-                corridorSpacingRow.Value = (float)cGrid.Spacing;
-                corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
+                corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
 
                 // The item is updated before the mission is told to refresh it, and the immediate
                 // handlers below keep the same order.
@@ -279,10 +281,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                 // Cancel drops every pending edit by reloading each numeric row from cGrid and
                 // hiding the strip; cGrid itself is not changed.
                 corridorAltitude.Value = (float)cGrid.Altitude;
-                corridorSpacingRow.Value = (float)cGrid.Spacing;
-                corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
-                corridorWidthRow.Value = (float)cGrid.Width;
-                corridorTurnaroundRow.Value = (float)cGrid.Overshoot;
+                corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
+                corridorWidthRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Width);
+                corridorTurnaroundRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Overshoot);
                 corridorSidelap.Value = cGrid.Camera.Sidelap;
                 corridorOverlap.Value = cGrid.Camera.Overlap;
                 applyActionButton.Visible = false;
@@ -304,8 +306,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                 if(cGrid.Camera.payloadType == PhotoCamera.PayloadType.PhotoCamera)
                 {
                     cGrid.UpdateCameraSettings();
-                    corridorSpacingRow.Value = (float)cGrid.Spacing;
-                    corridorTriggerDistanceRow.Value = (float)cGrid.TrigDist;
+                    corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                    corridorTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.TrigDist);
                     cGrid.Update();
                 }
                 else
@@ -313,7 +315,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi {
                     cGrid.Altitude = cGrid.Camera.maxRecomendedHeight;
                     cGrid.UpdateCameraSettings();
                     corridorAltitude.Value = cGrid.Camera.maxRecomendedHeight;
-                    corridorSpacingRow.Value = (float)cGrid.Spacing;
+                    corridorSpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(cGrid.Spacing);
+                    cGrid.Update();
                 }
 
                 MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);

@@ -1,7 +1,8 @@
 /*
  * Builds a one-row check box, with a text label on the left and a 110 px check box docked right.
- * Each toggle of the box is copied into IsChecked before OnValueChanged is raised. The label text,
- * box text and starting state are read only once, when BuildInterface creates the controls.
+ * Each toggle of the box is copied into IsChecked before OnValueChanged is raised, and setting
+ * IsChecked sets the box. The label text and box text are read only once, when BuildInterface
+ * creates the controls.
  */
 using System;
 using System.Windows.Forms;
@@ -34,9 +35,11 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 if (_isChecked != value)
                 {
                     _isChecked = value;
+                    if (inputCheckBox != null) inputCheckBox.Checked = _isChecked;
                 }
             }
         }
+        private CheckBox inputCheckBox = null;
         public event EventHandler OnValueChanged;
         protected virtual void onValueChanged(EventArgs e)
         {
@@ -81,7 +84,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             });
 
             // Right-side input control
-            CheckBox inputCheckBox = new CheckBox
+            inputCheckBox = new CheckBox
             {
                 Checked = _isChecked,
                 Dock = DockStyle.Right,

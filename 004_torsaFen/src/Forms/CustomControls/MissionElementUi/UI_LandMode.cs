@@ -74,6 +74,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             applyActionButton.OnCancelPressed += (_sender, _e) =>
             {
                 altitudeRow.Value = wp.alt;
+                landModeRow.IsChecked = (wp.p1 == 1) ? true : false;
+                landAtTakeoff.IsChecked = (wp.p2 == 1) ? true : false;
 
                 applyActionButton.Visible = false;
             };

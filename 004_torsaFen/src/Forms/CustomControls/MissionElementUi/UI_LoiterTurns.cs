@@ -46,6 +46,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             {
                 loiterYawRow.Value = float.IsNaN(wp.p4) ? 0 : wp.p4;
                 loiterRadiusRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3);
+                loiterTurnsRow.Value = wp.p1;
                 altitudeRow.Value = wp.alt;
                 applyActionButton.Visible = false;
             };

@@ -178,7 +178,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 sGrid.LaneSeparation = (int)surveySeparationRow.Value;
 
                 if (sGrid.Camera.Sidelap == (int)surveySidelap.Value && sGrid.Camera.Overlap == (int)surveyOverlap.Value)
-                    if (surveyTriggerDistanceRow.Value != sGrid.TrigDist || surveySpacingRow.Value != sGrid.Spacing)
+                    if (surveyTriggerDistanceRow.Value != (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist) || surveySpacingRow.Value != (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing))
                     {
                         sGrid.TrigDist = (float)MainView.UnitsConverter.DistanceToApUnits(surveyTriggerDistanceRow.Value);
 
@@ -198,14 +198,14 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 groundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
 
                 if (sGrid.Camera.Overlap > 0)
-                    surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
+                    surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
                 else
-                    sGrid.TrigDist = surveyTriggerDistanceRow.Value;
+                    sGrid.TrigDist = (float)MainView.UnitsConverter.DistanceToApUnits(surveyTriggerDistanceRow.Value);
 
                 if (sGrid.Camera.Sidelap > 0)
-                    surveySpacingRow.Value = (float)sGrid.Spacing;
+                    surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                 else
-                    sGrid.Spacing = surveySpacingRow.Value;
+                    sGrid.Spacing = (float)MainView.UnitsConverter.DistanceToApUnits(surveySpacingRow.Value);
 
                 sGrid.Update();
 
@@ -221,10 +221,10 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 surveyAltitudeRange.Value = (float)sGrid.terrain_follow_alt_range_m;
                 surveyAltitude2.Value = (float)sGrid.Altitude2;
                 surveyAngleRow.Value = (float)sGrid.Angle;
-                surveySpacingRow.Value = (float)sGrid.Spacing;
-                surveyTurnaroundDistanceRow.Value = (float)sGrid.Overshoot;
+                surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
+                surveyTurnaroundDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Overshoot);
                 surveySeparationRow.Value = sGrid.LaneSeparation;
-                surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
+                surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
                 surveySidelap.Value = sGrid.Camera.Sidelap;
                 surveyOverlap.Value = sGrid.Camera.Overlap;
                 applyActionButton.Visible = false;
@@ -250,8 +250,8 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                     groundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                     groundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
 
-                    surveySpacingRow.Value = (float)sGrid.Spacing;
-                    surveyTriggerDistanceRow.Value = (float)sGrid.TrigDist;
+                    surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
+                    surveyTriggerDistanceRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.TrigDist);
 
                     sGrid.Update();
                     MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
@@ -268,7 +268,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                     groundResHeight.Value = sGrid.GroundRes.GroundResHeight.ToString("0.0");
                     groundResWidth.Value = sGrid.GroundRes.GroundResWidth.ToString("0.0");
 
-                    surveySpacingRow.Value = (float)sGrid.Spacing;
+                    surveySpacingRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(sGrid.Spacing);
                     sGrid.Update();
                     MainView.Mission.ForceMissionUpdate(WaypointID, Mission.Action.Modify);
                 }

@@ -54,9 +54,9 @@ namespace torsaFen.Forms.CustomControls
         public double movementSizeScaling;
 
         /// <summary>
-        /// OnPaint stops after the crosshair while this is false, and the field starts false.
+        /// OnPaint stops after the crosshair while this is false, and the field starts true.
         /// </summary>
-        private bool isEnabled;
+        private bool isEnabled = true;
 
         [Description("Enabled"), DefaultValue(true)]
         public bool Enabled
@@ -231,7 +231,7 @@ namespace torsaFen.Forms.CustomControls
                 // With Width 200 and a scale of 6.67, a mouse X of 150 gives (150 - 100) / 6.67 =
                 // 7.5.
                 JoystickMovX = (double)(mousePoint.X - centerPt.X) / movementSizeScaling;
-                JoystickMovY = (double)(mousePoint.Y - centerPt.X) / movementSizeScaling;
+                JoystickMovY = (double)(mousePoint.Y - centerPt.Y) / movementSizeScaling;
 
                 MouseMovingEvent?.Invoke();
             }

@@ -38,8 +38,8 @@ namespace torsaFen.Forms.CustomControls
         {
             Rectangle r = new Rectangle(2, 2, 24, 23);
 
-            Pen inactivePen = new Pen(Color.Gray, 4.0f);
-            Pen activePen = new Pen(Color.LimeGreen, 4.0f);
+            using (Pen inactivePen = new Pen(Color.Gray, 4.0f))
+            using (Pen activePen = new Pen(Color.LimeGreen, 4.0f))
             for (int i = 0; i < 4; i++)
             {
                 int x = (int)Math.Round(r.Width * 0.25f * i) + 2;
@@ -51,16 +51,22 @@ namespace torsaFen.Forms.CustomControls
             if (treshold <= 0)
             {
                 int padding = 5;
-                g.DrawLine(new Pen(Color.Red, 2.0f), r.X + padding, r.Y + padding, r.Width - padding, r.Height - padding);
-                g.DrawLine(new Pen(Color.Red, 2.0f), r.Width - padding, r.Y + padding, r.X + padding, r.Height - padding);
+                using (Pen redPen = new Pen(Color.Red, 2.0f))
+                {
+                    g.DrawLine(redPen, r.X + padding, r.Y + padding, r.Width - padding, r.Height - padding);
+                    g.DrawLine(redPen, r.Width - padding, r.Y + padding, r.X + padding, r.Height - padding);
+                }
             }
         }
 
         private void DrawTextInfo(Graphics g, string textLine1, string textLine2)
         {
-            Font font = new Font("Consolas", 7.5f);
-            g.DrawString(textLine1, font, new SolidBrush(ForeColor), 30, 2);
-            g.DrawString(textLine2, font, new SolidBrush(ForeColor), 30, 14);
+            using (Font font = new Font("Consolas", 7.5f))
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+            {
+                g.DrawString(textLine1, font, brush, 30, 2);
+                g.DrawString(textLine2, font, brush, 30, 14);
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)

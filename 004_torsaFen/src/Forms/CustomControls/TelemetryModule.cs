@@ -99,6 +99,7 @@ namespace torsaFen.Forms.CustomControls
         }
 
         private string _number = "0.00";
+        private Font _fittedFont;
         private IContainer components;
 
         public TelemetryModule()
@@ -165,7 +166,10 @@ namespace torsaFen.Forms.CustomControls
             float finalSize = this.Font.Size * newSize;
             if (finalSize < 8) finalSize = 8;
             if (finalSize > 14.5) finalSize = (float)14.5;
-            Value.Font = new Font(Value.Font.FontFamily, finalSize - 2, Value.Font.Style);
+            Font oldFont = Value.Font;
+            Value.Font = new Font(oldFont.FontFamily, finalSize - 2, oldFont.Style);
+            if (ReferenceEquals(oldFont, _fittedFont)) _fittedFont?.Dispose();
+            _fittedFont = Value.Font;
         }
 
         #region Component Designer generated code

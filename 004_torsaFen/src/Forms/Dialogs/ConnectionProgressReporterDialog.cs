@@ -50,6 +50,12 @@ namespace torsaFen.Forms.Dialogs
         private bool failedCases = false;
 
         /// <summary>
+        /// Set when a close is requested; Shown closes the window if it was requested before the
+        /// handle existed.
+        /// </summary>
+        private volatile bool closeRequested = false;
+
+        /// <summary>
         /// internal start time
         /// </summary>
         private DateTime startTime;
@@ -106,6 +112,7 @@ namespace torsaFen.Forms.Dialogs
         {
             InitializeComponent();
             Load += (s, e) => Focus();
+            Shown += (s, e) => { if (closeRequested) CloseDialog(); };
             // Zero disables the timeout. The countdown suffix is then never shown, and each tick
             // returns before the timeout check.
             TimeoutSeconds = 0;
@@ -147,7 +154,8 @@ namespace torsaFen.Forms.Dialogs
             if (status == ProgressStatus.FAIL)
                 failedCases = true;
             if (statusText.Length > 0)
-                StatusLog.AppendLine(statusText);
+                lock (StatusLog)
+                    StatusLog.AppendLine(statusText);
         }
 
         private void StatusUpdateTimer_Elapsed(object sender, EventArgs e)
@@ -178,7 +186,8 @@ namespace torsaFen.Forms.Dialogs
                     {
                         Invoke((MethodInvoker)(() =>
                         {
-                            StatusLogBox.Text = StatusLog.ToString();
+                            lock (StatusLog)
+                                StatusLogBox.Text = StatusLog.ToString();
                             StatusLogBox.Invalidate();
                         }));
                     }
@@ -206,7 +215,10 @@ namespace torsaFen.Forms.Dialogs
                         BeginInvoke((MethodInvoker)(() =>
                         {
                             if (!failedCases)
+                            {
+                                StatusUpdateTimer.Stop();
                                 Close();
+                            }
                         }));
                 }
                 catch (Exception ex)
@@ -252,8 +264,9 @@ namespace torsaFen.Forms.Dialogs
         // New methods for form access from background thread
         void CloseDialog()
         {
-            // BeginInvoke needs a created window handle. The timer stop and the close then run on
-            // the UI thread.
+            // BeginInvoke needs a created window handle; without one, Shown closes the window
+            // later. The timer stop and the close then run on the UI thread.
+            closeRequested = true;
             if (IsHandleCreated)
                 BeginInvoke((MethodInvoker)(() =>
                 {

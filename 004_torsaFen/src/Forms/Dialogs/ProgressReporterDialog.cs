@@ -109,7 +109,7 @@ namespace torsaFen.Forms.Dialogs
 
         private void BTN_Cancel_Click(object sender, EventArgs e)
         {
-            BGThread.Abort();
+            BGThread?.Abort();
             CloseDialog();
             Aborted?.Invoke(this, EventArgs.Empty);
         }
@@ -152,6 +152,7 @@ namespace torsaFen.Forms.Dialogs
                 MainView.log.Error("ProgressReported Dialog: dowork failed", e);
             }
 
+            BGThread = null;
             CloseDialog();
         }
 

@@ -311,7 +311,7 @@ namespace torsaFen.Forms.Docking
 
         private void mainloop()
         {
-            while (UI_UpdateThreadRun)
+            while (UI_UpdateThreadRun && UI_UpdateThread == Thread.CurrentThread)
             {
                 if (!IsOnDock)
                 {
@@ -399,9 +399,9 @@ namespace torsaFen.Forms.Docking
                         }
                     }));
                 }
-                catch
+                catch (Exception ex)
                 {
-                    UI_UpdateThreadRun = false;
+                    MainView.log.Warning("DockAHRS: HUD update failed", ex);
                 }
 
                 System.Threading.Thread.Sleep(40);

@@ -247,14 +247,15 @@ namespace torsaFen.Forms.Docking
             SenderPlot.InvalidatePlot(false);
         }
 
-        private void OnFlightRouteGenerated(object sender, EventArgs e)
+        private async void OnFlightRouteGenerated(object sender, EventArgs e)
         {
             if (IsHandleCreated)
             {
                 // Update plot async
                 Task t = new Task(() => UpdatePlotAsync());
                 // Check whether a previous update is still running, giving up after a few tries.
-                while (plotIsUpdating) { if (lockCounter++ > 10) plotIsUpdating = false; Task.Delay(1000); }
+                while (plotIsUpdating) { if (lockCounter++ > 10) plotIsUpdating = false; await Task.Delay(1000); }
+                lockCounter = 0;
                 t.Start();
             }
         }
@@ -317,10 +318,17 @@ namespace torsaFen.Forms.Docking
         /// <returns>Always 0.</returns>
         private int UpdatePlot(List<Locationwp> wps)
         {
-            areaSeriesWP.Points.Clear();
-            areaSeriesSRTM.Points.Clear();
-            Plot.Annotations.Clear();
+            // Clear plot and collect new data locally:
+            lock (Plot.SyncRoot)
+            {
+                areaSeriesWP.Points.Clear();
+                areaSeriesSRTM.Points.Clear();
+                Plot.Annotations.Clear();
+            }
             Plot.InvalidatePlot(true);
+            List<DataPoint> wpPoints = new List<DataPoint>();
+            List<DataPoint> srtmPoints = new List<DataPoint>();
+            List<TextAnnotation> annotations = new List<TextAnnotation>();
 
             PointLatLngAlt prevLoc;
             float totalDistFromLaunch = 0;
@@ -335,7 +343,7 @@ namespace torsaFen.Forms.Docking
                     continue;
 
                 // Add data points from WP data:
-                if (i > 0)
+                if (wpPoints.Count > 0)
                 {
                     // Fill in gap between navigational WPs - e.g. jumping vertical climb part:
                     PointLatLngAlt currentLoc = wps[i].toLatLonAlt();
@@ -375,9 +383,9 @@ namespace torsaFen.Forms.Docking
                         srtm.altresponce alt = srtm.getAltitude(prevLoc.Lat + (p * latdif), prevLoc.Lng + (p * lngdif), 16);
 
                         if (alt != srtm.altresponce.Ocean && alt != srtm.altresponce.Invalid)
-                            areaSeriesSRTM.Points.Add(new DataPoint(totalDistFromLaunch + (p * 50), alt.alt));
+                            srtmPoints.Add(new DataPoint(totalDistFromLaunch + (p * 50), alt.alt));
                         else
-                            areaSeriesSRTM.Points.Add(new DataPoint(totalDistFromLaunch + (p * 50), 0));
+                            srtmPoints.Add(new DataPoint(totalDistFromLaunch + (p * 50), 0));
                     }
 
                     // add the distance for this segment/wp for the next point marker
@@ -386,24 +394,24 @@ namespace torsaFen.Forms.Docking
                     // Fall back to the last plotted distance if the distance is NaN:
                     if (float.IsNaN(totalDistFromLaunch))
                     {
-                        if (areaSeriesWP.Points.Count > 0)
-                            totalDistFromLaunch = (float)(areaSeriesWP.Points[areaSeriesWP.Points.Count - 1].X + 1);
+                        if (wpPoints.Count > 0)
+                            totalDistFromLaunch = (float)(wpPoints[wpPoints.Count - 1].X + 1);
                         else
                             totalDistFromLaunch = 0;
                     }
 
                     // Plot waypoint data:
                     double prevWPAlt = GetWaypointAbsoluteAltitude(wps[i]);
-                    areaSeriesWP.Points.Add(new DataPoint(totalDistFromLaunch, prevWPAlt));
+                    wpPoints.Add(new DataPoint(totalDistFromLaunch, prevWPAlt));
 
                     // Plot terrain cross section data:
 
                     // add the next wp/seg alt
                     srtm.altresponce wpalt = srtm.getAltitude(wps[i].lat, wps[i].lng, 16);
                     if (wpalt != srtm.altresponce.Ocean && wpalt != srtm.altresponce.Invalid)
-                        areaSeriesSRTM.Points.Add(new DataPoint(totalDistFromLaunch, wpalt.alt));
+                        srtmPoints.Add(new DataPoint(totalDistFromLaunch, wpalt.alt));
                     else
-                        areaSeriesSRTM.Points.Add(new DataPoint(totalDistFromLaunch, 0));
+                        srtmPoints.Add(new DataPoint(totalDistFromLaunch, 0));
 
                     if (prevLoc.Lat == currentLoc.Lat && prevLoc.Lng == currentLoc.Lng)
                     {
@@ -420,16 +428,16 @@ namespace torsaFen.Forms.Docking
                     double prevWPAlt = GetWaypointAbsoluteAltitude(wps[i]);
 
                     // Use absolute altitude (mean sea level = 0):
-                    areaSeriesWP.Points.Add(new DataPoint(0, prevWPAlt));
+                    wpPoints.Add(new DataPoint(0, prevWPAlt));
 
                     // Plot terrain cross section data:
 
                     // add the next wp/seg alt
                     srtm.altresponce wpalt = srtm.getAltitude(wps[i].lat, wps[i].lng, 16);
                     if (wpalt != srtm.altresponce.Ocean && wpalt != srtm.altresponce.Invalid)
-                        areaSeriesSRTM.Points.Add(new DataPoint(0, wpalt.alt));
+                        srtmPoints.Add(new DataPoint(0, wpalt.alt));
                     else
-                        areaSeriesSRTM.Points.Add(new DataPoint(0, 0));
+                        srtmPoints.Add(new DataPoint(0, 0));
                 }
 
                 // Add text annotations:
@@ -442,7 +450,7 @@ namespace torsaFen.Forms.Docking
                 }
 
                 // Add text annotations to plot:
-                Plot.Annotations.Add(new TextAnnotation
+                annotations.Add(new TextAnnotation
                 {
                     TextPosition = new DataPoint(totalDistFromLaunch, GetWaypointAbsoluteAltitude(wps[i])),
                     Text = (i + 1).ToString() + tag,
@@ -450,6 +458,18 @@ namespace torsaFen.Forms.Docking
                     Stroke = OxyColors.Transparent,
                     Offset = new ScreenVector(0, -5 - (zeroDistanceWPCounter * 15))
                 });
+            }
+
+            // Swap in the new data while the plot is not being rendered:
+            lock (Plot.SyncRoot)
+            {
+                areaSeriesWP.Points.Clear();
+                areaSeriesSRTM.Points.Clear();
+                Plot.Annotations.Clear();
+                areaSeriesWP.Points.AddRange(wpPoints);
+                areaSeriesSRTM.Points.AddRange(srtmPoints);
+                foreach (TextAnnotation annotation in annotations)
+                    Plot.Annotations.Add(annotation);
             }
 
             // Re-draw plot:

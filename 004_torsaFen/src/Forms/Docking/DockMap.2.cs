@@ -173,7 +173,7 @@ namespace torsaFen.Forms.Docking
                     //no telemetry after connect, check last packet
                     if ((DateTime.Now - MainView.MavConnection.CurrentState.connectedTime).TotalSeconds > 5)
                     {
-                        MainMap.PushWarningMessage(L.GetResourceValue("No telemetry! Check connection. " + MainView.MavConnection.ConnectionStatus()), Color.Red);
+                        MainMap.PushWarningMessage(L.GetResourceValue("No telemetry! Check connection.") + " " + MainView.MavConnection.ConnectionStatus(), Color.Red);
                     }
                 }
                 else
@@ -364,7 +364,7 @@ namespace torsaFen.Forms.Docking
                             0,
                             plane.Item3.Equals(MainView.GetInstance().ActiveConnection),
                             plane.Item3,
-                            MainView.MavConnection.CurrentState.EstimatorPosAccuracy_Horiz
+                            conn != null ? conn.CurrentState.EstimatorPosAccuracy_Horiz : MainView.MavConnection.CurrentState.EstimatorPosAccuracy_Horiz
                             ));
                     }
                     else
@@ -374,7 +374,7 @@ namespace torsaFen.Forms.Docking
                             0,
                             plane.Item3.Equals(MainView.GetInstance().ActiveConnection),
                             plane.Item3,
-                            MainView.MavConnection.CurrentState.EstimatorPosAccuracy_Horiz
+                            conn != null ? conn.CurrentState.EstimatorPosAccuracy_Horiz : MainView.MavConnection.CurrentState.EstimatorPosAccuracy_Horiz
                             ));
                 }
             }
@@ -534,8 +534,9 @@ namespace torsaFen.Forms.Docking
                             }
 
                             bool modeIsReturn = MainView.MavConnection.CurrentState.VehicleFlightMode.Equals("RETURN");
+                            int selectedWp = ElbeLor.SelectedPoint;
                             var setNextMissionWp = new torsaFen.Forms.Dialogs.ConfirmationDialog(L.GetResourceValue("NEXT WAYPOINT"),
-                                       L.GetResourceValue("Set next mission waypoint to #") + (ElbeLor.SelectedPoint + 1).ToString(),
+                                       L.GetResourceValue("Set next mission waypoint to #") + (selectedWp + 1).ToString(),
                                        L.GetResourceValue("Yes"),
                                        L.GetResourceValue("No"));
 
@@ -547,13 +548,13 @@ namespace torsaFen.Forms.Docking
                                     {
                                         if (modeIsReturn)
                                         {
-                                            MainView.MavConnection.setWPCurrent(ElbeLor.SelectedPoint);
+                                            MainView.MavConnection.setWPCurrent(selectedWp);
                                             MainView.MavConnection.setFlightModeAndValidate("MISSION");
-                                            MainView.MavConnection.setWPCurrent(ElbeLor.SelectedPoint);
+                                            MainView.MavConnection.setWPCurrent(selectedWp);
                                         }
                                         else
                                         {
-                                            MainView.MavConnection.setWPCurrent(ElbeLor.SelectedPoint);
+                                            MainView.MavConnection.setWPCurrent(selectedWp);
                                         }
                                     }
                                     catch (Exception ex)

@@ -27,6 +27,7 @@ namespace torsaFen.Forms.Docking
     public partial class DockMap : DarkDocument
     {
         #region Map Context Menu and Events
+        private DarkContextMenu _mapDeleteWaypointMenu;
         /// <summary>
         /// Determines if context menu should open when mouse is down, and hide when mouse is released.
         /// </summary>
@@ -56,6 +57,8 @@ namespace torsaFen.Forms.Docking
                         MapDeleteWaypointButton.Text = L.GetResourceValue("Delete waypoint");
                         MapDeleteWaypointButton.Click += new System.EventHandler(deleteSelectedWaypointToolStripMenuItem_Click);
                         MapDeleteWaypointMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { MapDeleteWaypointButton });
+                        _mapDeleteWaypointMenu?.Dispose();
+                        _mapDeleteWaypointMenu = MapDeleteWaypointMenu;
                         MainMap.ContextMenuStrip = MapDeleteWaypointMenu;
                     }
 
@@ -165,9 +168,10 @@ namespace torsaFen.Forms.Docking
                         if (switchUsed) 
                             if (e.Button == System.Windows.Forms.MouseButtons.Right) disableContextMenu();
 
+                        bool midpointUsed = false;
                         if (!MainView.MissionLocked && _toolsMode == DockWaypointManager.ToolsMode.MISSION)
                         {
-                            switchbounds.MidpointsPicker((int)(e.X - (MainMap.Width * 0.5)),
+                            midpointUsed = switchbounds.MidpointsPicker((int)(e.X - (MainMap.Width * 0.5)),
                                                        (int)(e.Y - (MainMap.Height * 0.5)),
                                                        e.X,
                                                        e.Y,
@@ -176,7 +180,8 @@ namespace torsaFen.Forms.Docking
                                 ElbeLor.CurrentSurveyMarker = switchbounds;
                         }
 
-                        pickedPolygonToRedraw = new Tuple<bool, int>(true, seldPoint);
+                        if (switchUsed || midpointUsed || switchbounds.m_selectedIndex >= 0)
+                            pickedPolygonToRedraw = new Tuple<bool, int>(true, seldPoint);
 
                         if (switchUsed)
                             break;
@@ -194,9 +199,10 @@ namespace torsaFen.Forms.Docking
                             if (e.Button == System.Windows.Forms.MouseButtons.Right) disableContextMenu();
 
 
+                        var midpointUsed = false;
                         if (!MainView.MissionLocked && _toolsMode == DockWaypointManager.ToolsMode.MISSION)
                         {
-                            wp.MidpointsPicker((int)(e.X - (MainMap.Width * 0.5)),
+                            midpointUsed = wp.MidpointsPicker((int)(e.X - (MainMap.Width * 0.5)),
                                                        (int)(e.Y - (MainMap.Height * 0.5)),
                                                        e.X,
                                                        e.Y,
@@ -205,7 +211,8 @@ namespace torsaFen.Forms.Docking
                         if (wp.m_selectedIndex >= 0)
                             ElbeLor.CurrentCoridorMarker = wp;
 
-                        pickedPolygonToRedraw = new Tuple<bool, int>(true, seldPoint);
+                        if (switchUsed || midpointUsed || wp.m_selectedIndex >= 0)
+                            pickedPolygonToRedraw = new Tuple<bool, int>(true, seldPoint);
 
                         if (switchUsed)
                             break;

@@ -426,7 +426,7 @@ namespace torsaFen.Forms.Docking
 
         void mainloop()
         {
-            while (UI_UpdateThreadRun)
+            while (UI_UpdateThreadRun && UI_UpdateThread == Thread.CurrentThread)
             {
                 if (!IsOnDock)
                 {
@@ -511,7 +511,7 @@ namespace torsaFen.Forms.Docking
                 // Terrain is not available (ocean, etc..)
                 if (TerrainProbe <= 0)
                 {
-                    return false; // assume safe
+                    continue; // skip this probe
                 }
 
                 if (TerrainProbe + minHeight >= Alt) 
@@ -547,7 +547,7 @@ namespace torsaFen.Forms.Docking
                 // no terrain data        
                 if (TerrainProbe <= 0)
                 {
-                    return false; // assume safe
+                    continue; // skip this probe
                 }
 
                 if (TerrainProbe + minHeight >= Alt)

@@ -95,7 +95,7 @@ namespace torsaFen.Forms.Docking
             else
             {
                 // Use existing radius if known, if it's in auto, better to just use what's existing, but if it's too small, it won't loiter.
-                newRadius = (float)MainView.MavConnection.CurrentState.GuidedPositionRadius;
+                newRadius = (float)MainView.UnitsConverter.DistanceToDisplayUnits(MainView.MavConnection.CurrentState.GuidedPositionRadius);
             }
 
             // conver to ap units
@@ -379,7 +379,7 @@ namespace torsaFen.Forms.Docking
                 {
                     MainView.MavConnection.DoCommand(MavCmd.DO_REPOSITION, -1, 1, Math.Abs(MainView.MavConnection.CurrentState.GuidedPositionRadius) < 80 ? 80 : (float)MainView.MavConnection.CurrentState.GuidedPositionRadius,
                         (float)MainView.MavConnection.CurrentState.GuidedPositionYaw, float.NaN, float.NaN, newAlt, 5);
-                    MainView.MavConnection.CurrentState.SetTargetGlobalInt(MainView.MavConnection.CurrentState.GuidedPositionLat, MainView.MavConnection.CurrentState.GuidedPositionLon, MainView.MavConnection.CurrentState.GuidedPositionAlt,
+                    MainView.MavConnection.CurrentState.SetTargetGlobalInt(MainView.MavConnection.CurrentState.GuidedPositionLat, MainView.MavConnection.CurrentState.GuidedPositionLon, newAlt,
                         Math.Abs(MainView.MavConnection.CurrentState.GuidedPositionRadius) < 80 ? 80 : (float)MainView.MavConnection.CurrentState.GuidedPositionRadius, MainView.MavConnection.CurrentState.GuidedPositionYaw);
 
                     // Set boolean to indicate goto was used. Only needed for fixedwing, but other types will have it cleared when mode changes.
@@ -491,7 +491,7 @@ namespace torsaFen.Forms.Docking
                 return;
             }
 
-            float newAirspeed = MainView.MavConnection.CurrentState.VehicleAirSpeed + ITB_ChangeAirspeed.Increment;
+            float newAirspeed = (float)MainView.UnitsConverter.SpeedToDisplayUnits(MainView.MavConnection.CurrentState.VehicleAirSpeed) + ITB_ChangeAirspeed.Increment;
 
             // Override value from UI textbox
             if ((sender as InteractiveTextBox).IsInputActive)
@@ -513,7 +513,7 @@ namespace torsaFen.Forms.Docking
                 return;
             }
 
-            float newAirspeed = MainView.MavConnection.CurrentState.VehicleAirSpeed - ITB_ChangeAirspeed.Increment;
+            float newAirspeed = (float)MainView.UnitsConverter.SpeedToDisplayUnits(MainView.MavConnection.CurrentState.VehicleAirSpeed) - ITB_ChangeAirspeed.Increment;
 
             // Override value from UI textbox
             if ((sender as InteractiveTextBox).IsInputActive)
@@ -618,6 +618,7 @@ namespace torsaFen.Forms.Docking
                 }
                 else
                 {
+                    _flightModeQuickControls = null;
                     ITB_ChangeAirspeed.Visible = false;
                     ITB_ChangeAltitude.Visible = false;
                     ITB_ChangeLoiterRadius.Visible = false;
@@ -748,9 +749,15 @@ namespace torsaFen.Forms.Docking
                     {
                         MainView.MavConnection.CurrentState.AddMessage("Start mission command failed.", "GCS");
                     }
+                    finally
+                    {
+                        try
+                        {
+                            BeginInvoke((MethodInvoker)(() => { (sender as Button).Enabled = true; }));
+                        }
+                        catch { }
+                    }
                 });
-
-                (sender as Button).Enabled = true;
             }
         }
 

@@ -90,7 +90,7 @@ namespace torsaFen.Forms.Docking
             this.insertWaypointBeforeToolStripMenuItem,
             this.insertWaypointAfterToolStripMenuItem,
             this.insertPTCAfterToolStripMenuItem,
-            this.toolStripSeparator1,
+            new System.Windows.Forms.ToolStripSeparator(),
             this.setAsCurrentWaypointToolStripMenuItem});
             this.MapPlanningToolsMenu.Name = "MapPlanningToolsMenu";
             this.MapPlanningToolsMenu.Size = new System.Drawing.Size(198, 172);

@@ -462,6 +462,7 @@ namespace torsaFen.Forms.Docking
             if (inputDialog.Result == DialogResult.OK)
             {
                 cols = int.Parse(inputDialog.Value);
+                if (cols <= 0) return;
             }
             else return;
 
@@ -473,6 +474,7 @@ namespace torsaFen.Forms.Docking
             if (inputDialog2.Result == DialogResult.OK)
             {
                 rows = int.Parse(inputDialog2.Value);
+                if (rows <= 0) return;
             }
             else return;
            
@@ -571,6 +573,7 @@ namespace torsaFen.Forms.Docking
                 selection.Controls.Add(chk_box);
             }
             selection.ShowDialog(this);
+            selection.Dispose();
         }
 
         private void chk_box_quickview_CheckedChanged(object sender, EventArgs e)
@@ -750,15 +753,14 @@ namespace torsaFen.Forms.Docking
             {
                 try
                 {
-                    MainView.MavConnection.DoCommand(MavCmd.DO_VTOL_TRANSITION, 3f, 0, 0, 0, 0, 0, 0, 5);
+                    if (MainView.MavConnection.DoCommand(MavCmd.DO_VTOL_TRANSITION, 3f, 0, 0, 0, 0, 0, 0, 5))
+                        MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("VTOL mode switched to : COPTER") ?? "", "INFO");
                 }
                 catch
                 {
                     MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("Change VTOL mode command failed") ?? "", "GCS");
                 }
             });
-
-            MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("VTOL mode switched to : COPTER") ?? "", "INFO");
         }
 
         private void fixedWingToolStripMenuItem_Click(object sender, EventArgs e)
@@ -775,15 +777,14 @@ namespace torsaFen.Forms.Docking
             {
                 try
                 {
-                    MainView.MavConnection.DoCommand(MavCmd.DO_VTOL_TRANSITION, 4f, 0, 0, 0, 0, 0, 0, 5);
+                    if (MainView.MavConnection.DoCommand(MavCmd.DO_VTOL_TRANSITION, 4f, 0, 0, 0, 0, 0, 0, 5))
+                        MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("VTOL mode switched to : AIRPLANE") ?? "", "INFO");
                 }
                 catch
                 {
                     MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("Change VTOL mode command failed") ?? "", "GCS");
                 }
             });
-
-            MainView.MavConnection.CurrentState.AddMessage(L.GetResourceValue("VTOL mode switched to : AIRPLANE") ?? "", "INFO");
         }
 
         protected override void Dispose(bool disposing)

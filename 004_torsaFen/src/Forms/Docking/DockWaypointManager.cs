@@ -169,8 +169,9 @@ namespace torsaFen.Forms.Docking
 			// on enter press trigger position change
 			if (e.KeyChar == 13)
 			{
-				double lat = LatInput.Text.Length > 0 ? double.Parse(LatInput.Text, System.Globalization.CultureInfo.InvariantCulture) : 0;
-				double lon = LonInput.Text.Length > 0 ? double.Parse(LonInput.Text, System.Globalization.CultureInfo.InvariantCulture) : 0;
+				double lat = 0, lon = 0;
+				if ((LatInput.Text.Length > 0) && !double.TryParse(LatInput.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lat)) return;
+				if ((LonInput.Text.Length > 0) && !double.TryParse(LonInput.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out lon)) return;
 				ApplyLatLonChanges(lat, lon, USEUTM, 0);
 			}
 		}
@@ -336,7 +337,7 @@ namespace torsaFen.Forms.Docking
 
 		private void ChangeCommandMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
 		{
-			if ((SELECTED_INDEX < 0) || SELECTED_INDEX > WaypointList.Items.Count) return;
+			if ((SELECTED_INDEX < 0) || SELECTED_INDEX >= WaypointList.Items.Count) return;
 			var item = e.ClickedItem;
 			string itemString = CmdParamName.GetValue().FirstOrDefault(x => x.Value == item.Text).Key;
 			int _item = (int)Enum.Parse(typeof(MavLinkNet.MavCmd), itemString);
@@ -511,7 +512,7 @@ namespace torsaFen.Forms.Docking
 						int remainingSeconds = this.LoiterTimePlannedSeconds--;
 						TimeSpan time = TimeSpan.FromSeconds((remainingSeconds < 0) ? 0 : remainingSeconds);
 						string LoiterLine = "[" + (this.old_currentWp + 1).ToString().PadLeft(3, '0') + "]  Loiter (time)";
-						if ((currentWp >= 0) && (currentWp < (WaypointList.Items.Count-1)))
+						if ((currentWp >= 0) && (currentWp < WaypointList.Items.Count))
 						{
 							this.Invoke((MethodInvoker)delegate
 							{
@@ -654,7 +655,7 @@ namespace torsaFen.Forms.Docking
 			/* pointless to do further changes */
 			if ((e.Action != Mission.Action.Load) && (e.Action != Mission.Action.Reset))
 			{
-				if (currentLayout == ToolsMode.MISSION)
+				if ((currentLayout == ToolsMode.MISSION) && (sender is List<GenericMissionItem>) && ((e.Action == Mission.Action.Insert) || (e.Action == Mission.Action.Swapped)))
 				{
 					WaypointList.SelectItem(0);
 				}

@@ -131,7 +131,7 @@ namespace torsaFen.Forms
           this.UpdateUI();
           this.SetTooltips();
         }
-        else
+        else if (MainView.MavConnection != null)
           MainView.MavConnection.CurrentState.AddMessage("Not all safety parameters received.", "GCS");
       });
     }
@@ -591,9 +591,9 @@ namespace torsaFen.Forms
           MainView.MavConnection.SetParam("NAV_DLL_ACT", dataLinkLossAction);
           if (this.ValidateFields((Control) this.TB_DataLinkLossTimeout, 0.0f, 300f))
           {
-            int result;
-            if (int.TryParse(((Control) this.TB_DataLinkLossTimeout).Text, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-              MainView.MavConnection.SetParam("COM_DL_LOSS_T", result);
+            float result;
+            if (float.TryParse(((Control) this.TB_DataLinkLossTimeout).Text, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
+              MainView.MavConnection.SetParam("COM_DL_LOSS_T", (int) Math.Round(result));
           }
           int geofenceAction = 0;
           if (((RadioButton) this.GeoBreachOption_1).Checked)
@@ -654,16 +654,16 @@ namespace torsaFen.Forms
           DarkMessageBox.ShowError("Unable to write parameters. Please retry...", "Ooops, something went wrong", DarkDialogButton.OkCancel);
           this.allTestsPassed = false;
         }
-        if (this.allTestsPassed)
-        {
-          this.Close();
-          DarkMessageBox.ShowInformation("Safety parameters are changed. Please replug aircraft battery.", "Safety settings");
-        }
         if (this.ValidateFields((Control) this.TB_TelemetryLostWarningTimeout, 1f, int.MaxValue))
         {
           int result;
           if (int.TryParse(((Control) this.TB_TelemetryLostWarningTimeout).Text, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
             MainView.TelemetryWarningTimeout = result;
+        }
+        if (this.allTestsPassed)
+        {
+          this.Close();
+          DarkMessageBox.ShowInformation("Safety parameters are changed. Please replug aircraft battery.", "Safety settings");
         }
       }
       else

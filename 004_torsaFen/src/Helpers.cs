@@ -97,7 +97,14 @@ namespace torsaFen
             using (mav)
             {
                 if (mav == null) return;
-                mav.Initialize();
+                try
+                {
+                    mav.Initialize();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
 
                 // Heartbeats go out while the port is being watched. Any valid packet received
                 // counts as a match, whatever its type.
@@ -334,10 +341,14 @@ namespace torsaFen
                     ManagementObjectSearcher mos = new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_PnPEntity  WHERE Caption like '%(COM%'");
                     List<string> destination = new List<string>();
 
-                    foreach (ManagementObject manObj in mos.Get())
+                    using (mos)
+                    using (ManagementObjectCollection found = mos.Get())
+                    foreach (ManagementObject manObj in found)
                     {
 
-                        string name = manObj["Caption"].ToString();
+                        string name;
+                        using (manObj)
+                            name = manObj["Caption"].ToString();
 
                         foreach (string port in comport)
                         {
@@ -348,7 +359,7 @@ namespace torsaFen
                             // search the returned catption for the names of the COM ports we are looking for to determine
                             // if the port still exists.
 
-                            if (name.Contains(port))
+                            if (name.Contains("(" + port + ")") && !serialPorts.Contains(port))
                             {
                                 destination.Add(port);
                                 serialPorts.Add(port);

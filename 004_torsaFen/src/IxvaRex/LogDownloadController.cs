@@ -104,10 +104,11 @@ namespace torsaFen.IxvaRex
         /// </summary>
         private UInt64 offset_request_end;
         /// <summary>
-        /// Sets how many chunks ProcessMissedChunks checks; with the default 0 only chunk 0 is
-        /// checked.
+        /// Sets how many chunks ProcessMissedChunks checks; the default 0 is replaced by the size
+        /// given by the final short packet.
         /// </summary>
         private UInt32 logSize;
+        private bool logEndReceived;
         private ushort logID;
         /// <summary>
         /// Range of ids that HandleLogEntry accepts, narrowed as entries arrive and reused for
@@ -127,6 +128,7 @@ namespace torsaFen.IxvaRex
         /// </summary>
         private Timer ackTimeoutTimer;
         private MAVConnection connection;
+        private readonly object syncRoot = new object();
 
         private void PostToMessages(string message)
         {
@@ -144,7 +146,7 @@ namespace torsaFen.IxvaRex
             this.connection = connection;
 
             ackTimeoutTimer = new Timer { Enabled = false };
-            ackTimeoutTimer.Elapsed += AckTimeout;
+            ackTimeoutTimer.Elapsed += (s, e) => { lock (syncRoot) AckTimeout(s, e); };
             ackTimeoutTimer.AutoReset = false;
         }
 
@@ -180,6 +182,7 @@ namespace torsaFen.IxvaRex
             //fullPath - Logs/2023-06-16 07-59-21.BIN
             this.logID = logID;
             this.logSize = logSize;
+            logEndReceived = false;
 
             chunk_table = new Hashtable();
 
@@ -327,10 +330,10 @@ namespace torsaFen.IxvaRex
             switch (message.MessageId)
             {
                 case LOG_ENTRY_MESSAGE_ID:
-                    HandleLogEntry(message);
+                    lock (syncRoot) HandleLogEntry(message);
                     break;
                 case LOG_DATA_MESSAGE_ID:
-                    HandleLogData(message);
+                    lock (syncRoot) HandleLogData(message);
                     break;
                 default:
                     break;
@@ -405,12 +408,11 @@ namespace torsaFen.IxvaRex
                 // Process this LogData message if we are expecting data, otherwise skip
                 UasLogData dataMessage = m as UasLogData;
 
-                // This check runs before the ack check, so data for another log id ends the
-                // download as a failure even when no data was expected.
+                // Data for another log id, such as a late packet from an earlier download, is
+                // ignored.
                 if (dataMessage.Id != logID)
                 {
                     Debug.WriteLine("Log download wrong id");
-                    FinishTransaction(false);
                     return;
                 }
 
@@ -445,6 +447,14 @@ namespace torsaFen.IxvaRex
                 offset = dataMessage.Ofs + dataMessage.Count;
                 retryCount = 0;
                 StartAckTimeout(AckType.AckLogRead);
+
+                // A packet shorter than a full payload marks the end of the log; an unknown size
+                // is taken from it.
+                if (dataMessage.Count < MAVLINK_MSG_LOG_DATA_FIELD_DATA_LEN)
+                {
+                    logEndReceived = true;
+                    if (logSize == 0) logSize = offset;
+                }
 
                 //This is how we know the download is complete. When the last data was less than MAVLINK_MSG_LOG_DATA_FIELD_DATA_LEN
                 //or the requested range has been received.
@@ -544,6 +554,7 @@ namespace torsaFen.IxvaRex
             Debug.WriteLine($"Log download finished {success}");
             var transaction = transactionInProgress;
             SetTransactionInProgress(TransactionType.TransactionNone);
+            expectedAck = AckType.AckNone;
 
             switch (transaction)
             {
@@ -565,8 +576,7 @@ namespace torsaFen.IxvaRex
                     if (onLogRequestCallback != null) onLogRequestCallback(success, logList);
                     break;
 
-                // Reached when a download fails before any gap scan, such as a wrong log id or no
-                // connection.
+                // Reached when a download fails before any gap scan, such as with no connection.
                 case TransactionType.TransactionLogRead:
                     var ms_filename = ms.Name;
 
@@ -624,6 +634,15 @@ namespace torsaFen.IxvaRex
             // Switches the state so that the eventual FinishTransaction takes the missing-chunks
             // branch.
             SetTransactionInProgress(TransactionType.TransactionLogReadMissingChunks);
+
+            if (logSize == 0 && !logEndReceived)
+            {
+                // End of the log not seen yet: ask for everything from the first chunk not received.
+                int first = 0;
+                while (chunk_table.ContainsKey(first.ToString())) first++;
+                RequestLogChunk((UInt32)(first * MAVLINK_MSG_LOG_DATA_FIELD_DATA_LEN), uint.MaxValue);
+                return 1;
+            }
 
             int missingChunks = 0;
             int start_add = -1;

@@ -1155,8 +1155,8 @@ namespace torsaFen.IxvaRex
                 double wind_relative = (wince_py - _BearingHome) % 360;
                 double sin_crab = Math.Sin(wind_relative * (Math.PI / 180)) * _WindSpeed;
                 double crab_angle = Math.Asin(sin_crab / true_airspeed) * (180 / Math.PI);
-                double groundSpeed = _WindSpeed * Math.Sin(wind_relative * Math.PI / 180 - crab_angle * Math.PI / 180) /
-                                     Math.Sin(crab_angle * Math.PI / 180);
+                double groundSpeed = true_airspeed * Math.Cos(crab_angle * Math.PI / 180) -
+                                     _WindSpeed * Math.Cos(wind_relative * Math.PI / 180);
                 double FlightTime = _DistanceHome / groundSpeed;
                 if (Double.IsNaN(FlightTime))
                     return 0;

@@ -20,6 +20,8 @@ namespace torsaFen.IxvaRex
             if (string.IsNullOrEmpty(connectionInterface.ConnectionName))
                 return false;
 
+            lock (connections)
+            {
             MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(connectionInterface.ConnectionName));
             if (existing != null)
             {
@@ -46,6 +48,7 @@ namespace torsaFen.IxvaRex
                     connections.Add(connectionInterface);
                 }
                 return true;
+            }
             }
         }
 

@@ -55,6 +55,7 @@ namespace torsaFen.IxvaRex
     private int missionItemRequestRetryCount;
     private int lastMissionRequest;
     private Timer ackTimeoutTimer;
+    private readonly object transactionLock = new object();
     private MAVConnection connection;
     private Action<bool, Locationwp[]> onReadFinishCallback;
     private Action<bool, int> onWriteFinishCallback;
@@ -128,6 +129,7 @@ namespace torsaFen.IxvaRex
     private void HandlePacketReceived(object sender, MavLinkPacketBase packet)
     {
       UasMessage m = packet.Message;
+      lock (this.transactionLock)
       switch (m.MessageId)
       {
         case 44:
@@ -434,7 +436,7 @@ namespace torsaFen.IxvaRex
               this.FinishTransaction(true);
             else
             {
-              this.PostToMessages("Vehicle returned error: %1. %2Vehicle did not accept guided item.");
+              this.PostToMessages(string.Format("Vehicle returned error: {0}. Vehicle did not accept guided item.", uasMissionAck.Type));
               this.FinishTransaction(false);
             }
             break;
@@ -510,7 +512,8 @@ namespace torsaFen.IxvaRex
         this.connection.SendMessage(uasMissionCount);
         if (this.writeMissionItems.Count() == 0)
           this.FinishTransaction(true);
-        this.StartAckTimeout(MissionMavlinkController.AckType.AckMissionRequest);
+        else
+          this.StartAckTimeout(MissionMavlinkController.AckType.AckMissionRequest);
       }
     }
 
@@ -541,6 +544,8 @@ namespace torsaFen.IxvaRex
 
     private void AckTimeout(object sender, ElapsedEventArgs e)
     {
+      lock (this.transactionLock)
+      {
       if (this.expectedAck == MissionMavlinkController.AckType.AckNone)
         return;
       switch (this.expectedAck)
@@ -609,6 +614,7 @@ namespace torsaFen.IxvaRex
           this.FinishTransaction(false);
           break;
       }
+      }
     }
 
     private void SetTransactionInProgress(MissionMavlinkController.TransactionType value)
@@ -654,6 +660,7 @@ namespace torsaFen.IxvaRex
             if(this.onWriteFinishCallback!=null) this.onWriteFinishCallback(success, this.writeMissionItems.Count());
           }else {
             PostToMessages("Upload failed");
+            if(this.onWriteFinishCallback!=null) this.onWriteFinishCallback(success, 0);
           }
           break;
       }

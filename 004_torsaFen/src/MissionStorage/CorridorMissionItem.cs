@@ -227,13 +227,16 @@ namespace torsaFen.MissionStorage
                         float bearing = (float)(wp.toLatLonAlt().GetBearing(input[wpIndex - 1].toLatLonAlt()));
                         var wpFigure_1 = wp.toLatLonAlt().newpos(bearing, totalDist - 2000);
                         Locationwp calibrationWp = new Locationwp().Set(wpFigure_1.Lat, wpFigure_1.Lng, wp.alt, (ushort)MAVLink.MAV_CMD.LOITER_TIME, 60, float.NaN, 151, bearing + 45, frame);
-                        plannedWaypoints.Add(calibrationWp);
+                        plannedWaypoints.Insert(plannedWaypoints.Count - 1, calibrationWp);
                         CalibrationLocations.Add(calibrationWp);
 
                         totalDist -= 2000;
                     }
                 }
             }
+
+            if (plannedWaypoints.Count == 0)
+                return input;
 
             var firstWp = plannedWaypoints.First();
             var lastWp = plannedWaypoints.Last();

@@ -64,6 +64,10 @@ namespace torsaFen.MissionStorage
 
             switch (Waypoint.id)
             {
+                case (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_INCLUSION:
+                    if (IsPointInPolygon(fromPoint) && IsVectorCrossPolygon(fromPoint, targetPoint))
+                        return true;
+                    break;
                 case (ushort)MAVLink.MAV_CMD.FENCE_POLYGON_VERTEX_EXCLUSION:
                     if(IsVectorCrossPolygon(fromPoint, targetPoint))
                         return true;

@@ -168,8 +168,8 @@ namespace torsaFen.MissionStorage
             // Updates any tags
             if (e.Action == Action.Modify && e.ItemID != -1)
             {
-                var wpNo = GetWaypointIndexByTag(e.ItemID);
-                if (wpNo > 0 && wpNo < missionOriginator._waypoints.Count)
+                var wpNo = e.ItemID;
+                if (ReferenceEquals(sender, missionOriginator._waypoints) && wpNo > 0 && wpNo < missionOriginator._waypoints.Count)
                 {
                     if (missionOriginator._waypoints[wpNo] is SurveyMissionItem || missionOriginator._waypoints[wpNo] is CorridorMissionItem)
                     {
@@ -1065,11 +1065,12 @@ namespace torsaFen.MissionStorage
 
                 if (missionOriginator._waypoints[0].Waypoint.id == (int)MAVLink.MAV_CMD.VTOL_LAND)
                 {
+                    bool landedAtZero = missionOriginator._waypoints[0].Waypoint.alt == 0;
                     ModifyCommand(0, (ushort)MAVLink.MAV_CMD.VTOL_TAKEOFF);
                     float alt = 35;
                     if (missionOriginator._waypoints[missionOriginator._waypoints.Count - 1].Waypoint.id == (int)MAVLink.MAV_CMD.VTOL_TAKEOFF)
                         alt = missionOriginator._waypoints[missionOriginator._waypoints.Count - 1].Waypoint.alt;
-                    if (missionOriginator._waypoints[0].Waypoint.alt == 0)
+                    if (landedAtZero)
                         ModifyAltitude(0, alt, false);
                 }
 
@@ -1205,7 +1206,7 @@ namespace torsaFen.MissionStorage
             {
                 if (cancelationToken.IsCancellationRequested)
                 {
-                    break;
+                    return false;
                 }
 
                 if (!MainView.MavConnection.IsConnected)
@@ -1269,6 +1270,7 @@ namespace torsaFen.MissionStorage
 
             // Inform Main window
             OnCollectionChanged(this, new CollectionChangedEventArguments() { Action = Action.Load, ItemID = _selectedWaypoint });
+            _isDirty = false;
             SyncInProgress = false;
             return true;
         }
@@ -1287,6 +1289,8 @@ namespace torsaFen.MissionStorage
             MissionMavlinkController missionController = new MissionMavlinkController(MainView.MavConnection);
 
             bool uploadFinished = false;
+            bool fenceUploaded = false;
+            bool missionUploaded = false;
 
             missionController.OnProgressReport += (s, progress) => ControlPropertyHelper.SetControlPropertyThreadSafe(progressBar, "Value", progress);
 
@@ -1302,7 +1306,10 @@ namespace torsaFen.MissionStorage
             missionController.WriteMissionItems(MavMissionType.FENCE, points, (result, count) =>
             {
                 if (result)
+                {
+                    fenceUploaded = true;
                     uploadFinished = true;
+                }
                 else
                     DoCancel();
             }, false);
@@ -1323,6 +1330,7 @@ namespace torsaFen.MissionStorage
             {
                 if (result)
                 {
+                    missionUploaded = true;
                     uploadFinished = true;
                     MainView.MavConnection.CurrentState.AddMessage("Uploaded " + count + " waypoints.", "MIS");
                     _isDirty = false;
@@ -1344,7 +1352,7 @@ namespace torsaFen.MissionStorage
             }
 
             SyncInProgress = false;
-            return true;
+            return fenceUploaded && missionUploaded;
         }
 
         public void LoadFromFile(string file)
@@ -1491,7 +1499,7 @@ namespace torsaFen.MissionStorage
                     missionOriginator._waypoints.Add(simple);
                 }
             }
-            catch (Exception ex) { MainView.log.Error("Mission: Load mission from file failed", ex); }
+            catch (Exception ex) { MainView.log.Error("Mission: Load mission from file failed", ex); ClearMission(); return; }
 
             // Inform Main window
             OnCollectionChanged(this, new CollectionChangedEventArguments() { Action = Action.Load, ItemID = -1 });
@@ -1853,7 +1861,10 @@ namespace torsaFen.MissionStorage
                 // Calculate between points, ignoring start point and index, heading to itself
                 if (index > 0)
                 {
-                    Locationwp wp1 = wps[index - 1];
+                    int prev = index - 1;
+                    while (prev > 0 && !Common.isNavigationCommand(wps[prev]))
+                        prev--;
+                    Locationwp wp1 = wps[prev];
                     Locationwp wp2 = wps[index];
                     distance += (int)wp1.toLatLonAlt().GetDistance(wp2.toLatLonAlt());
                     // Check if it's loiter command, then subtract half of perimeter and add full perimeter instead as we will always enter loiter command

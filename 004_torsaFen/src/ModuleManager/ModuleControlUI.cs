@@ -159,8 +159,7 @@ namespace torsaFen.ModuleManager
 
         private void BTN_Install_Click(object sender, EventArgs e)
         {            
-            if (DownloadModuleAndExtract())
-                IsInstalled = true;
+            DownloadModuleAndExtract();
 
             BTN_Update.Visible = false;
         }
@@ -192,6 +191,16 @@ namespace torsaFen.ModuleManager
                 wc.DownloadFileCompleted += (object s, System.ComponentModel.AsyncCompletedEventArgs e) =>
                 {
                     InstallProgress.Visible = false;
+                    wc.Dispose();
+
+                    if (e.Error != null || e.Cancelled)
+                    {
+                        this.BeginInvoke(new MethodInvoker(() =>
+                        {
+                            LBL_Title.Text = $"{_title} - Failed... " + e.Error?.Message;
+                        }));
+                        return;
+                    }
 
                     this.BeginInvoke(new MethodInvoker(() =>
                     {
@@ -207,6 +216,9 @@ namespace torsaFen.ModuleManager
                             FenvaRa.PluginLoader.ExtractToDirectory(archive, Utilities.Settings.GetUserPluginsDirectory(), true, out rebootRequired);
                         }
                     }
+
+                    IsInstalled = true;
+                    BTN_Update.Visible = false;
 
 
                     if (rebootRequired)

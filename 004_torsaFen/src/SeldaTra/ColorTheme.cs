@@ -166,6 +166,7 @@ namespace torsaFen.SeldaTra
                     MainView._dockMap.ITB_ChangeLoiterRadius.SwitchIcons(true);
                     MainView._dockMap.ITB_ChangeLoiterYaw.SwitchIcons(true);
                     break;
+                case ColorScheme.Dracula:
                 case ColorScheme.Night:
                     MainView._dockMap.BTN_wp_Takeoff.BackgroundImage = Resources.takeoff;
                     MainView._dockMap.BTN_wp_Waypoint.BackgroundImage = Resources.waypoint;

@@ -162,7 +162,8 @@ namespace torsaFen.SeldaTra
                     }
                 }
                 catch (Exception e){
-                    Console.WriteLine("Unable to parse connection config.", e); }
+                    Console.WriteLine("Unable to parse connection config. " + e);
+                    config.Name = ""; }
             }
             return config;
         }
@@ -218,7 +219,7 @@ namespace torsaFen.SeldaTra
                 long length = new FileInfo(filename).Length;
                 // check length of file
                 if (length == 0)
-                    return;
+                    continue;
 
                 ConnectionConfig config = ReadFromFile(filename);
                 if (config.Name.Length > 0)

@@ -100,7 +100,7 @@ namespace torsaFen
         {
             try
             {
-                string url = CurrentUrl.Replace("@LOC@", location);
+                string url = CurrentUrl.Replace("@LOC@", Uri.EscapeDataString(location));
                 GetFormattedXml(url);
 
                 return true;

@@ -22,7 +22,8 @@ namespace PhotoCameraPlugin
             int radius = m_wprad / 2;
 
             g.FillEllipse(Brushes.DarkGray, LocalPosition.X - radius, LocalPosition.Y - radius, m_wprad, m_wprad);
-            g.DrawArc(new Pen(Color.Brown, 1), LocalPosition.X - radius, LocalPosition.Y - radius, m_wprad, m_wprad, 0, 360);
+            using (var pen = new Pen(Color.Brown, 1))
+                g.DrawArc(pen, LocalPosition.X - radius, LocalPosition.Y - radius, m_wprad, m_wprad, 0, 360);
         }
     }
 }

@@ -25,6 +25,7 @@ namespace PhotoCameraPlugin
         private GMapOverlay photoFootprintOverlay = new GMapOverlay("photoFootprintOverlay");
 
         private LanguageProvider L = new LanguageProvider(typeof(PhotoCameraDock));
+        private object armingHookedConnection;
         private DateTime lastAltumHeartbeat = DateTime.MinValue;
 
 
@@ -65,6 +66,9 @@ namespace PhotoCameraPlugin
         private void OnConnectEventHandle()
         {
             ConnectToMavlink();
+            if (armingHookedConnection == MainView.MavConnection)
+                return;
+            armingHookedConnection = MainView.MavConnection;
             MainView.MavConnection.OnArmingStateChanged += (s, e) =>
             {
                 if (photoFootprintOverlay != null)
@@ -189,6 +193,8 @@ namespace PhotoCameraPlugin
         private void CreateGrid()
         {
             //Reset Graph
+            while (ReporterTable.Controls.Count > 0)
+                ReporterTable.Controls[0].Dispose();
             ReporterTable.Controls.Clear();
             ReporterTable.ColumnStyles.Clear();
             ReporterTable.RowStyles.Clear();
@@ -197,6 +203,7 @@ namespace PhotoCameraPlugin
             ReporterTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 70));
             ReporterTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 30));
 
+            lock (ReportFields)
             foreach (Tuple<int, string, string> field in ReportFields)
             {
                 ReporterTable.RowCount += 1;
@@ -266,6 +273,8 @@ namespace PhotoCameraPlugin
 
         private bool ChangeValueByID(int id, string value)
         {
+            lock (ReportFields)
+            {
             int findIndex = -1;
             findIndex = ReportFields.FindIndex(s => s.Item1 == id);
 
@@ -279,6 +288,7 @@ namespace PhotoCameraPlugin
                 return false;
 
             return true;
+            }
         }
 
 		#endregion Reporter
@@ -350,7 +360,8 @@ namespace PhotoCameraPlugin
             {
                 if (ReportFields.Count < 11)
                 {
-                    ReportFields.Add(new Tuple<int, string, string>(10, L.GetResourceValue("Camera Heartbeat age:"), "0.0"));
+                    lock (ReportFields)
+                        ReportFields.Add(new Tuple<int, string, string>(10, L.GetResourceValue("Camera Heartbeat age:"), "0.0"));
                     CreateGrid();
                 }
                 UpdateValue(10, (DateTime.Now - lastAltumHeartbeat).TotalSeconds.ToString("0.0s"));

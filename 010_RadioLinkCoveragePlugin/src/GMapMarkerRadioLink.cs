@@ -31,7 +31,8 @@ namespace RadioLinkCoveragePlugin
                 m_polygon[c] = new PointF((float)itemGPoint.X, (float)itemGPoint.Y);
                 if(c > 0)
                 {
-                    g.DrawLine(new Pen(item.Signal > 0 ? Color.Blue : Color.Red, 5), m_polygon[c - 1], m_polygon[c]);
+                    using (Pen pen = new Pen(item.Signal > 0 ? Color.Blue : Color.Red, 5))
+                        g.DrawLine(pen, m_polygon[c - 1], m_polygon[c]);
                 }
                 c++;
             }

@@ -141,7 +141,8 @@ namespace TrimPlugin
             this.TelemetryUpdateTimer.Tick += TelemetryUpdateTimer_Tick;
             // The box has a fixed size, so it is recentered on every resize.
             this.Resize += (object sender, EventArgs e) => CenterImageContainer();
-            MainView.ColorModeSwitched += (object sender, EventArgs e) => ToggleColorMode();
+            MainView.ColorModeSwitched += MainView_ColorModeSwitched;
+            this.Disposed += TrimConfig_Disposed;
             // The received-parameter handler is attached only if a connection exists and is live
             // when the panel is built; otherwise the labels keep their design-time text.
             if (MainView.MavConnection != null)
@@ -151,6 +152,18 @@ namespace TrimPlugin
                     MainView.MavConnection.OnParameterReceived += MAV_OnParameterReceived;
                 }
             }
+        }
+
+        private void MainView_ColorModeSwitched(object sender, EventArgs e)
+        {
+            ToggleColorMode();
+        }
+
+        private void TrimConfig_Disposed(object sender, EventArgs e)
+        {
+            MainView.ColorModeSwitched -= MainView_ColorModeSwitched;
+            if (MainView.MavConnection != null)
+                MainView.MavConnection.OnParameterReceived -= MAV_OnParameterReceived;
         }
 
         /// <summary>
@@ -336,15 +349,16 @@ namespace TrimPlugin
                 // Equal values are skipped so nothing is sent again.
                 if (aileronLeft != value)
                 {
-                    // The field takes the new value before sending; if SetParam returns false, the
-                    // field keeps it while the label still shows the old text.
-                    this.aileronLeft = value;
-
-                    if (this.SetParam("PWM_AUX_TRIM1", aileronLeft))
+                    // The field takes the new value only after SetParam succeeds; otherwise the
+                    // field and the label keep the old value.
+                    if (this.SetParam("PWM_AUX_TRIM1", value))
+                    {
+                        this.aileronLeft = value;
                         this.Invoke((MethodInvoker)(() =>
                         {
                             this.LB_AileronLeftValue.Text = aileronLeft.ToString("0.00");
                         }));
+                    }
                 }
             }
         }
@@ -362,13 +376,14 @@ namespace TrimPlugin
 
                 if (aileronRight != value)
                 {
-                    this.aileronRight = value;
-
-                    if (this.SetParam("PWM_AUX_TRIM2", aileronRight))
+                    if (this.SetParam("PWM_AUX_TRIM2", value))
+                    {
+                        this.aileronRight = value;
                         this.Invoke((MethodInvoker)(() =>
                         {
                             this.LB_AileronRightValue.Text = aileronRight.ToString("0.00");
                         }));
+                    }
                 }
             }
         }
@@ -386,13 +401,14 @@ namespace TrimPlugin
 
                 if (vtailLeft != value)
                 {
-                    this.vtailLeft = value;
-
-                    if (this.SetParam("PWM_AUX_TRIM3", vtailLeft))
+                    if (this.SetParam("PWM_AUX_TRIM3", value))
+                    {
+                        this.vtailLeft = value;
                         this.Invoke((MethodInvoker)(() =>
                         {
                             this.LB_VtailLeftValue.Text = vtailLeft.ToString("0.00");
                         }));
+                    }
                 }
             }
         }
@@ -410,14 +426,16 @@ namespace TrimPlugin
 
                 if (vtailRight != value)
                 {
-                    this.vtailRight = value;
 
                     
-                    if (this.SetParam("PWM_AUX_TRIM4", vtailRight))
+                    if (this.SetParam("PWM_AUX_TRIM4", value))
+                    {
+                        this.vtailRight = value;
                         this.Invoke((MethodInvoker)(() =>
                         {
                             this.LB_VtailRightValue.Text = vtailRight.ToString("0.00");
                         }));
+                    }
                 }
             }
         }
@@ -488,6 +506,7 @@ namespace TrimPlugin
             // The name is stored before the handler is attached so a quick confirmation can
             // already be matched.
             this.AWAIT_CURRENT_PARAM = name;
+            MainView.MavConnection.OnParameterSet -= MavInterface_OnParameterSet;
             MainView.MavConnection.OnParameterSet += MavInterface_OnParameterSet;
             return MainView.MavConnection.SetParam(name, value);
         }

@@ -106,8 +106,8 @@ namespace ULogDecoder
         public UInt16 rc_ppm_frame_length;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 18)]
         public UInt16[] values;
-        public bool rc_failsafe;
-        public bool rc_lost;
+        [MarshalAs(UnmanagedType.U1)] public bool rc_failsafe;
+        [MarshalAs(UnmanagedType.U1)] public bool rc_lost;
         public byte input_source;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
         public byte[] _padding0; //3
@@ -146,8 +146,8 @@ namespace ULogDecoder
         public float terrain_alt;
         public byte lat_lon_reset_counter;
         public byte alt_reset_counter;
-        public bool terrain_alt_valid;
-        public bool dead_reckoning;
+        [MarshalAs(UnmanagedType.U1)] public bool terrain_alt_valid;
+        [MarshalAs(UnmanagedType.U1)] public bool dead_reckoning;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 88)]
@@ -160,22 +160,22 @@ namespace ULogDecoder
         public byte nav_state;
         public byte arming_state;
         public byte hil_state;
-        public bool failsafe;
+        [MarshalAs(UnmanagedType.U1)] public bool failsafe;
         public byte system_type;
         public byte system_id;
         public byte component_id;
-        public bool is_rotary_wing;
-        public bool is_vtol;
-        public bool vtol_fw_permanent_stab;
-        public bool in_transition_mode;
-        public bool in_transition_to_fw;
-        public bool rc_signal_lost;
+        [MarshalAs(UnmanagedType.U1)] public bool is_rotary_wing;
+        [MarshalAs(UnmanagedType.U1)] public bool is_vtol;
+        [MarshalAs(UnmanagedType.U1)] public bool vtol_fw_permanent_stab;
+        [MarshalAs(UnmanagedType.U1)] public bool in_transition_mode;
+        [MarshalAs(UnmanagedType.U1)] public bool in_transition_to_fw;
+        [MarshalAs(UnmanagedType.U1)] public bool rc_signal_lost;
         public byte rc_input_mode;
-        public bool data_link_lost;
-        public bool high_latency_data_link_active;
+        [MarshalAs(UnmanagedType.U1)] public bool data_link_lost;
+        [MarshalAs(UnmanagedType.U1)] public bool high_latency_data_link_active;
         public byte data_link_lost_counter;
-        public bool engine_failure;
-        public bool mission_failure;
+        [MarshalAs(UnmanagedType.U1)] public bool engine_failure;
+        [MarshalAs(UnmanagedType.U1)] public bool mission_failure;
         public byte _padding0;
     }
 
@@ -245,11 +245,11 @@ namespace ULogDecoder
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
         public float[] thrust_body; /**< Normalized thrust */
 
-        public bool q_d_valid;
-        public bool roll_reset_integral; /**< Reset roll integral part (navigation logic change) */
-        public bool pitch_reset_integral; /**< Reset pitch integral part (navigation logic change) */
-        public bool yaw_reset_integral; /**< Reset yaw integral part (navigation logic change) */
-        public bool fw_control_yaw; /**< The control in yaw is handed over to the fixed wing attitude controller  */
+        [MarshalAs(UnmanagedType.U1)] public bool q_d_valid;
+        [MarshalAs(UnmanagedType.U1)] public bool roll_reset_integral; /**< Reset roll integral part (navigation logic change) */
+        [MarshalAs(UnmanagedType.U1)] public bool pitch_reset_integral; /**< Reset pitch integral part (navigation logic change) */
+        [MarshalAs(UnmanagedType.U1)] public bool yaw_reset_integral; /**< Reset yaw integral part (navigation logic change) */
+        [MarshalAs(UnmanagedType.U1)] public bool fw_control_yaw; /**< The control in yaw is handed over to the fixed wing attitude controller  */
         public byte apply_flaps; /* Flap mode used in the current control loop */
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
@@ -346,7 +346,7 @@ namespace ULogDecoder
         public Int32 timestamp_time_relative; /**< timestamp + timestamp_time_relative = Timestamp of the UTC timestamp from the GPS receiver, may have a fixed offset from the timestamp.  */
         
         public byte fix_type; /**< 0-1: no fix, 2: 2D fix, 3: 3D fix, 4: RTCM code differential, 5: Real-Time Kinematic, float, 6: Real-Time Kinematic, fixed, 8: Extrapolated. Some applications will not use the value of this field unless it is at least two, so always correctly fill in the fix. */
-        public bool vel_ned_valid; /**< True if NED velocity is valid */
+        [MarshalAs(UnmanagedType.U1)] public bool vel_ned_valid; /**< True if NED velocity is valid */
         public byte satellites_used; /**< Number of satellites used */
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)] //5
@@ -373,10 +373,10 @@ namespace ULogDecoder
     public struct ULog_safety
     {
         public UInt64 timestamp;
-        public bool safety_switch_available; /** Set to true if an external safety switch is connected */
-        public bool safety_off; /** Set to true if safety is off */
-        public bool override_available;	/** Set to true if RC / benedict kill override is enabled */
-        public bool override_enabled;	/** Set to true if safety should be overridden by sticks / benedict kill */
+        [MarshalAs(UnmanagedType.U1)] public bool safety_switch_available; /** Set to true if an external safety switch is connected */
+        [MarshalAs(UnmanagedType.U1)] public bool safety_off; /** Set to true if safety is off */
+        [MarshalAs(UnmanagedType.U1)] public bool override_available;	/** Set to true if RC / benedict kill override is enabled */
+        [MarshalAs(UnmanagedType.U1)] public bool override_enabled;	/** Set to true if safety should be overridden by sticks / benedict kill */
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
         public byte[] _padding0;
     }
@@ -431,7 +431,7 @@ namespace ULogDecoder
                 int multiID_VehicleAttitudeSetpoint = -1;
 
 
-                while (f.BaseStream.Position != f.BaseStream.Length)
+                while (f.BaseStream.Position < f.BaseStream.Length)
                 {
 
                     ULog_message_header msgHeader = ByteToType<ULog_message_header>(f);

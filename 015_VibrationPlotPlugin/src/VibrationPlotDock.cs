@@ -101,9 +101,28 @@ namespace VibrationPlotPlugin
 
         private void HookEvents()
         {
-            MainView.Connected += (sender, e) => { OnConnectEventHandle(); };
-            MainView.Disconnected += (sender, e) => { OnDisconnectEventHandle(); };
+            MainView.Connected += MainView_Connected;
+            MainView.Disconnected += MainView_Disconnected;
             torsaFen.MainView.ColorModeSwitched += MainView_ColorModeSwitched;
+            this.Disposed += VibrationPlotDock_Disposed;
+        }
+
+        private void MainView_Connected(object sender, EventArgs e)
+        {
+            OnConnectEventHandle();
+        }
+
+        private void MainView_Disconnected(object sender, EventArgs e)
+        {
+            OnDisconnectEventHandle();
+        }
+
+        private void VibrationPlotDock_Disposed(object sender, EventArgs e)
+        {
+            MainView.Connected -= MainView_Connected;
+            MainView.Disconnected -= MainView_Disconnected;
+            torsaFen.MainView.ColorModeSwitched -= MainView_ColorModeSwitched;
+            OnDisconnectEventHandle();
         }
 
         private void MainView_ColorModeSwitched(object sender, EventArgs e)

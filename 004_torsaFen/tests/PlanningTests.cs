@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using DarkUI.Docking;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OxyPlot.Series;
+using torsaFen.ElbeLor.GMapMarkers;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using torsaFen.SeldaTra;
@@ -139,6 +140,10 @@ namespace torsaFen.Tests
             CollectionAssert.AreEqual(new[] { CMD.VTOL_TAKEOFF, CMD.DO_SET_ROI_LOCATION, CMD.LOITER_TIME, CMD.WAYPOINT, CMD.VTOL_LAND }, Commands(M));
             Assert.AreEqual(35f, M.GetWaypoint(0).Waypoint.alt);
         }
+
+        [TestMethod]
+        public void LoiterWithoutRadius_ClickStartsNoRadiusDrag() =>   // it draws no radius handle
+            Assert.IsFalse(new GMapMarkerLoiter(new GMap.NET.PointLatLng(P.Lat, P.Lng), 0, 1, "2", float.NaN).RadiusPicker(0, 0));
 
         [TestMethod]
         public void WaypointManager_ChangeCommandReorderDeleteUndoRedo()

@@ -168,13 +168,16 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 else DrawCirclePattern(g, c_calibration_gpt, inner_size_off);
 
                 //draw calibration point
-                g.DrawEllipse(new Pen(Color.Red, 2), c_calibration_gpt.X - 2, c_calibration_gpt.Y - 2, 4, 4);
+                using (Pen redPen = new Pen(Color.Red, 2))
+                    g.DrawEllipse(redPen, c_calibration_gpt.X - 2, c_calibration_gpt.Y - 2, 4, 4);
             });
 
             // A wide light stroke goes under a narrower dark one. DrawLines does not close the
             // path, so no segment joins the last bound to the first.
-            g.DrawLines(new Pen(Color.WhiteSmoke, 3), pts_array);
-            g.DrawLines(new Pen(Color.DarkGray, 2), pts_array);
+            using (Pen lightPen = new Pen(Color.WhiteSmoke, 3))
+                g.DrawLines(lightPen, pts_array);
+            using (Pen darkPen = new Pen(Color.DarkGray, 2))
+                g.DrawLines(darkPen, pts_array);
             
 
             if (!m_editable) return;
@@ -220,6 +223,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 (int)(Math.Abs(loiterRadius) * 2),
                 (int)(Math.Abs(loiterRadius) * 2),
                 0, 350);
+            p.Dispose();
         }
 
         /// <summary>
@@ -271,6 +275,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
             }
             g.FillPolygon(sb, left_arrow_pts);
             g.FillPolygon(sb, right_arrow_pts);
+            p.Dispose();
+            sb.Dispose();
         }
 
         /// <summary>

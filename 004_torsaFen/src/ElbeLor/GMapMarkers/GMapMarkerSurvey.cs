@@ -174,12 +174,16 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 else
                     DrawCirclePattern(g, loiterMarker, radiusInt);
 
-                g.DrawEllipse(new Pen(Color.Red, 2), (float)(loiterMarker.X - 2), (float)(loiterMarker.Y - 2), 4.0f, 4.0f);
+                using (var redPen = new Pen(Color.Red, 2))
+                    g.DrawEllipse(redPen, (float)(loiterMarker.X - 2), (float)(loiterMarker.Y - 2), 4.0f, 4.0f);
             });
 
-            g.FillPolygon(new SolidBrush(Color.FromArgb(50, Color.LightBlue)), m_polygon);
-            g.DrawPolygon(new Pen(Color.WhiteSmoke, 3), m_polygon);
-            g.DrawPolygon(new Pen(Color.DarkGray, 2), m_polygon);
+            using (var fillBrush = new SolidBrush(Color.FromArgb(50, Color.LightBlue)))
+                g.FillPolygon(fillBrush, m_polygon);
+            using (var lightPen = new Pen(Color.WhiteSmoke, 3))
+                g.DrawPolygon(lightPen, m_polygon);
+            using (var darkPen = new Pen(Color.DarkGray, 2))
+                g.DrawPolygon(darkPen, m_polygon);
 
             if (!m_editable)
                 return;
@@ -229,12 +233,14 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 }
             }
 
+            using (var handleBrush = new SolidBrush(Color.White))
+            using (var handlePen = new Pen(Color.Black, 2))
             foreach (var mpoint in m_midPoints)
             {
-                g.FillEllipse(new SolidBrush(Color.White), (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
-                g.DrawEllipse(new Pen(Color.Black, 2), (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
-                g.DrawLine(new Pen(Color.Black, 2), (float)mpoint.X - pointRad + 3, (float)mpoint.Y, mpoint.X + pointRad - 3, mpoint.Y);
-                g.DrawLine(new Pen(Color.Black, 2), (float)mpoint.X, mpoint.Y - pointRad + 3, mpoint.X, mpoint.Y + pointRad - 3);
+                g.FillEllipse(handleBrush, (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
+                g.DrawEllipse(handlePen, (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
+                g.DrawLine(handlePen, (float)mpoint.X - pointRad + 3, (float)mpoint.Y, mpoint.X + pointRad - 3, mpoint.Y);
+                g.DrawLine(handlePen, (float)mpoint.X, mpoint.Y - pointRad + 3, mpoint.X, mpoint.Y + pointRad - 3);
             }
         }
 
@@ -250,6 +256,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
             var r = Math.Abs(loiterRadius);
             g.DrawArc(p,(float)location.X - r, (float)location.Y - r,
                           r * 2, r * 2, 0, 350);
+            p.Dispose();
         }
 
         void Draw8ShapePattern(Graphics g, GPoint location, int loiterRadius, float loiterYaw)
@@ -296,6 +303,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             g.FillPolygon(br, arrow1);
             g.FillPolygon(br, arrow2);
+            p.Dispose();
+            br.Dispose();
         }
 
         Point rotatePoint(Point pt, Point anchor, float angle)

@@ -146,6 +146,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
             }
             g.FillPolygon(sb, left_arrow_pts);
             g.FillPolygon(sb, right_arrow_pts);
+            p.Dispose();
+            sb.Dispose();
         }
 
         public override void OnRender(Graphics g)

@@ -101,7 +101,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             if (m_isActive)
             {
-                g.DrawEllipse(new Pen(new SolidBrush(System.Drawing.Color.Green), 2), -45, -45, 90, 90);
+                using (Pen activePen = new Pen(System.Drawing.Color.Green, 2))
+                    g.DrawEllipse(activePen, -45, -45, 90, 90);
                 g.DrawImage(m_icon, m_icon.Width / -2, m_icon.Height / -2, m_icon.Width, m_icon.Height);
             }
             else
@@ -110,6 +111,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
             }
 
             g.Transform = objtransform;
+            objtransform.Dispose();
 
             //draw pos_horizontal_accuracy
             if (!float.IsNaN(m_pos_hor_accuracy))
@@ -123,7 +125,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     sp = (int)Math.Abs(tpix.X - LocalPosition.X);
                     rec = sp / 2;
 
-                    g.DrawArc(new Pen(Color.Orange, 3), LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp, 0, 359);
+                    using (Pen accuracyPen = new Pen(Color.Orange, 3))
+                        g.DrawArc(accuracyPen, LocalPosition.X - rec, LocalPosition.Y - rec, sp, sp, 0, 359);
                 }
             }
         }

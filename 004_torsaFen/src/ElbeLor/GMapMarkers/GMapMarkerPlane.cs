@@ -75,7 +75,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
             if (m_isActive)
             {
                 // A 90-pixel green circle marks the active aircraft.
-                g.DrawEllipse(new Pen(new SolidBrush(Color.Green), 2), -45, -45, 90, 90);
+                using (Pen activePen = new Pen(Color.Green, 2))
+                    g.DrawEllipse(activePen, -45, -45, 90, 90);
                 g.DrawImage(m_icon, m_icon.Width / -2, m_icon.Height / -2, m_icon.Width, m_icon.Height);
             }
             else
@@ -85,6 +86,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             //draw hor pos offset
             g.Transform = transform;
+            transform.Dispose();
             // The transform was restored first, so this ring is not rotated. Its radius is the
             // absolute accuracy in metres, and values of 5 or less draw nothing.
             if (!float.IsNaN(m_pos_hor_accuracy))
@@ -96,7 +98,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     inner_wid = (int)Math.Abs(p.X - LocalPosition.X);
                     inner_size_off = inner_wid / 2;
 
-                    g.DrawArc(new Pen(Color.Orange, 3), LocalPosition.X - inner_size_off, LocalPosition.Y - inner_size_off, inner_wid, inner_wid, 0, 359);
+                    using (Pen accuracyPen = new Pen(Color.Orange, 3))
+                        g.DrawArc(accuracyPen, LocalPosition.X - inner_size_off, LocalPosition.Y - inner_size_off, inner_wid, inner_wid, 0, 359);
                 }
             }
         }

@@ -61,7 +61,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
             }
 
             g.FillEllipse(backBrush, LocalPosition.X - drawRad + eqShift, LocalPosition.Y - drawRad, m_wprad, m_wprad);
-            g.DrawArc(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad + eqShift, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
+            using (Pen wpPen = new Pen(m_wpcolor, 2))
+                g.DrawArc(wpPen, LocalPosition.X - drawRad + eqShift, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
 
             g.DrawImageUnscaled(m_fontBitmaps[m_caption], (int)(LocalPosition.X - (m_TxtSize.Width) * 0.5) + eqShift, (int)(LocalPosition.Y - m_TxtSize.Height * 0.5));
         }

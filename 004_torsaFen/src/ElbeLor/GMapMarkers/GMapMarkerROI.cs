@@ -46,21 +46,23 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             int drawRad = m_wprad / 2;
             g.FillEllipse(Brushes.Black, LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad);
-            g.DrawArc(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
+            Pen wpPen = new Pen(m_wpcolor, 2);
+            g.DrawArc(wpPen, LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
 
             ushort d = 7;
             drawRad += 3;
-            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y - drawRad,
+            g.DrawLine(wpPen, LocalPosition.X - drawRad, LocalPosition.Y - drawRad,
                                               LocalPosition.X - drawRad + d, LocalPosition.Y - drawRad + d);
 
-            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X + drawRad, LocalPosition.Y - drawRad,
+            g.DrawLine(wpPen, LocalPosition.X + drawRad, LocalPosition.Y - drawRad,
                                               LocalPosition.X + drawRad - d, LocalPosition.Y - drawRad + d);
 
-            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y + drawRad,
+            g.DrawLine(wpPen, LocalPosition.X - drawRad, LocalPosition.Y + drawRad,
                                               LocalPosition.X - drawRad + d, LocalPosition.Y + drawRad - d);
 
-            g.DrawLine(new Pen(m_wpcolor, 2), LocalPosition.X + drawRad, LocalPosition.Y + drawRad,
+            g.DrawLine(wpPen, LocalPosition.X + drawRad, LocalPosition.Y + drawRad,
                                               LocalPosition.X + drawRad - d, LocalPosition.Y + drawRad - d);
+            wpPen.Dispose();
 
 
             g.DrawImageUnscaled(m_fontBitmaps[m_caption], (int)(LocalPosition.X - m_TxtSize.Width * 0.5), (int)(LocalPosition.Y - m_TxtSize.Height * 0.5));

@@ -35,7 +35,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             int drawRad = m_wprad / 2;
             g.FillEllipse(Brushes.Black, LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad);
-            g.DrawArc(new Pen(m_wpcolor, 2), LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
+            using (Pen wpPen = new Pen(m_wpcolor, 2))
+                g.DrawArc(wpPen, LocalPosition.X - drawRad, LocalPosition.Y - drawRad, m_wprad, m_wprad, 0, 360);
 
             g.DrawImageUnscaled(m_fontBitmaps[m_caption], (int)(LocalPosition.X - m_TxtSize.Width * 0.5), (int)(LocalPosition.Y - m_TxtSize.Height * 0.5));
         }

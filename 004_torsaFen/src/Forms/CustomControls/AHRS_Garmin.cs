@@ -564,6 +564,9 @@ namespace torsaFen.Forms.CustomControls
             DrawLine(p, -Width/6, 0, Width/6, 0);
             DrawLine(p, -30, -20, 0,0);
             DrawLine(p, 30, -20, 0, 0);
+            p.Dispose();
+            good.Dispose();
+            bad.Dispose();
 
             GL.LoadIdentity();
         }
@@ -574,12 +577,12 @@ namespace torsaFen.Forms.CustomControls
         /// </summary>
         private void RenderAirspeedScroller(float value)
         {
-            drawstring(AirspeedUnits, ahrsFont, ahrsFont.Size + 3, new SolidBrush(System.Drawing.Color.White), 12, 10);
+            drawstring(AirspeedUnits, ahrsFont, ahrsFont.Size + 3, (SolidBrush)System.Drawing.Brushes.White, 12, 10);
 
             // The translucent background is drawn first, in untranslated coordinates. The narrower
             // drawArea below then sets the tick geometry.
             Rectangle drawArea = new Rectangle(5, 45, 55, Height - 90);
-            FillRectangle(new SolidBrush(Color.FromArgb(50, Color.Black)), drawArea);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(50, Color.Black))) FillRectangle(brush, drawArea);
 
             drawArea = new Rectangle(5, 50, 50, Height - 110);
 
@@ -597,19 +600,19 @@ namespace torsaFen.Forms.CustomControls
             {
                 if (num % 5 == 0)
                 {
-                    DrawLine(new Pen(Color.White, 2), drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 15, (float)drawArea.Top - height * (num - valueDiffOffset));
-                    drawstring(string.Format("{0,5}", num), ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), 0, (float)drawArea.Top - height * (num - valueDiffOffset) - ahrsFont.Size * 2);
+                    using (Pen pen = new Pen(Color.White, 2)) DrawLine(pen, drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 15, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    drawstring(string.Format("{0,5}", num), ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, 0, (float)drawArea.Top - height * (num - valueDiffOffset) - ahrsFont.Size * 2);
                 }
                 else
                 {
-                    DrawLine(new Pen(Color.White, 1), drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 10, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    DrawLine(Pens.White, drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 10, (float)drawArea.Top - height * (num - valueDiffOffset));
                 }
 
                 // The target mark is drawn on the tick whose number equals the target truncated to
                 // an integer; a target of 0 is never marked.
                 if (num == (int)_targetAirspeed && _targetAirspeed != 0)
                 {
-                    DrawLine(new Pen(Color.LightBlue, 2), drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 30, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    using (Pen pen = new Pen(Color.LightBlue, 2)) DrawLine(pen, drawArea.Right, (float)drawArea.Top - height * (num - valueDiffOffset), (float)drawArea.Right - 30, (float)drawArea.Top - height * (num - valueDiffOffset));
                 }
             }
 
@@ -622,10 +625,10 @@ namespace torsaFen.Forms.CustomControls
         /// </summary>
         private void RenderAltitudeScroller(float value)
         {
-            drawstring(AltitudeUnits, ahrsFont, ahrsFont.Size + 3, new SolidBrush(System.Drawing.Color.White), Width - 35, 10);
+            drawstring(AltitudeUnits, ahrsFont, ahrsFont.Size + 3, (SolidBrush)System.Drawing.Brushes.White, Width - 35, 10);
 
             Rectangle drawArea = new Rectangle(Width - 60, 45, 55, Height - 90);
-            FillRectangle(new SolidBrush(Color.FromArgb(50, Color.Black)), drawArea);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(50, Color.Black))) FillRectangle(brush, drawArea);
 
             drawArea = new Rectangle(Width - 55, 50, 50, Height - 110);
 
@@ -640,18 +643,18 @@ namespace torsaFen.Forms.CustomControls
             {
                 if (num % 5 == 0)
                 {
-                    DrawLine(new Pen(Color.White, 2), drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 15, (float)drawArea.Top - height * (num - valueDiffOffset));
-                    drawstring(string.Format("{0,5}", num), ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + 5, (float)drawArea.Top - height * (num - valueDiffOffset) - ahrsFont.Size * 2);
+                    using (Pen pen = new Pen(Color.White, 2)) DrawLine(pen, drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 15, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    drawstring(string.Format("{0,5}", num), ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + 5, (float)drawArea.Top - height * (num - valueDiffOffset) - ahrsFont.Size * 2);
                 }
                 else
                 {
-                    DrawLine(new Pen(Color.White, 1), drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 10, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    DrawLine(Pens.White, drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 10, (float)drawArea.Top - height * (num - valueDiffOffset));
                 }
                 // Math.Round rounds halves to even by default, so a target of 12.5 is marked at
                 // 12.
                 if (num == Math.Round(_targetAlt) && _targetAlt != 0)
                 {
-                    DrawLine(new Pen(Color.LightBlue, 2), drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 30, (float)drawArea.Top - height * (num - valueDiffOffset));
+                    using (Pen pen = new Pen(Color.LightBlue, 2)) DrawLine(pen, drawArea.Left, (float)drawArea.Top - height * (num - valueDiffOffset), drawArea.Left + 30, (float)drawArea.Top - height * (num - valueDiffOffset));
                 }
             }
 
@@ -711,7 +714,7 @@ namespace torsaFen.Forms.CustomControls
             int space = 5;
 
             Rectangle drawArea = new Rectangle(space, Height - 40, Width - space * 2, 35);
-            FillRectangle(new SolidBrush(Color.FromArgb(50, Color.Black)), new Rectangle(drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height));
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(50, Color.Black))) FillRectangle(brush, new Rectangle(drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height));
 
             // Pixels per degree across the inner width. Offds is the degree at the left edge.
             // Example: Width 610 gives a strip 600 wide, 4.92 px per degree; value 90 gives Offds
@@ -762,7 +765,7 @@ namespace torsaFen.Forms.CustomControls
                     {
                         float pointa = (drawArea.Left + 5 + width * (num - Offds));
                         float pointb = (drawArea.Bottom - 5);
-                        DrawLine(new Pen(Color.SkyBlue, 3), pointa, pointb, pointa, drawArea.Top + 5);
+                        using (Pen pen = new Pen(Color.SkyBlue, 3)) DrawLine(pen, pointa, pointb, pointa, drawArea.Top + 5);
                     }
                 }
 
@@ -776,40 +779,40 @@ namespace torsaFen.Forms.CustomControls
 
                     if (cnum == 0)
                     {
-                        drawstring("N", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("N", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 45)
                     {
-                        drawstring("NE", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left - 5 + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("NE", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left - 5 + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 90)
                     {
-                        drawstring("E", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("E", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 135)
                     {
-                        drawstring("SE", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("SE", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 180)
                     {
-                        drawstring("S", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("S", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 225)
                     {
-                        drawstring("SW", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("SW", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 270)
                     {
-                        drawstring("W", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("W", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else if (cnum == 315)
                     {
-                        drawstring("NW", ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White), drawArea.Left - 5 + width * (num - Offds), (int)(drawArea.Y));
+                        drawstring("NW", ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left - 5 + width * (num - Offds), (int)(drawArea.Y));
                     }
                     else
                     {
                         // Non-cardinal multiples of 15 get a smaller number, lower in the strip.
-                        drawstring(string.Format("{0,3}", cnum % 360), ahrsFont, 4.5f, new SolidBrush(System.Drawing.Color.White), drawArea.Left - 5 + width * (num - Offds), drawArea.Y + 9);
+                        drawstring(string.Format("{0,3}", cnum % 360), ahrsFont, 4.5f, (SolidBrush)System.Drawing.Brushes.White, drawArea.Left - 5 + width * (num - Offds), drawArea.Y + 9);
                     }
                 }
                 else if (num % 5 == 0) //small lines
@@ -823,7 +826,7 @@ namespace torsaFen.Forms.CustomControls
             }
 
             //middle selector
-            DrawLine(new Pen(Color.Yellow, 2), Width * 0.5f, drawArea.Y, Width * 0.5f, drawArea.Y + drawArea.Height);
+            using (Pen pen = new Pen(Color.Yellow, 2)) DrawLine(pen, Width * 0.5f, drawArea.Y, Width * 0.5f, drawArea.Y + drawArea.Height);
             GL.LoadIdentity();
         }
 
@@ -915,29 +918,29 @@ namespace torsaFen.Forms.CustomControls
                             // give 0, so a 10-degree nose-up puts the 10 rung at centre.
                             float verticalDrawingPos = PitchOff + deg * every5deg;
                             //left
-                            DrawLine(new Pen(Color.White, 2),
+                            using (Pen pen = new Pen(Color.White, 2)) DrawLine(pen,
                                 -lineHeightSmall - 10, verticalDrawingPos,
                                 (Width / 2) - halfwidth - 25f, verticalDrawingPos
                             );
                             //right
-                            DrawLine(new Pen(Color.White, 2),
+                            using (Pen pen = new Pen(Color.White, 2)) DrawLine(pen,
                                 (Width / 2) - halfwidth + 25f, verticalDrawingPos,
                                 Width / 2 + lineHeightSmall - halfwidth + 10f, verticalDrawingPos
                             );
 
                             // The same number is printed left of the left segment and right of the
                             // right segment.
-                            drawstring((deg).ToString(), ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White),
+                            drawstring((deg).ToString(), ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White,
                                     Width / 2 - lineHeightSmall - 35 - halfwidth,
                                     verticalDrawingPos - ahrsFont.Size * 2);
-                            drawstring((deg).ToString(), ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White),
+                            drawstring((deg).ToString(), ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White,
                                     -1 * (Width / 2 - lineHeightSmall - 15 - halfwidth),
                                     verticalDrawingPos - ahrsFont.Size * 2);
                         }
                     }
                     else
                     {
-                        DrawLine(new Pen(Color.White, 1),
+                        DrawLine(Pens.White,
                             Width / 2 - gapsizeMin - halfwidth, PitchOff + deg * every5deg,
                             Width / 2 + gapsizeMin - halfwidth, PitchOff + deg * every5deg
                         );
@@ -971,10 +974,10 @@ namespace torsaFen.Forms.CustomControls
                 // Each tick is drawn straight up after rotating by its angle minus roll, which
                 // puts it on the arc.
                 GL.Rotate(num - roll, 0, 0, 1);
-                drawstring(string.Format("{0,2}", Math.Abs(num)), ahrsFont, ahrsFont.Size, new SolidBrush(System.Drawing.Color.White),
+                drawstring(string.Format("{0,2}", Math.Abs(num)), ahrsFont, ahrsFont.Size, (SolidBrush)System.Drawing.Brushes.White,
                         2 - ahrsFont.Size,
                         -heightmul * 8 - heightRad - ahrsFont.Size);
-                DrawLine(new Pen(Color.White, 2), 0, -heightmul * 3 - heightRad, 0, -heightmul * 3 - heightRad - heightmul);
+                using (Pen pen = new Pen(Color.White, 2)) DrawLine(pen, 0, -heightmul * 3 - heightRad, 0, -heightmul * 3 - heightRad - heightmul);
             }
             GL.LoadIdentity();
 
@@ -984,7 +987,7 @@ namespace torsaFen.Forms.CustomControls
                                                 ((heightRad + heightmul * 3) * 2));
             // DrawArc turns 210 - roll into a start angle of 120 + roll at roll 0. Sweeping 120
             // degrees puts the arc over the ±60 ticks.
-            DrawArc(new Pen(Color.White, 2), rad13, 210 + -roll, 120);
+            using (Pen pen = new Pen(Color.White, 2)) DrawArc(pen, rad13, 210 + -roll, 120);
 
             GL.LoadIdentity();
             GL.Translate(Width / 2, Height / 2, 0);
@@ -1007,8 +1010,8 @@ namespace torsaFen.Forms.CustomControls
         private void RenderCenterNeedle()
         {
             GL.Translate(Width / 2, Height / 2, 0);
-            DrawLine(new Pen(Color.Yellow, 4), -Width / 3, 0, -Width / 4, 0);
-            DrawLine(new Pen(Color.Yellow, 4), Width / 3, 0, Width / 4, 0);
+            using (Pen pen = new Pen(Color.Yellow, 4)) DrawLine(pen, -Width / 3, 0, -Width / 4, 0);
+            using (Pen pen = new Pen(Color.Yellow, 4)) DrawLine(pen, Width / 3, 0, Width / 4, 0);
             GL.LoadIdentity();
         }
 
@@ -1022,8 +1025,8 @@ namespace torsaFen.Forms.CustomControls
             if (_lidar_alt != 0 && _lidar_alt < 25.0f)
             {
                 Rectangle drawArea = new Rectangle(Width - 140, Height - 70, 75, 20);
-                FillRectangle(new SolidBrush(Color.Black), drawArea);
-                DrawRectangle(new Pen(Color.White, 1), drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height);
+                FillRectangle(Brushes.Black, drawArea);
+                DrawRectangle(Pens.White, drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height);
 
                 GL.Translate(0, Height - 70, 0);
 
@@ -1041,8 +1044,8 @@ namespace torsaFen.Forms.CustomControls
         {
             if (float.IsNaN(_heading)) return;
             Rectangle drawArea = new Rectangle(70, Height - 70, 75, 20);
-            FillRectangle(new SolidBrush(Color.Black), drawArea);
-            DrawRectangle(new Pen(Color.White, 1), drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height);
+            FillRectangle(Brushes.Black, drawArea);
+            DrawRectangle(Pens.White, drawArea.X, drawArea.Y, drawArea.Width, drawArea.Height);
 
             GL.Translate(70, Height - 70, 0);
 

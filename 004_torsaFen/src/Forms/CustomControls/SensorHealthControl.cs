@@ -77,50 +77,66 @@ namespace torsaFen.Forms.CustomControls
 
         private void DrawGyroIndicator(Graphics g, Color color, int x = 0, int y = 0)
         {
+            Pen pen = new Pen(color, 2.0f);
+            SolidBrush brush = new SolidBrush(color);
             g.TranslateTransform(x + 4, y + 3);
             g.RotateTransform(45);
-            g.DrawEllipse(new Pen(color, 2.0f), 0, 0, 23, 7);
+            g.DrawEllipse(pen, 0, 0, 23, 7);
             g.Transform = origin;
             g.TranslateTransform(x + 20, y + 8);
             g.RotateTransform(135);
-            g.DrawEllipse(new Pen(color, 2.0f), 0, 0, 23, 7);
+            g.DrawEllipse(pen, 0, 0, 23, 7);
             g.Transform = origin;
-            g.FillEllipse(new SolidBrush(color), x + 8, y + 12, 3, 3);
+            g.FillEllipse(brush, x + 8, y + 12, 3, 3);
+            pen.Dispose();
+            brush.Dispose();
         }
 
         private void DrawAccelIndicator(Graphics g, Color color, int x = 0, int y = 0)
         {
+            Pen pen = new Pen(color, 2.0f);
+            Pen thinPen = new Pen(color, 1.0f);
             g.TranslateTransform(x + 10, y + 3);
-            g.DrawLine(new Pen(color, 2.0f), 0, 0, 0, 10);
-            g.DrawLine(new Pen(color, 2.0f), 0, 10, -10, 20);
-            g.DrawLine(new Pen(color, 2.0f), 0, 10, 10, 20);
+            g.DrawLine(pen, 0, 0, 0, 10);
+            g.DrawLine(pen, 0, 10, -10, 20);
+            g.DrawLine(pen, 0, 10, 10, 20);
 
-            g.DrawLine(new Pen(color, 1.0f), 0, 0, 3, 4);
-            g.DrawLine(new Pen(color, 1.0f), 0, 0, -3, 4);
-            g.DrawLine(new Pen(color, 1.0f), -11, 20, -9, 15);
-            g.DrawLine(new Pen(color, 1.0f), -11, 20, -6, 20);
-            g.DrawLine(new Pen(color, 1.0f), 11, 20, 9, 15);
-            g.DrawLine(new Pen(color, 1.0f), 11, 20, 6, 20);
+            g.DrawLine(thinPen, 0, 0, 3, 4);
+            g.DrawLine(thinPen, 0, 0, -3, 4);
+            g.DrawLine(thinPen, -11, 20, -9, 15);
+            g.DrawLine(thinPen, -11, 20, -6, 20);
+            g.DrawLine(thinPen, 11, 20, 9, 15);
+            g.DrawLine(thinPen, 11, 20, 6, 20);
             g.Transform = origin;
+            pen.Dispose();
+            thinPen.Dispose();
         }
 
         private void DrawCompassIndicator(Graphics g, Color color, int x = 0, int y = 0)
         {
+            Pen pen = new Pen(color, 2.0f);
+            SolidBrush brush = new SolidBrush(color);
             g.TranslateTransform(x + 5, y + 3);
-            g.DrawLines(new Pen(color, 2.0f), new PointF[] { new Point(0, 20), new Point(0, 9), new Point(1, 9), new Point(7, 19), new Point(8, 19), new Point(8, 8) });
-            g.FillPolygon(new SolidBrush(color), new PointF[] { new Point(-2, 6), new Point(10, 6), new Point(4, -1) });
+            g.DrawLines(pen, new PointF[] { new Point(0, 20), new Point(0, 9), new Point(1, 9), new Point(7, 19), new Point(8, 19), new Point(8, 8) });
+            g.FillPolygon(brush, new PointF[] { new Point(-2, 6), new Point(10, 6), new Point(4, -1) });
             g.Transform = origin;
+            pen.Dispose();
+            brush.Dispose();
         }
 
         private void DrawBaroIndicator(Graphics g, Color color, int x = 0, int y = 0)
         {
+            Pen pen = new Pen(color, 2.0f);
+            SolidBrush brush = new SolidBrush(color);
             g.TranslateTransform(x + 5, y + 3);
-            g.DrawArc(new Pen(color, 2.0f), 0, 10, 10, 10, -55, 290);
-            g.DrawLine(new Pen(color, 2.0f), 3, 12, 3, 3);
-            g.DrawLine(new Pen(color, 2.0f), 7, 12, 7, 3);
-            g.DrawArc(new Pen(color, 2.0f), 3, 2, 4, 4, 180, 180);
-            g.FillEllipse(new SolidBrush(color), 2, 12, 6, 6);
+            g.DrawArc(pen, 0, 10, 10, 10, -55, 290);
+            g.DrawLine(pen, 3, 12, 3, 3);
+            g.DrawLine(pen, 7, 12, 7, 3);
+            g.DrawArc(pen, 3, 2, 4, 4, 180, 180);
+            g.FillEllipse(brush, 2, 12, 6, 6);
             g.Transform = origin;
+            pen.Dispose();
+            brush.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)

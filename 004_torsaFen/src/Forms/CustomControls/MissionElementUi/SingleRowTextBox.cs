@@ -181,7 +181,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             inputTextBox = new CustomTextBox { MinValue = _minValue, MaxValue = _maxValue, Increment = _increment, Dock = DockStyle.Right, Width = 110, OnlyPositive = _onlyPositive, Value = _value.ToString(CultureInfo.InvariantCulture) };
             inputTextBox.OnValueChanged += delegate (object sender, EventArgs e) {
                 float result;
-                float.TryParse(inputTextBox.Value, NumberStyles.Any, CultureInfo.InvariantCulture, out result);
+                float.TryParse(inputTextBox.Value.Replace(",", "."), NumberStyles.Any, CultureInfo.InvariantCulture, out result);
 
                 if (result != _value)
                 {

@@ -33,7 +33,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
                 new SingleRowTextBox(
                     L.GetResourceValue("Loiter radius") + " (" + MainView.UnitsConverter.GetDistanceUnits + "):",
                     (float)MainView.UnitsConverter.DistanceToDisplayUnits((wp.p3 == 0) ? 100 : wp.p3),
-                    float.IsNaN(wp.p4) ? (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000) : 151,
+                    float.IsNaN(wp.p4) ? (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000) : (float)MainView.UnitsConverter.DistanceToDisplayUnits(151),
                     (float)MainView.UnitsConverter.DistanceToDisplayUnits(1000),
                     (float)MainView.UnitsConverter.DistanceToDisplayUnits(10), false);
 
@@ -47,7 +47,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             //Loiter8 shape add event handlers
             loiterYawRow.Visible = useLoiterYaw.IsChecked;
             loiterYawRow.OnValueChanged += (_sender, _e) => applyActionButton.Visible = true;
-            useLoiterYaw.OnValueChanged += (_sender, _e) => { if (useLoiterYaw.IsChecked && wp.p3 < 151) loiterRadiusRow.Value = 151; loiterYawRow.Visible = useLoiterYaw.IsChecked; applyActionButton.Visible = true; };
+            useLoiterYaw.OnValueChanged += (_sender, _e) => { if (useLoiterYaw.IsChecked && wp.p3 < 151) loiterRadiusRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(151); loiterYawRow.Visible = useLoiterYaw.IsChecked; applyActionButton.Visible = true; };
 
             //add event handlers
             loiterRadiusRow.OnValueChanged += (_sender, _e) => applyActionButton.Visible = true;

@@ -16,7 +16,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
 
             var loiterYawRow = new SingleRowTextBox(L.GetResourceValue("8 shape yaw (deg):"), float.IsNaN(wp.p4) ? 0 : wp.p4, 0, 359, 10);
             var useLoiterYaw = new SingleRowCheckBox(L.GetResourceValue("Loiter 8 shape:"), L.GetResourceValue("Enable"), !float.IsNaN(wp.p4));
-            var loiterRadiusRow = new SingleRowTextBox(L.GetResourceValue("Loiter radius") + " (" + MainView.UnitsConverter.GetDistanceUnits + "):", (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3), float.IsNaN(wp.p4) ? (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000) : 151, (float)MainView.UnitsConverter.DistanceToDisplayUnits(1000), (float)MainView.UnitsConverter.DistanceToDisplayUnits(10));
+            var loiterRadiusRow = new SingleRowTextBox(L.GetResourceValue("Loiter radius") + " (" + MainView.UnitsConverter.GetDistanceUnits + "):", (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3), float.IsNaN(wp.p4) ? (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000) : (float)MainView.UnitsConverter.DistanceToDisplayUnits(151), (float)MainView.UnitsConverter.DistanceToDisplayUnits(1000), (float)MainView.UnitsConverter.DistanceToDisplayUnits(10));
             var altitudeControls = SingleRowAltitudeControl.GenerateControls(new int[] { WaypointID }, wp, () => applyActionButton.Visible = true, ref L);
             var altitudeRow = altitudeControls.Last() as SingleRowTextBox;
 
@@ -25,7 +25,7 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             loiterYawRow.OnValueChanged += (s, e) => applyActionButton.Visible = true;
             useLoiterYaw.OnValueChanged += (sender, e) =>
             {
-                if (useLoiterYaw.IsChecked && wp.p3 < 151) loiterRadiusRow.Value = 151;
+                if (useLoiterYaw.IsChecked && wp.p3 < 151) loiterRadiusRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(151);
                 loiterYawRow.Visible = useLoiterYaw.IsChecked;
                 applyActionButton.Visible = true;
             };

@@ -7,9 +7,11 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DarkUI.Docking;
+using Localization;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OxyPlot.Series;
 using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Forms.CustomControls.MissionElementUi;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using torsaFen.SeldaTra;
@@ -199,6 +201,25 @@ namespace torsaFen.Tests
             Assert.AreEqual(120f, M.GetWaypoint(3).Waypoint.alt);
             M.Redo();
             Assert.AreEqual(2, M.WaypointCount);
+        }
+
+        [TestMethod]
+        public void WaypointManager_EnterOnAMinusSignAloneLeavesTheWaypoint()
+        {
+            Add(Tool.WAYPOINT, P);
+            Add(Tool.WAYPOINT, P.gps_offset(500, 0));
+            using (var panel = new DarkDockPanel())
+            using (var manager = new DockWaypointManager())
+            {
+                panel.AddContent(manager);
+                panel.CreateControl();
+                Field<DarkUI.Controls.DarkListView>(manager, "WaypointList").SelectItem(1);
+                var lat = Field<TextBox>(manager, "LatInput");
+                lat.Text = "-";   // the start of a southern latitude
+                Call(manager, "onLatLonInputKeyPress", lat, new KeyPressEventArgs('\r'));
+                Call(manager, "UnHookMissionEvents");
+            }
+            Assert.AreEqual(0, M.GetWaypoint(1).Waypoint.toLatLonAlt().GetDistance(P.gps_offset(500, 0)), 0.01);
         }
 
         [TestMethod]

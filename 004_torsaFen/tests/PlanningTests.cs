@@ -223,6 +223,16 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void AltitudeMenu_AbsoluteOnAnAbsoluteWaypointKeepsItsAltitude()
+        {
+            M.AddWP(W(P, CMD.WAYPOINT, 600, 0));
+            var L = new LanguageProvider(typeof(DockWaypointManager));
+            var row = SingleRowAltitudeControl.GenerateControls(new[] { 0 }, M.GetWaypoint(0).Waypoint, () => { }, ref L).Last();
+            row.Controls[0].Controls.OfType<Label>().Single().ContextMenu.MenuItems[0].PerformClick();   // "Absolute"
+            Assert.AreEqual(600f, M.GetWaypoint(0).Waypoint.alt);
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();

@@ -233,6 +233,25 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void LoiterTurns_CancelThenApplyKeepsTheStoredTurnsAndShape()
+        {
+            var turns = W(P, CMD.LOITER_TURNS, 100, p1: 3, p3: 200);
+            turns.p4 = float.NaN;   // no figure 8
+            M.AddWP(turns);
+            var L = new LanguageProvider(typeof(DockWaypointManager));
+            var rows = UI_LoiterTurns.GenerateControls(0, M.GetWaypoint(0).Waypoint, ref L);
+            var buttons = rows.OfType<SingleRowButtonApplyCancel>().Single();
+            var figure8 = rows.OfType<SingleRowCheckBox>().Single().Controls[0].Controls.OfType<CheckBox>().Single();
+            figure8.Checked = true;
+            rows.OfType<SingleRowTextBox>().Single(r => r.Value == 3).Value = 7;
+            Call(buttons, "onCancelPressed", EventArgs.Empty);
+            Call(buttons, "onApplyPressed", EventArgs.Empty);
+            Assert.IsFalse(figure8.Checked);
+            Assert.AreEqual(3f, M.GetWaypoint(0).Waypoint.p1);
+            Assert.IsTrue(float.IsNaN(M.GetWaypoint(0).Waypoint.p4));
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();

@@ -252,6 +252,25 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void SurveyGrid_ApplyInFeetKeepsTheSpacingAndTriggerDistance()
+        {
+            M.AddWP(W(P, (CMD)50000, 100));
+            var grid = (SurveyMissionItem)M.GetWaypoint(0);
+            grid.Camera.Sidelap = grid.Camera.Overlap = 0;   // spacing and trigger distance as typed
+            grid.Spacing = 45;
+            grid.TrigDist = 30;
+            MainView.UnitsConverter.Initialize(UNITS_TYPE.IMPERIAL);
+            try
+            {
+                var L = new LanguageProvider(typeof(DockWaypointManager));
+                Call(UI_SurveyGrid.GenerateControls(0, grid, ref L).OfType<SingleRowButtonApplyCancel>().Single(), "onApplyPressed", EventArgs.Empty);
+            }
+            finally { MainView.UnitsConverter.Initialize(UNITS_TYPE.METRIC); }
+            Assert.AreEqual(45, grid.Spacing, 0.01);
+            Assert.AreEqual(30, grid.TrigDist, 0.01);
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();

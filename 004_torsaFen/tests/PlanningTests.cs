@@ -271,6 +271,17 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void MissionRow_ReadsAPastedDecimalComma()
+        {
+            var row = new SingleRowTextBox("Loiter radius (m):", 100f, 0f, 1000f, 1f);
+            var box = Field<UserControl>(row, "inputTextBox");
+            box.Controls.OfType<TextBox>().Single().Text = "1,5";
+            Assert.AreEqual(1.5f, row.Value);
+            Call(box, "BTN_Increase_Click", null, EventArgs.Empty);   // "+"
+            Assert.AreEqual(2.5f, row.Value);
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();

@@ -118,11 +118,12 @@ namespace torsaFen.Forms.Docking
                 );
                 return;
             }
+            int selectedWp = ElbeLor.SelectedPoint;
             Task.Run(() =>
             {
                 try
                 {
-                    MainView.MavConnection.setWPCurrent(ElbeLor.SelectedPoint);
+                    MainView.MavConnection.setWPCurrent(selectedWp);
                 }
                 catch
                 {

@@ -201,7 +201,7 @@ namespace torsaFen.Forms.Docking
                     // Update loiter radius indicator
                     BeginInvoke((MethodInvoker)(() =>
                     {
-                        ITB_ChangeLoiterRadius.Value = ((int)MainView.MavConnection.CurrentState.GuidedPositionRadius).ToString();
+                        ITB_ChangeLoiterRadius.Value = ((int)MainView.UnitsConverter.DistanceToDisplayUnits(MainView.MavConnection.CurrentState.GuidedPositionRadius)).ToString();
                     }));
                 }
                 catch { }

@@ -656,9 +656,9 @@ namespace torsaFen.Forms
         }
         if (this.ValidateFields((Control) this.TB_TelemetryLostWarningTimeout, 1f, int.MaxValue))
         {
-          int result;
-          if (int.TryParse(((Control) this.TB_TelemetryLostWarningTimeout).Text, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
-            MainView.TelemetryWarningTimeout = result;
+          float result;
+          if (float.TryParse(((Control) this.TB_TelemetryLostWarningTimeout).Text, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out result))
+            MainView.TelemetryWarningTimeout = (int) Math.Round(result);
         }
         if (this.allTestsPassed)
         {

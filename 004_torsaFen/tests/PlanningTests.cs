@@ -339,6 +339,21 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void ElevationPlot_StartsAtTheFirstNavigationWaypoint()
+        {
+            M.AddWP(W(new PointLatLngAlt(0, 0, 0), CMD.DO_CHANGE_SPEED, p2: 18));   // a command first, at 0,0 as commands are
+            M.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));
+            M.AddWP(W(P.gps_offset(1000, 0), CMD.WAYPOINT, 100));
+            using (var plot = Dock("DockElevationPlot"))
+            {
+                plot.CreateControl();
+                var route = Field<LineSeries>(plot, "areaSeriesWP");
+                Assert.IsTrue(SpinWait.SpinUntil(() => route.Points.Count == 2 && !Field<bool>(plot, "plotIsUpdating"), 10000));
+                Assert.AreEqual(0, route.Points[0].X);
+            }
+        }
+
+        [TestMethod]
         public void Geofences_InclusionExclusionAndCrossing()
         {
             PointLatLngAlt inside = P.gps_offset(50, 50), outside = P.gps_offset(300, 0);

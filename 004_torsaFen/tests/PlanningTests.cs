@@ -354,6 +354,14 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void TerrainCheck_ProbesPastPointsWithoutTerrainData()
+        {
+            // no tile west of 7° nor north of 47°: the leg and the circle still reach the tile's high ground
+            Assert.IsTrue((bool)Call(map, "checkTerrainCollision", new PointLatLngAlt(P.Lat, 6.99, 600), P, 50));
+            Assert.IsTrue((bool)Call(map, "checkTerrainRadiusCollision", new PointLatLngAlt(46.9995, P.Lng, 600), 200, 50));
+        }
+
+        [TestMethod]
         public void Geofences_InclusionExclusionAndCrossing()
         {
             PointLatLngAlt inside = P.gps_offset(50, 50), outside = P.gps_offset(300, 0);

@@ -441,6 +441,9 @@ namespace torsaFen.MissionStorage
                     }
                 });
 
+                if (output.Count == 0)
+                    return input;
+
                 var first = output.First();
                 var last = output.Last();
                 output.Insert(0, new Locationwp().Set(first.lat, first.lng, first.alt, (ushort)MAVLink.MAV_CMD.LOITER_TIME, 120, float.NaN, 151, (float)Angle + 90, frame));

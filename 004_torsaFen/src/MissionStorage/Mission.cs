@@ -1595,13 +1595,14 @@ namespace torsaFen.MissionStorage
 
         public void ImportGeofenceFromFile(string file)
         {
+            int fenceCount = missionOriginator._geofences.Count;
             try
             {
                 var qgroundplan = Newtonsoft.Json.JsonConvert.DeserializeObject<QGPlan>(File.ReadAllText(file));
 
                 ImportGeofence(qgroundplan);
             }
-            catch (Exception ex) { MainView.log.Error("Mission: Load mission from file failed", ex); }
+            catch (Exception ex) { MainView.log.Error("Mission: Load mission from file failed", ex); missionOriginator._geofences.RemoveRange(fenceCount, missionOriginator._geofences.Count - fenceCount); return; }
 
             // Inform Main window
             OnCollectionChanged(this, new CollectionChangedEventArguments() { Action = Action.Load, ItemID = -1 });

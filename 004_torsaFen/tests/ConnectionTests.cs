@@ -214,11 +214,12 @@ namespace torsaFen.Tests
                 var controller = new MissionMavlinkController(c);
                 var messages = new List<string>();
                 var failed = new ManualResetEventSlim();
-                controller.OnMessagePosted += (s, m) => { messages.Add(m); if (m == "Upload failed") failed.Set(); };
+                controller.OnMessagePosted += (s, m) => messages.Add(m);
                 List<Locationwp> mission = Mission(3);
                 mission[1] = new Locationwp { id = (ushort)MavCmd.WAYPOINT, frame = (byte)MavFrame.LocalNed, alt = 40 };
-                controller.WriteMissionItems(MavMissionType.MISSION, mission, (ok, n) => Assert.Fail("upload must not succeed"));
+                controller.WriteMissionItems(MavMissionType.MISSION, mission, (ok, n) => { if (!ok) failed.Set(); });   // the caller learns of the failure
                 Assert.IsTrue(failed.Wait(10000));
+                Assert.IsTrue(messages.Contains("Upload failed"));
                 Assert.IsTrue(messages.Any(m => m.Contains("Frame of waypoint 1")));
                 c.StopConnectionThread();
             }
@@ -235,7 +236,7 @@ namespace torsaFen.Tests
                 var messages = new List<string>();
                 var failed = new ManualResetEventSlim();
                 controller.OnMessagePosted += (s, m) => { messages.Add(m); if (m == "Upload failed") failed.Set(); };
-                controller.WriteMissionItems(MavMissionType.MISSION, Mission(3), (ok, n) => Assert.Fail("upload must not succeed"));
+                controller.WriteMissionItems(MavMissionType.MISSION, Mission(3), (ok, n) => Assert.IsFalse(ok, "upload must not succeed"));
                 Assert.IsTrue(failed.Wait(10000));
                 Assert.IsTrue(messages.Contains("Vehicle did not request all items from ground station."));
                 c.StopConnectionThread();

@@ -141,6 +141,9 @@ namespace torsaFen.Tests
             Call(map, "reverseMissionToolStripMenuItem_Click", null, EventArgs.Empty);
             CollectionAssert.AreEqual(new[] { CMD.VTOL_TAKEOFF, CMD.DO_SET_ROI_LOCATION, CMD.LOITER_TIME, CMD.WAYPOINT, CMD.VTOL_LAND }, Commands(M));
             Assert.AreEqual(35f, M.GetWaypoint(0).Waypoint.alt);
+            M.ModifyAltitude(0, 60);
+            M.ReverseMission();   // the landing becomes a takeoff at the old takeoff's altitude
+            Assert.AreEqual(60f, M.GetWaypoint(0).Waypoint.alt);
         }
 
         [TestMethod]

@@ -322,6 +322,18 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void PlanFile_ThatFailsToReadLeavesNoMissionNorName()
+        {
+            string plan = Path.GetTempFileName();
+            File.WriteAllText(plan, "{'geoFence':{},'rallyPoints':{},'mission':{'items':[{'command':16,'params':[0,0,0,0,46.5,7.5,50]},{'command':16}]}}");
+            var opened = new Mission();
+            opened.LoadFromFile(plan);
+            Assert.AreEqual(0, opened.WaypointCount);
+            Assert.AreEqual("", opened.MissionFilename);
+            File.Delete(plan);
+        }
+
+        [TestMethod]
         public void ElevationPlot_ShowsTheRouteAboveHomeAndTheTerrainUnderIt()
         {
             M.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));

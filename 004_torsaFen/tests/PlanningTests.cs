@@ -389,6 +389,10 @@ namespace torsaFen.Tests
                 Assert.IsTrue(fence.CheckGeofenceViolationVector(P.gps_offset(-300, 0), outside));   // a leg across it or out of it
                 Assert.AreEqual(!exclusion, fence.CheckGeofenceViolationVector(outside, P.gps_offset(300, 300)));
             }
+            var notched = new GeoFence { Waypoint = W(P, (CMD)5001), Bounds = { P, P.gps_offset(300, 0), P.gps_offset(300, 300), P.gps_offset(200, 300),
+                P.gps_offset(200, 100), P.gps_offset(100, 100), P.gps_offset(100, 300), P.gps_offset(0, 300) } };
+            Assert.IsTrue(notched.CheckGeofenceViolationVector(P.gps_offset(50, 200), P.gps_offset(250, 200)));   // across its notch
+            Assert.IsFalse(notched.CheckGeofenceViolationVector(P.gps_offset(-100, 50), P.gps_offset(50, 50)));   // back into it
         }
 
         [TestMethod]

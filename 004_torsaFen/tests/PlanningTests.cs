@@ -412,5 +412,15 @@ namespace torsaFen.Tests
             var plain = m.GeneratePlainMission();   // the survey item becomes its lanes' commands
             CollectionAssert.AreEqual(lanes.Select(w => w.lat).ToArray(), plain.Skip(5).Select(w => w.lat).ToArray());
         }
+
+        [TestMethod]
+        public void MissionDistance_SkipsACommandWithoutAPosition()
+        {
+            var m = new Mission();
+            m.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));
+            m.AddWP(new Locationwp { id = (ushort)CMD.DO_CHANGE_SPEED, p2 = 18 });   // at 0, 0, as a vehicle sends it
+            m.AddWP(W(P.gps_offset(1000, 0), CMD.WAYPOINT));
+            Assert.AreEqual(1000, m.GetMissionDistance(), 2);
+        }
     }
 }

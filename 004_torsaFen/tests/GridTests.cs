@@ -80,6 +80,24 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void LidarCalibration_LoitersOnTheWayAndCopesWithNoLanes()
+        {
+            var corridor = new CorridorMissionItem(SW, 1500) { EnableCalibrationShapes = true };   // a 3000 m line
+            corridor.Camera.payloadType = PhotoCamera.PayloadType.Lidar;
+            var commands = corridor.GenerateWaypoints();
+            int calibration = commands.FindIndex(c => c.p1 == 60);   // the loiter after 2000 m
+            Assert.AreEqual(2000, SW.gps_offset(0, -1500).GetDistance(commands[calibration].toLatLonAlt()), 5);
+            Assert.AreEqual(Waypoint, commands[calibration + 1].id);
+            Assert.AreEqual(1000, commands[calibration].toLatLonAlt().GetDistance(commands[calibration + 1].toLatLonAlt()), 5);
+
+            corridor.Bounds.Clear();
+            Assert.AreEqual(0, corridor.GenerateWaypoints().Count(c => c.id == Waypoint));
+            var survey = new SurveyMissionItem { EnableCalibrationShapes = true };
+            survey.Camera.payloadType = PhotoCamera.PayloadType.Lidar;
+            Assert.AreEqual(0, survey.GenerateWaypoints().Count(c => c.id == Waypoint));
+        }
+
+        [TestMethod]
         public void Survey_LanesCoverTheRectangleAtTheSpacing()
         {
             var grid = Survey(30); // 200 m wide: 7 south-north lanes, 30 m apart, 10 m from the sides

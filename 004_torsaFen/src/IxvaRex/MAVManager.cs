@@ -56,6 +56,8 @@ namespace torsaFen.IxvaRex
         {
             // Matches by reference, not by name; the connection is stopped before it leaves the
             // list.
+            lock (connections)
+            {
             if (connections.Contains(connectionInterface))
             {
                 lock (connections)
@@ -68,11 +70,14 @@ namespace torsaFen.IxvaRex
             }
             else
                 return false;
+            }
         }
 
         public bool RemoveConnectionByName(string name)
         {
             // Only the first connection with this name is stopped and removed.
+            lock (connections)
+            {
             MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(name));
             if (existing != null)
             {
@@ -86,6 +91,7 @@ namespace torsaFen.IxvaRex
             }
             else
                 return false;
+            }
         }
 
         public bool RemoveAll()

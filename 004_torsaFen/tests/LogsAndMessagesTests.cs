@@ -84,6 +84,26 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void Download_WithoutSize_IgnoresOtherLogsAndWaitsForALostChunk()
+        {
+            var controller = new LogDownloadController(new MAVConnection(null, "udp://127.0.0.1:9::", 1, "idle"));
+            MethodInfo receive = typeof(LogDownloadController).GetMethod("HandlePacketReceived", BindingFlags.NonPublic | BindingFlags.Instance);
+            Action<ushort, uint, byte> data = (id, ofs, n) => receive.Invoke(controller,
+                new object[] { null, new MavLinkPacketBase { Message = new UasLogData { Id = id, Ofs = ofs, Count = n } } });
+            string file = Path.GetTempFileName();
+            bool? result = null;
+            controller.DownloadLogFromVehicle(ok => result = ok, 0, file);
+            data(0, 0, 90);
+            data(1, 0, 90);     // a late packet of another log
+            data(0, 180, 10);   // the end; the packet at 90 was lost
+            Assert.IsNull(result);
+            data(0, 90, 90);
+            Assert.AreEqual(true, result);
+            Assert.AreEqual(190, new FileInfo(file).Length);
+            File.Delete(file);
+        }
+
+        [TestMethod]
         public void MessagesWindow_ShowsStatusText()
         {
             using (var dock = new DockMessages())

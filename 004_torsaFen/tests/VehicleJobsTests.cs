@@ -63,6 +63,10 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void TimeToHome_WithoutWind_IsDistanceOverAirspeed() =>
+            Assert.AreEqual(100, MAVCurrentState.ComputeFlightTimeToHome(0, 20, 0, 0, 90, 2000), 1);
+
+        [TestMethod]
         public void HandlerWaitingForTheCaller_DoesNotHoldUpItsAnswer()
         {
             MAVConnection c;

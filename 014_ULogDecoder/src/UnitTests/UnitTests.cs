@@ -115,6 +115,44 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void OpenLog_BoolsTakeOneByte()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "decoder_test_bool.ulg");
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(new byte[] { (byte)'U', (byte)'L', (byte)'o', (byte)'g', 0x01, 0x12, 0x35, 1 });
+                w.Write((ulong)1000);
+                WriteMessage(w, 'A', Subscription(4, "safety"));
+                var safety = new MemoryStream();
+                var s = new BinaryWriter(safety);
+                s.Write((ushort)4); s.Write((ulong)3000000); s.Write(new byte[] { 1, 0, 1, 0, 0, 0, 0, 0 });
+                WriteMessage(w, 'D', safety.ToArray());
+            }
+
+            dt.FileOpen(path);
+            File.Delete(path);
+            var got = (ULog_safety)dt.Stored[0];
+            Assert.IsTrue(got.safety_switch_available);
+            Assert.IsFalse(got.safety_off);
+            Assert.IsTrue(got.override_available);
+        }
+
+        [TestMethod]
+        public void OpenLog_CutInAnUnusedMessage_Returns()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "decoder_test_cut.ulg");
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(new byte[] { (byte)'U', (byte)'L', (byte)'o', (byte)'g', 0x01, 0x12, 0x35, 1 });
+                w.Write((ulong)1000);
+                w.Write((ushort)20); w.Write((byte)'S'); w.Write(new byte[5]);   // a sync message of 20 bytes, cut after 5
+            }
+
+            Assert.IsTrue(System.Threading.Tasks.Task.Run(() => dt.FileOpen(path)).Wait(10000), "FileOpen did not return");
+            File.Delete(path);
+        }
+
+        [TestMethod]
         public void OpenLog_Ok()
         {
             if (File.Exists(_fileName))

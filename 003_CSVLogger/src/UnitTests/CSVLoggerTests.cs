@@ -98,6 +98,13 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void LoggerMessage_TextWithSeparatorOrLineBreak_StaysOneField()
+        {
+            string record = new LogMessage { VehicleFlightMode = "LOITER", VehicleMessage = "Low battery; land\nnow" }.GetRecord();
+            StringAssert.EndsWith(record, ";LOITER;\"Low battery; land\nnow\";");
+        }
+
+        [TestMethod]
         public void LogMessageFormatTest_1()
         {
             LogMessage message = new LogMessage();

@@ -110,14 +110,16 @@ namespace FenvaRa
                         while ((s = sr.ReadLine()) != null)
                         {
                             string toBeDeleted = System.IO.Path.Combine(Utilities.Settings.GetUserPluginsDirectory(), "Plugins", s + ".dll");
-                            if (File.Exists(toBeDeleted)) File.Delete(toBeDeleted);
+                            try { if (File.Exists(toBeDeleted)) File.Delete(toBeDeleted); }
+                            catch (Exception ex) { sbLog.AppendLine("Failed to delete .dll " + ex.Message); }
                         }
                     }
                     catch (Exception ex)
                     {
-                        // An error stops the remaining lines from being processed, but the list
-                        // file is still deleted below, so those entries are not retried.
+                        // A failed read keeps the list, so the entries not yet removed are
+                        // retried at the next start.
                         sbLog.AppendLine("Failed to delete .dll " + ex.Message);
+                        return true;
                     }
                 }
                 File.Delete(filename);

@@ -312,5 +312,24 @@ namespace PluginTests
                 Directory.Delete(folder, true);
             }
         }
+
+        [TestMethod]
+        public void Loader_SkipsADllThatIsNoAssembly()
+        {
+            string folder = Path.Combine(Settings.GetUserPluginsDirectory(), "Plugins");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "native.dll"), "not an assembly");
+                File.Copy(typeof(VibrationPlot).Assembly.Location, Path.Combine(folder, "VibrationPlotPlugin.dll"), true);
+                var log = new StringBuilder();
+                Assert.IsTrue(PluginLoader.LoadPlugins(ref log).Any(p => p is VibrationPlot));
+                StringAssert.Contains(log.ToString(), "Plugin native is not compatible");
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

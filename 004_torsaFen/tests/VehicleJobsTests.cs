@@ -108,6 +108,16 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void ConnectionDialog_ClosesWhenItsWorkEndsBeforeTheWindowShows()
+        {
+            var ui = new Thread(() => { using (var dialog = new SlowConnectionWindow()) dialog.RunBackgroundOperation(); });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.IsTrue(ui.Join(10000), "the dialog stays open");
+        }
+
+        [TestMethod]
         public void QuickButtons_ShownAfterTheMapShrank_LieInsideTheMap()
         {
             if (MainView.UnitsConverter == null) MainView.UnitsConverter = new UnitsConverter();
@@ -130,6 +140,15 @@ namespace torsaFen.Tests
 
         /// <summary>A progress dialog whose window takes a while to appear.</summary>
         class SlowWindow : ProgressReporterDialog
+        {
+            protected override void CreateHandle()
+            {
+                Thread.Sleep(300);
+                base.CreateHandle();
+            }
+        }
+
+        class SlowConnectionWindow : ConnectionProgressReporterDialog
         {
             protected override void CreateHandle()
             {

@@ -4,8 +4,10 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using FenvaRa;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using torsaFen.ModuleManager;
@@ -103,6 +105,23 @@ namespace torsaFen.Tests
                 PluginLoader.ExtractToDirectory(zip, target, true, out failed);
             Assert.IsFalse(failed);
             Assert.IsTrue(File.Exists(Path.Combine(target, "Plugins", "Utilities.dll")));
+        }
+
+        [TestMethod]
+        public void ModuleInstall_FailedDownload_LeavesTheModuleNotInstalled()
+        {
+            var module = new ModuleControlUI { Title = "Missing", ProductName = "Missing", ModulePathRemote = server.BaseUrl + "modules/Tools/Missing.zip" };
+            var form = new Form();
+            form.Controls.Add(module);
+            form.Show();
+            Control title = module.Controls.Find("LBL_Title", true)[0];
+            SynchronizationContext.SetSynchronizationContext(null);   // Mono would post the download's end to the first UI thread of the run
+            typeof(ModuleControlUI).GetMethod("BTN_Install_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(module, new object[] { null, EventArgs.Empty });
+            Assert.IsFalse(module.IsInstalled);
+            for (int i = 0; i < 200 && !title.Text.Contains("Failed"); i++) { Application.DoEvents(); Thread.Sleep(50); }
+            StringAssert.Contains(title.Text, "Failed");
+            Assert.IsFalse(module.IsInstalled);
+            form.Close();
         }
 
         [TestMethod]

@@ -41,8 +41,8 @@ namespace PhotoCameraPlugin
         private void HookEvents()
         {
 
-            MainView.Connected += (sender, e) => OnConnectEventHandle();
-            MainView.Disconnected += (sender, e) => OnDisconnectEventHandle();
+            MainView.Connected += MainView_Connected;
+            MainView.Disconnected += MainView_Disconnected;
             if (MainView.MavConnection != null)
             {
                 if (MainView.MavConnection.IsConnected)
@@ -55,6 +55,22 @@ namespace PhotoCameraPlugin
                     MainView._dockMap.ElbeLor.MapControl.Overlays.Insert(0, photoFootprintOverlay);
             };
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
+        }
+
+        private void MainView_Connected(object sender, EventArgs e) => OnConnectEventHandle();
+        private void MainView_Disconnected(object sender, EventArgs e) => OnDisconnectEventHandle();
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MainView.Connected -= MainView_Connected;
+                MainView.Disconnected -= MainView_Disconnected;
+                MainView.Mission.CollectionChanged -= Mission_CollectionChanged;
+                DisconnectFromMavlink();
+                components?.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         private void Mission_CollectionChanged(object sender, torsaFen.MissionStorage.Mission.CollectionChangedEventArguments e)

@@ -154,9 +154,11 @@ namespace torsaFen.Forms.CustomControls
                 Region = new Region(grPath);
 
                 // Horizontal Line
-                graph.DrawLine(new Pen(Colors.LightBackground, 1), 0, ClientRectangle.Height / 2, ClientRectangle.Width, ClientRectangle.Height / 2);
+                using (var pen = new Pen(Colors.LightBackground, 1))
+                    graph.DrawLine(pen, 0, ClientRectangle.Height / 2, ClientRectangle.Width, ClientRectangle.Height / 2);
                 // Vertical Line
-                graph.DrawLine(new Pen(Colors.LightBackground, 1), ClientRectangle.Width / 2, 0, ClientRectangle.Width / 2, ClientRectangle.Height);
+                using (var pen = new Pen(Colors.LightBackground, 1))
+                    graph.DrawLine(pen, ClientRectangle.Width / 2, 0, ClientRectangle.Width / 2, ClientRectangle.Height);
 
                 // Returning here leaves only the crosshair, so a disabled joystick shows no knob,
                 // ray, cone or outer ring.
@@ -165,12 +167,15 @@ namespace torsaFen.Forms.CustomControls
 
                 if (mouseIn)
                 {
-                    graph.DrawLine(new Pen(Colors.LightBackground, 2), centerPt, mousePoint);
-                    graph.DrawEllipse(new Pen(Colors.LightBackground, 3), mousePoint.X - 10, mousePoint.Y - 10, 20, 20);
+                    using (var pen = new Pen(Colors.LightBackground, 2))
+                        graph.DrawLine(pen, centerPt, mousePoint);
+                    using (var pen = new Pen(Colors.LightBackground, 3))
+                        graph.DrawEllipse(pen, mousePoint.X - 10, mousePoint.Y - 10, 20, 20);
                     oldMousePoint = mousePoint;
                 }
                 else
-                    graph.DrawEllipse(new Pen(Colors.LightBackground, 3), centerPt.X - 10, centerPt.Y - 10, 20, 20);
+                    using (var pen = new Pen(Colors.LightBackground, 3))
+                        graph.DrawEllipse(pen, centerPt.X - 10, centerPt.Y - 10, 20, 20);
 
 
                 if (camInfoEnabled)
@@ -192,11 +197,14 @@ namespace torsaFen.Forms.CustomControls
 
                     graph.DrawImage(PlaneIcon, (centerPt.X - (PlaneIcon.Width / 2)), (centerPt.Y - (PlaneIcon.Height / 2)));
                     // The start angle and the sweep are cut to whole degrees by the int casts.
-                    graph.FillPie(new SolidBrush(Color.FromArgb(70, Color.Green)), 0, 0, Width, Height, (int)FOVStart, (int)camFOV);
-                    graph.DrawLine(new Pen(Color.Yellow, 2), (float)centerPt.X, (float)centerPt.Y, (float)(centerPt.X + camDirX), (float)(centerPt.Y + camDirY));
+                    using (var brush = new SolidBrush(Color.FromArgb(70, Color.Green)))
+                        graph.FillPie(brush, 0, 0, Width, Height, (int)FOVStart, (int)camFOV);
+                    using (var pen = new Pen(Color.Yellow, 2))
+                        graph.DrawLine(pen, (float)centerPt.X, (float)centerPt.Y, (float)(centerPt.X + camDirX), (float)(centerPt.Y + camDirY));
                 }
                 // The rim is drawn last so it sits on top of the cone.
-                graph.DrawEllipse(new Pen(Colors.LightBackground, 3), ClientRectangle);
+                using (var pen = new Pen(Colors.LightBackground, 3))
+                    graph.DrawEllipse(pen, ClientRectangle);
             }
         }
 

@@ -261,6 +261,17 @@ namespace PluginTests
                 Assert.AreEqual(-0.01, Convert.ToDouble(link.Mav.GetParam("PWM_AUX_TRIM1", 3, 1500).GetValue()), 1e-6);
                 Assert.IsTrue(up.Enabled);
 
+                // Armed, the step is refused with a warning (closed here) and the trim stays the vehicle's.
+                Assert.IsTrue(link.Mav.DoARM(true, false));
+                WaitFor(() => false, 500);
+                using (var closer = new System.Windows.Forms.Timer { Interval = 200, Enabled = true })
+                {
+                    closer.Tick += (s, e) => Application.OpenForms.OfType<DarkUI.Forms.DarkMessageBox>().FirstOrDefault()?.Close();
+                    up.PerformClick();
+                }
+                Assert.AreEqual(-0.01f, (float)aileronLeft.GetValue(trim), 1e-6);
+                Assert.IsTrue(link.Mav.DoARM(false, false));
+
                 aileronLeft.SetValue(trim, 0.195f);
                 Field<Button>(trim, "BTN_AileronLeftDown").PerformClick();
                 Assert.AreEqual(0.195f, (float)aileronLeft.GetValue(trim), 1e-6);

@@ -111,6 +111,26 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void TelemetryGrid_ZeroColumnsLeaveTheGridAsItWas()
+        {
+            using (var telemetry = Dock("DockTelemetry"))
+            using (var answer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+            {
+                answer.Tick += (s, e) =>   // each count dialog is answered 0
+                {
+                    var dialog = Application.OpenForms.OfType<Forms.Dialogs.ValueInputDialog>().FirstOrDefault();
+                    if (dialog == null) return;
+                    Field<TextBox>(dialog, "inputValue").Text = "0";
+                    Field<Button>(dialog, "BTN_Confirm").PerformClick();
+                };
+                var grid = (TableLayoutPanel)telemetry.GetType().GetField("TelemetryGrid").GetValue(telemetry);
+                int columns = grid.ColumnCount;
+                Call(telemetry, "changeColumnRowCountToolStripMenuItem_Click", null, EventArgs.Empty);
+                Assert.AreEqual(columns, grid.ColumnCount);
+            }
+        }
+
+        [TestMethod]
         public void MapProvider_SavedOnClosingIsTheMapsAtStart() =>
             Assert.IsInstanceOfType(map.MainMap.MapProvider, typeof(GMap.NET.MapProviders.OpenStreetMapProvider));
 

@@ -7,8 +7,11 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DarkUI.Docking;
+using Localization;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OxyPlot.Series;
+using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Forms.CustomControls.MissionElementUi;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
 using torsaFen.SeldaTra;
@@ -108,6 +111,26 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void TelemetryGrid_ZeroColumnsLeaveTheGridAsItWas()
+        {
+            using (var telemetry = Dock("DockTelemetry"))
+            using (var answer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+            {
+                answer.Tick += (s, e) =>   // each count dialog is answered 0
+                {
+                    var dialog = Application.OpenForms.OfType<Forms.Dialogs.ValueInputDialog>().FirstOrDefault();
+                    if (dialog == null) return;
+                    Field<TextBox>(dialog, "inputValue").Text = "0";
+                    Field<Button>(dialog, "BTN_Confirm").PerformClick();
+                };
+                var grid = (TableLayoutPanel)telemetry.GetType().GetField("TelemetryGrid").GetValue(telemetry);
+                int columns = grid.ColumnCount;
+                Call(telemetry, "changeColumnRowCountToolStripMenuItem_Click", null, EventArgs.Empty);
+                Assert.AreEqual(columns, grid.ColumnCount);
+            }
+        }
+
+        [TestMethod]
         public void MapProvider_SavedOnClosingIsTheMapsAtStart() =>
             Assert.IsInstanceOfType(map.MainMap.MapProvider, typeof(GMap.NET.MapProviders.OpenStreetMapProvider));
 
@@ -138,7 +161,14 @@ namespace torsaFen.Tests
             Call(map, "reverseMissionToolStripMenuItem_Click", null, EventArgs.Empty);
             CollectionAssert.AreEqual(new[] { CMD.VTOL_TAKEOFF, CMD.DO_SET_ROI_LOCATION, CMD.LOITER_TIME, CMD.WAYPOINT, CMD.VTOL_LAND }, Commands(M));
             Assert.AreEqual(35f, M.GetWaypoint(0).Waypoint.alt);
+            M.ModifyAltitude(0, 60);
+            M.ReverseMission();   // the landing becomes a takeoff at the old takeoff's altitude
+            Assert.AreEqual(60f, M.GetWaypoint(0).Waypoint.alt);
         }
+
+        [TestMethod]
+        public void LoiterWithoutRadius_ClickStartsNoRadiusDrag() =>   // it draws no radius handle
+            Assert.IsFalse(new GMapMarkerLoiter(new GMap.NET.PointLatLng(P.Lat, P.Lng), 0, 1, "2", float.NaN).RadiusPicker(0, 0));
 
         [TestMethod]
         public void WaypointManager_ChangeCommandReorderDeleteUndoRedo()
@@ -197,6 +227,84 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void WaypointManager_EnterOnAMinusSignAloneLeavesTheWaypoint()
+        {
+            Add(Tool.WAYPOINT, P);
+            Add(Tool.WAYPOINT, P.gps_offset(500, 0));
+            using (var panel = new DarkDockPanel())
+            using (var manager = new DockWaypointManager())
+            {
+                panel.AddContent(manager);
+                panel.CreateControl();
+                Field<DarkUI.Controls.DarkListView>(manager, "WaypointList").SelectItem(1);
+                var lat = Field<TextBox>(manager, "LatInput");
+                lat.Text = "-";   // the start of a southern latitude
+                Call(manager, "onLatLonInputKeyPress", lat, new KeyPressEventArgs('\r'));
+                Call(manager, "UnHookMissionEvents");
+            }
+            Assert.AreEqual(0, M.GetWaypoint(1).Waypoint.toLatLonAlt().GetDistance(P.gps_offset(500, 0)), 0.01);
+        }
+
+        [TestMethod]
+        public void AltitudeMenu_AbsoluteOnAnAbsoluteWaypointKeepsItsAltitude()
+        {
+            M.AddWP(W(P, CMD.WAYPOINT, 600, 0));
+            var L = new LanguageProvider(typeof(DockWaypointManager));
+            var row = SingleRowAltitudeControl.GenerateControls(new[] { 0 }, M.GetWaypoint(0).Waypoint, () => { }, ref L).Last();
+            row.Controls[0].Controls.OfType<Label>().Single().ContextMenu.MenuItems[0].PerformClick();   // "Absolute"
+            Assert.AreEqual(600f, M.GetWaypoint(0).Waypoint.alt);
+        }
+
+        [TestMethod]
+        public void LoiterTurns_CancelThenApplyKeepsTheStoredTurnsAndShape()
+        {
+            var turns = W(P, CMD.LOITER_TURNS, 100, p1: 3, p3: 200);
+            turns.p4 = float.NaN;   // no figure 8
+            M.AddWP(turns);
+            var L = new LanguageProvider(typeof(DockWaypointManager));
+            var rows = UI_LoiterTurns.GenerateControls(0, M.GetWaypoint(0).Waypoint, ref L);
+            var buttons = rows.OfType<SingleRowButtonApplyCancel>().Single();
+            var figure8 = rows.OfType<SingleRowCheckBox>().Single().Controls[0].Controls.OfType<CheckBox>().Single();
+            figure8.Checked = true;
+            rows.OfType<SingleRowTextBox>().Single(r => r.Value == 3).Value = 7;
+            Call(buttons, "onCancelPressed", EventArgs.Empty);
+            Call(buttons, "onApplyPressed", EventArgs.Empty);
+            Assert.IsFalse(figure8.Checked);
+            Assert.AreEqual(3f, M.GetWaypoint(0).Waypoint.p1);
+            Assert.IsTrue(float.IsNaN(M.GetWaypoint(0).Waypoint.p4));
+        }
+
+        [TestMethod]
+        public void SurveyGrid_ApplyInFeetKeepsTheSpacingAndTriggerDistance()
+        {
+            M.AddWP(W(P, (CMD)50000, 100));
+            var grid = (SurveyMissionItem)M.GetWaypoint(0);
+            grid.Camera.Sidelap = grid.Camera.Overlap = 0;   // spacing and trigger distance as typed
+            grid.Spacing = 45;
+            grid.TrigDist = 30;
+            MainView.UnitsConverter.Initialize(UNITS_TYPE.IMPERIAL);
+            try
+            {
+                var L = new LanguageProvider(typeof(DockWaypointManager));
+                Call(UI_SurveyGrid.GenerateControls(0, grid, ref L).OfType<SingleRowButtonApplyCancel>().Single(), "onApplyPressed", EventArgs.Empty);
+            }
+            finally { MainView.UnitsConverter.Initialize(UNITS_TYPE.METRIC); }
+            Assert.AreEqual(45, grid.Spacing, 0.01);
+            Assert.AreEqual(30, grid.TrigDist, 0.01);
+        }
+
+        [TestMethod]
+        public void MissionRow_ReadsAPastedDecimalComma()
+        {
+            var row = new SingleRowTextBox("Loiter radius (m):", 100f, 0f, 1000f, 1f);
+            var box = Field<UserControl>(row, "inputTextBox");
+            box.Controls.OfType<TextBox>().Single().Text = "1,5";
+            Assert.AreEqual(1.5f, row.Value);
+            Call(box, "BTN_Increase_Click", null, EventArgs.Empty);   // "+"
+            Assert.AreEqual(2.5f, row.Value);
+        }
+
+        [TestMethod]
         public void PlanFile_SaveOpenImportGeofenceAndExportCsv()
         {
             string plan = Path.GetTempFileName(), csv = Path.GetTempFileName();
@@ -234,6 +342,18 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void PlanFile_ThatFailsToReadLeavesNoMissionNorName()
+        {
+            string plan = Path.GetTempFileName();
+            File.WriteAllText(plan, "{'geoFence':{},'rallyPoints':{},'mission':{'items':[{'command':16,'params':[0,0,0,0,46.5,7.5,50]},{'command':16}]}}");
+            var opened = new Mission();
+            opened.LoadFromFile(plan);
+            Assert.AreEqual(0, opened.WaypointCount);
+            Assert.AreEqual("", opened.MissionFilename);
+            File.Delete(plan);
+        }
+
+        [TestMethod]
         public void ElevationPlot_ShowsTheRouteAboveHomeAndTheTerrainUnderIt()
         {
             M.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));
@@ -254,6 +374,29 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void ElevationPlot_StartsAtTheFirstNavigationWaypoint()
+        {
+            M.AddWP(W(new PointLatLngAlt(0, 0, 0), CMD.DO_CHANGE_SPEED, p2: 18));   // a command first, at 0,0 as commands are
+            M.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));
+            M.AddWP(W(P.gps_offset(1000, 0), CMD.WAYPOINT, 100));
+            using (var plot = Dock("DockElevationPlot"))
+            {
+                plot.CreateControl();
+                var route = Field<LineSeries>(plot, "areaSeriesWP");
+                Assert.IsTrue(SpinWait.SpinUntil(() => route.Points.Count == 2 && !Field<bool>(plot, "plotIsUpdating"), 10000));
+                Assert.AreEqual(0, route.Points[0].X);
+            }
+        }
+
+        [TestMethod]
+        public void TerrainCheck_ProbesPastPointsWithoutTerrainData()
+        {
+            // no tile west of 7° nor north of 47°: the leg and the circle still reach the tile's high ground
+            Assert.IsTrue((bool)Call(map, "checkTerrainCollision", new PointLatLngAlt(P.Lat, 6.99, 600), P, 50));
+            Assert.IsTrue((bool)Call(map, "checkTerrainRadiusCollision", new PointLatLngAlt(46.9995, P.Lng, 600), 200, 50));
+        }
+
+        [TestMethod]
         public void Geofences_InclusionExclusionAndCrossing()
         {
             PointLatLngAlt inside = P.gps_offset(50, 50), outside = P.gps_offset(300, 0);
@@ -266,6 +409,10 @@ namespace torsaFen.Tests
                 Assert.IsTrue(fence.CheckGeofenceViolationVector(P.gps_offset(-300, 0), outside));   // a leg across it or out of it
                 Assert.AreEqual(!exclusion, fence.CheckGeofenceViolationVector(outside, P.gps_offset(300, 300)));
             }
+            var notched = new GeoFence { Waypoint = W(P, (CMD)5001), Bounds = { P, P.gps_offset(300, 0), P.gps_offset(300, 300), P.gps_offset(200, 300),
+                P.gps_offset(200, 100), P.gps_offset(100, 100), P.gps_offset(100, 300), P.gps_offset(0, 300) } };
+            Assert.IsTrue(notched.CheckGeofenceViolationVector(P.gps_offset(50, 200), P.gps_offset(250, 200)));   // across its notch
+            Assert.IsFalse(notched.CheckGeofenceViolationVector(P.gps_offset(-100, 50), P.gps_offset(50, 50)));   // back into it
         }
 
         [TestMethod]
@@ -284,6 +431,16 @@ namespace torsaFen.Tests
             var lanes = m.GetWaypoint(5).GenerateWaypoints();
             var plain = m.GeneratePlainMission();   // the survey item becomes its lanes' commands
             CollectionAssert.AreEqual(lanes.Select(w => w.lat).ToArray(), plain.Skip(5).Select(w => w.lat).ToArray());
+        }
+
+        [TestMethod]
+        public void MissionDistance_SkipsACommandWithoutAPosition()
+        {
+            var m = new Mission();
+            m.AddWP(W(P, CMD.VTOL_TAKEOFF, 35));
+            m.AddWP(new Locationwp { id = (ushort)CMD.DO_CHANGE_SPEED, p2 = 18 });   // at 0, 0, as a vehicle sends it
+            m.AddWP(W(P.gps_offset(1000, 0), CMD.WAYPOINT));
+            Assert.AreEqual(1000, m.GetMissionDistance(), 2);
         }
     }
 }

@@ -63,6 +63,10 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void TimeToHome_WithoutWind_IsDistanceOverAirspeed() =>
+            Assert.AreEqual(100, MAVCurrentState.ComputeFlightTimeToHome(0, 20, 0, 0, 90, 2000), 1);
+
+        [TestMethod]
         public void HandlerWaitingForTheCaller_DoesNotHoldUpItsAnswer()
         {
             MAVConnection c;
@@ -104,6 +108,16 @@ namespace torsaFen.Tests
         }
 
         [TestMethod]
+        public void ConnectionDialog_ClosesWhenItsWorkEndsBeforeTheWindowShows()
+        {
+            var ui = new Thread(() => { using (var dialog = new SlowConnectionWindow()) dialog.RunBackgroundOperation(); });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.IsTrue(ui.Join(10000), "the dialog stays open");
+        }
+
+        [TestMethod]
         public void QuickButtons_ShownAfterTheMapShrank_LieInsideTheMap()
         {
             if (MainView.UnitsConverter == null) MainView.UnitsConverter = new UnitsConverter();
@@ -126,6 +140,15 @@ namespace torsaFen.Tests
 
         /// <summary>A progress dialog whose window takes a while to appear.</summary>
         class SlowWindow : ProgressReporterDialog
+        {
+            protected override void CreateHandle()
+            {
+                Thread.Sleep(300);
+                base.CreateHandle();
+            }
+        }
+
+        class SlowConnectionWindow : ConnectionProgressReporterDialog
         {
             protected override void CreateHandle()
             {

@@ -25,6 +25,7 @@ namespace PhotoCameraPlugin
         private GMapOverlay photoFootprintOverlay = new GMapOverlay("photoFootprintOverlay");
 
         private LanguageProvider L = new LanguageProvider(typeof(PhotoCameraDock));
+        private object armingHookedConnection;
         private DateTime lastAltumHeartbeat = DateTime.MinValue;
 
 
@@ -40,8 +41,8 @@ namespace PhotoCameraPlugin
         private void HookEvents()
         {
 
-            MainView.Connected += (sender, e) => OnConnectEventHandle();
-            MainView.Disconnected += (sender, e) => OnDisconnectEventHandle();
+            MainView.Connected += MainView_Connected;
+            MainView.Disconnected += MainView_Disconnected;
             if (MainView.MavConnection != null)
             {
                 if (MainView.MavConnection.IsConnected)
@@ -56,6 +57,22 @@ namespace PhotoCameraPlugin
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
         }
 
+        private void MainView_Connected(object sender, EventArgs e) => OnConnectEventHandle();
+        private void MainView_Disconnected(object sender, EventArgs e) => OnDisconnectEventHandle();
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                MainView.Connected -= MainView_Connected;
+                MainView.Disconnected -= MainView_Disconnected;
+                MainView.Mission.CollectionChanged -= Mission_CollectionChanged;
+                DisconnectFromMavlink();
+                components?.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         private void Mission_CollectionChanged(object sender, torsaFen.MissionStorage.Mission.CollectionChangedEventArguments e)
         {
             if (e.Action == torsaFen.MissionStorage.Mission.Action.Reset)
@@ -65,6 +82,9 @@ namespace PhotoCameraPlugin
         private void OnConnectEventHandle()
         {
             ConnectToMavlink();
+            if (armingHookedConnection == MainView.MavConnection)
+                return;
+            armingHookedConnection = MainView.MavConnection;
             MainView.MavConnection.OnArmingStateChanged += (s, e) =>
             {
                 if (photoFootprintOverlay != null)
@@ -189,6 +209,8 @@ namespace PhotoCameraPlugin
         private void CreateGrid()
         {
             //Reset Graph
+            while (ReporterTable.Controls.Count > 0)
+                ReporterTable.Controls[0].Dispose();
             ReporterTable.Controls.Clear();
             ReporterTable.ColumnStyles.Clear();
             ReporterTable.RowStyles.Clear();
@@ -197,6 +219,7 @@ namespace PhotoCameraPlugin
             ReporterTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 70));
             ReporterTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 30));
 
+            lock (ReportFields)
             foreach (Tuple<int, string, string> field in ReportFields)
             {
                 ReporterTable.RowCount += 1;
@@ -266,6 +289,8 @@ namespace PhotoCameraPlugin
 
         private bool ChangeValueByID(int id, string value)
         {
+            lock (ReportFields)
+            {
             int findIndex = -1;
             findIndex = ReportFields.FindIndex(s => s.Item1 == id);
 
@@ -279,6 +304,7 @@ namespace PhotoCameraPlugin
                 return false;
 
             return true;
+            }
         }
 
 		#endregion Reporter
@@ -350,7 +376,8 @@ namespace PhotoCameraPlugin
             {
                 if (ReportFields.Count < 11)
                 {
-                    ReportFields.Add(new Tuple<int, string, string>(10, L.GetResourceValue("Camera Heartbeat age:"), "0.0"));
+                    lock (ReportFields)
+                        ReportFields.Add(new Tuple<int, string, string>(10, L.GetResourceValue("Camera Heartbeat age:"), "0.0"));
                     CreateGrid();
                 }
                 UpdateValue(10, (DateTime.Now - lastAltumHeartbeat).TotalSeconds.ToString("0.0s"));

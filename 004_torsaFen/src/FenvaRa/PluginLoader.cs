@@ -110,14 +110,16 @@ namespace FenvaRa
                         while ((s = sr.ReadLine()) != null)
                         {
                             string toBeDeleted = System.IO.Path.Combine(Utilities.Settings.GetUserPluginsDirectory(), "Plugins", s + ".dll");
-                            if (File.Exists(toBeDeleted)) File.Delete(toBeDeleted);
+                            try { if (File.Exists(toBeDeleted)) File.Delete(toBeDeleted); }
+                            catch (Exception ex) { sbLog.AppendLine("Failed to delete .dll " + ex.Message); }
                         }
                     }
                     catch (Exception ex)
                     {
-                        // An error stops the remaining lines from being processed, but the list
-                        // file is still deleted below, so those entries are not retried.
+                        // A failed read keeps the list, so the entries not yet removed are
+                        // retried at the next start.
                         sbLog.AppendLine("Failed to delete .dll " + ex.Message);
+                        return true;
                     }
                 }
                 File.Delete(filename);
@@ -154,22 +156,28 @@ namespace FenvaRa
                                         {
                                             bool wasFailed;
                                             ExtractToDirectory(za, Utilities.Settings.GetUserPluginsDirectory(), true, out wasFailed);
+                                            if (wasFailed) sbLog.AppendLine("ExtractPengingPlugins(): some entries of " + s + " were not extracted.");
                                         }
                                     }
                                 }
                                 catch (Exception ex) { sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message); }
 
-                                // The archive is deleted whether or not extraction succeeded, so a
-                                // failed update is not retried.
-                                File.Delete(s);
+                                // The archive is deleted whether or not extraction succeeded; a
+                                // failed extraction is logged above.
+                                try { File.Delete(s); }
+                                catch (Exception ex) { sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message); }
                             }
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        // A failed read keeps the list, so the updates not yet applied are
+                        // retried at the next start.
+                        sbLog.AppendLine("ExtractPengingPlugins():" + ex.Message);
+                        return true;
+                    }
                 }
 
-                // Any other error ends the loop through the silent catch above, and the list file
-                // is removed regardless.
                 File.Delete(filename);
             }
 
@@ -198,16 +206,17 @@ namespace FenvaRa
                 // Reads the assembly identity from the file, and Assembly.Load then loads it by
                 // that name. A load failure is logged as an incompatibility and the file is
                 // skipped.
-                AssemblyName assemblyName = AssemblyName.GetAssemblyName(pluginLibraryFile);
+                AssemblyName assemblyName = null;
 
                 try
                 {
+                    assemblyName = AssemblyName.GetAssemblyName(pluginLibraryFile);
                     Assembly assembly = Assembly.Load(assemblyName);
                     plugins.Add(assembly);
                 }
                 catch
                 {
-                    sbLog.AppendLine("Plugin " + assemblyName.Name + " is not compatible with current GCS version.");
+                    sbLog.AppendLine("Plugin " + (assemblyName != null ? assemblyName.Name : Path.GetFileNameWithoutExtension(pluginLibraryFile)) + " is not compatible with current GCS version.");
                 }
             }
 

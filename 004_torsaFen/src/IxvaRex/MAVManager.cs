@@ -20,6 +20,8 @@ namespace torsaFen.IxvaRex
             if (string.IsNullOrEmpty(connectionInterface.ConnectionName))
                 return false;
 
+            lock (connections)
+            {
             MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(connectionInterface.ConnectionName));
             if (existing != null)
             {
@@ -47,12 +49,15 @@ namespace torsaFen.IxvaRex
                 }
                 return true;
             }
+            }
         }
 
         public bool RemoveConnection(MAVConnection connectionInterface)
         {
             // Matches by reference, not by name; the connection is stopped before it leaves the
             // list.
+            lock (connections)
+            {
             if (connections.Contains(connectionInterface))
             {
                 lock (connections)
@@ -65,11 +70,14 @@ namespace torsaFen.IxvaRex
             }
             else
                 return false;
+            }
         }
 
         public bool RemoveConnectionByName(string name)
         {
             // Only the first connection with this name is stopped and removed.
+            lock (connections)
+            {
             MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(name));
             if (existing != null)
             {
@@ -83,6 +91,7 @@ namespace torsaFen.IxvaRex
             }
             else
                 return false;
+            }
         }
 
         public bool RemoveAll()

@@ -166,7 +166,7 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     (long)(loiterMarker.X - (pxPerM * loiterRadius) * 2),
                     loiterMarker.Y);
 
-                var pixelRadius = (int)Math.Abs(bezierStartingMapPosition.X - loiterMarker.X);
+                var pixelRadius = (int)Math.Abs(bezierStartingMapPosition.X - loiterMarker.X) * Math.Sign(loiterRadius);
                 var radiusInt = pixelRadius / 2;
 
                 if (!float.IsNaN(l.p4) && l.p3 >= 150)
@@ -174,12 +174,16 @@ namespace torsaFen.ElbeLor.GMapMarkers
                 else
                     DrawCirclePattern(g, loiterMarker, radiusInt);
 
-                g.DrawEllipse(new Pen(Color.Red, 2), (float)(loiterMarker.X - 2), (float)(loiterMarker.Y - 2), 4.0f, 4.0f);
+                using (var redPen = new Pen(Color.Red, 2))
+                    g.DrawEllipse(redPen, (float)(loiterMarker.X - 2), (float)(loiterMarker.Y - 2), 4.0f, 4.0f);
             });
 
-            g.FillPolygon(new SolidBrush(Color.FromArgb(50, Color.LightBlue)), m_polygon);
-            g.DrawPolygon(new Pen(Color.WhiteSmoke, 3), m_polygon);
-            g.DrawPolygon(new Pen(Color.DarkGray, 2), m_polygon);
+            using (var fillBrush = new SolidBrush(Color.FromArgb(50, Color.LightBlue)))
+                g.FillPolygon(fillBrush, m_polygon);
+            using (var lightPen = new Pen(Color.WhiteSmoke, 3))
+                g.DrawPolygon(lightPen, m_polygon);
+            using (var darkPen = new Pen(Color.DarkGray, 2))
+                g.DrawPolygon(darkPen, m_polygon);
 
             if (!m_editable)
                 return;
@@ -201,14 +205,19 @@ namespace torsaFen.ElbeLor.GMapMarkers
                     if (point.Y < minY)
                         minY = point.Y;
 
-                    g.FillEllipse(new SolidBrush(Color.White), (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
-                    g.DrawEllipse(new Pen(Color.Black, 2), (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                    using (var handleBrush = new SolidBrush(Color.White))
+                    using (var handlePen = new Pen(Color.Black, 2))
+                    {
+                        g.FillEllipse(handleBrush, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                        g.DrawEllipse(handlePen, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                    }
                 }
                 // Rendering of polygon, at this time also adding the polyon label outline
                 if (!string.IsNullOrEmpty(m_textInfo) && MainView._dockMap.MainMap.Zoom > 14)
                 {
 
-                    var textBoxFont = new Font(FontFamily.GenericSansSerif, 11);
+                    using (var textBoxFont = new Font(FontFamily.GenericSansSerif, 11))
+                    {
 
                     var txtsize = TextRenderer.MeasureText(m_textInfo, textBoxFont);
 
@@ -220,15 +229,18 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
                     g.DrawString(m_textInfo, textBoxFont, Brushes.White,
                         new PointF(minXMaxXMid, minYMaxYMid));
+                    }
                 }
             }
 
+            using (var handleBrush = new SolidBrush(Color.White))
+            using (var handlePen = new Pen(Color.Black, 2))
             foreach (var mpoint in m_midPoints)
             {
-                g.FillEllipse(new SolidBrush(Color.White), (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
-                g.DrawEllipse(new Pen(Color.Black, 2), (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
-                g.DrawLine(new Pen(Color.Black, 2), (float)mpoint.X - pointRad + 3, (float)mpoint.Y, mpoint.X + pointRad - 3, mpoint.Y);
-                g.DrawLine(new Pen(Color.Black, 2), (float)mpoint.X, mpoint.Y - pointRad + 3, mpoint.X, mpoint.Y + pointRad - 3);
+                g.FillEllipse(handleBrush, (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
+                g.DrawEllipse(handlePen, (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
+                g.DrawLine(handlePen, (float)mpoint.X - pointRad + 3, (float)mpoint.Y, mpoint.X + pointRad - 3, mpoint.Y);
+                g.DrawLine(handlePen, (float)mpoint.X, mpoint.Y - pointRad + 3, mpoint.X, mpoint.Y + pointRad - 3);
             }
         }
 
@@ -241,8 +253,10 @@ namespace torsaFen.ElbeLor.GMapMarkers
             else
                 p.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
 
-            g.DrawArc(p,(float)location.X - loiterRadius, (float)location.Y - loiterRadius,
-                          loiterRadius * 2, loiterRadius * 2, 0, 350);
+            var r = Math.Abs(loiterRadius);
+            g.DrawArc(p,(float)location.X - r, (float)location.Y - r,
+                          r * 2, r * 2, 0, 350);
+            p.Dispose();
         }
 
         void Draw8ShapePattern(Graphics g, GPoint location, int loiterRadius, float loiterYaw)
@@ -289,6 +303,8 @@ namespace torsaFen.ElbeLor.GMapMarkers
 
             g.FillPolygon(br, arrow1);
             g.FillPolygon(br, arrow2);
+            p.Dispose();
+            br.Dispose();
         }
 
         Point rotatePoint(Point pt, Point anchor, float angle)

@@ -21,7 +21,7 @@ using MavLinkNet;
 using GMap.NET;
 using GMap.NET.MapProviders;
 using GMap.NET.WindowsForms;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using Utilities;
 using DarkUI.Controls;
 using DarkUI.Docking;

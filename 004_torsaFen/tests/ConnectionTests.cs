@@ -7,7 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using MavLinkNet;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using Utilities;
 using Vehicle;
 

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using MavLinkNet;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using torsaFen.Forms.Docking;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using torsaFen.SeldaTra;
 using Vehicle;
 

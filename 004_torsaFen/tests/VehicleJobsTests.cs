@@ -7,7 +7,7 @@ using MavLinkNet;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using torsaFen.Forms.Dialogs;
 using torsaFen.Forms.Docking;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using torsaFen.SeldaTra;
 using Vehicle;
 

@@ -14,7 +14,7 @@ using DarkUI.Forms;
 using Localization;
 using MavLinkNet;
 using torsaFen;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 
 namespace TrimPlugin
 {

@@ -21,7 +21,7 @@ using RadioLinkCoveragePlugin;
 using SimulatorSettingsPlugin;
 using SORAPlugin;
 using torsaFen;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using Utilities;
 using VibrationPlotPlugin;
 

@@ -15,7 +15,7 @@ using DarkUI.Docking;
 using Localization;
 using MavLinkNet;
 using torsaFen.Forms.Dialogs;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using Utilities;
 
 namespace torsaFen.Forms

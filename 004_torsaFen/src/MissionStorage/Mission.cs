@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Utilities;
 
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using torsaFen.CytaTia.MissionFile;
 
 

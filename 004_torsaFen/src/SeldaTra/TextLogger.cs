@@ -7,7 +7,7 @@ using System;
 using System.IO;
 using System.Threading;
 using CSVLogger;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 
 namespace torsaFen.SeldaTra
 {

@@ -409,7 +409,7 @@ namespace torsaFen.Forms.Docking
         }
 
 
-        private void updateStatusGridColors(IxvaRex.MAVCurrentState cs)
+        private void updateStatusGridColors(Mavlink.MAVCurrentState cs)
         {
             if (MainView.MavConnection.IsConnected)
             {

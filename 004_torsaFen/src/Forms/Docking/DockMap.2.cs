@@ -214,7 +214,7 @@ namespace torsaFen.Forms.Docking
 
                 if (MainView.GetInstance().IsConnected && ((MainView.MavConnection.CurrentState.VehicleGPS_Count <= 3) ||
                                                            (MainView.MavConnection.CurrentState.GpsRawInt.FixType <
-                                                            (byte)IxvaRex.GpsFixType.GPS_FIX_TYPE_3D_FIX)
+                                                            (byte)Mavlink.GpsFixType.GPS_FIX_TYPE_3D_FIX)
                                                            || !MainView.MavConnection.CurrentState.GpsRawInt.IsValid))
                 {
                     MainMap.ShowWarningOverlay = true;
@@ -352,7 +352,7 @@ namespace torsaFen.Forms.Docking
                 var planes = MainView.GetPlanesPositions();
                 foreach (var plane in planes)
                 {
-                    torsaFen.IxvaRex.MAVConnection conn = MainView.GetConnectionByName(plane.Item3);
+                    torsaFen.Mavlink.MAVConnection conn = MainView.GetConnectionByName(plane.Item3);
                     uint vtol_status = 0;
                     if (conn != null) vtol_status = conn.CurrentState.VehicleVTOL_Status;
 

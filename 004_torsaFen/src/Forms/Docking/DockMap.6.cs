@@ -4,7 +4,7 @@ using System.Diagnostics;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using torsaFen.Maps;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using System.Threading.Tasks;
 using torsaFen.Forms.Dialogs;
 using MavLinkNet;

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using DarkUI.Controls;
 using DarkUI.Docking;
 using Localization;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 
 namespace torsaFen.Forms.Docking
 {

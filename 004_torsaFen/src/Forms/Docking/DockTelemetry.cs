@@ -1,7 +1,7 @@
 using DarkUI.Docking;
 using torsaFen.Forms.CustomControls;
 using torsaFen.Forms.Dialogs;
-using torsaFen.IxvaRex;
+using torsaFen.Mavlink;
 using Localization;
 using MavLinkNet;
 using System;

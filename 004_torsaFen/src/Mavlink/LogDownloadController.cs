@@ -18,7 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Timers;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     /// <summary>
     /// Holds the state for one transaction at a time; starting a new list read or download

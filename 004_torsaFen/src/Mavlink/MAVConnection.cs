@@ -31,7 +31,7 @@ using torsaFen.Forms.Dialogs;
 using torsaFen.SeldaTra;
 using ProgressStatus = torsaFen.Forms.Dialogs.ConnectionProgressReporterDialog.ProgressStatus;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     public class MAVConnection
     {

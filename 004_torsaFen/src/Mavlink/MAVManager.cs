@@ -7,7 +7,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
    
        internal class MAVManager

@@ -6,7 +6,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
 
     /// <summary>

@@ -5,7 +5,7 @@ using GMap.NET;
 using Utilities;
 using MavLinkNet;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     public class MAVCurrentState : ICloneable
     {

@@ -3,7 +3,7 @@
  * MAVSensors decodes and the GPS fix type the map warns on (values of the public MAVLink
  * definition, common.xml).
  */
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     public static class MAVLINKParams
     {

@@ -6,7 +6,7 @@
  */
 using System.Collections;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     class MAVSensors
     {

@@ -7,7 +7,7 @@
 using System;
 using MavLinkNet;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
     public class MAVLinkParam
     {

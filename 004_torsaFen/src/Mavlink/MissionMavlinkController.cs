@@ -6,7 +6,7 @@ using System.Linq;
 using System.Timers;
 using Utilities;
 
-namespace torsaFen.IxvaRex
+namespace torsaFen.Mavlink
 {
   public class MissionMavlinkController
   {

@@ -1,4 +1,4 @@
-using FenvaRa;
+using Plugins;
 using torsaFen;
 using Localization;
 using System;
@@ -12,7 +12,7 @@ using OxyPlot.Series;
 
 namespace AirspeedPlotPlugin
 {
-    public class AirspeedPlot : FenvaRa.IPlugin
+    public class AirspeedPlot : Plugins.IPlugin
     {
         #region properties
 

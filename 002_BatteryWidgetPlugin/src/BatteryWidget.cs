@@ -1,7 +1,7 @@
 using DarkUI.Docking;
 using DarkUI.Win32;
 using torsaFen;
-using FenvaRa;
+using Plugins;
 using MavLinkNet;
 using System.Windows.Forms;
 

@@ -505,9 +505,9 @@ namespace torsaFen
         private void ReadPlugins()
         {
             StringBuilder pluginsReportOutput = new StringBuilder();
-            FenvaRa.PluginLoader.DeletePengingPlugins(ref pluginsReportOutput);
-            FenvaRa.PluginLoader.ExtractPengingPlugins(ref pluginsReportOutput);
-            var plugins = FenvaRa.PluginLoader.LoadPlugins(ref pluginsReportOutput);
+            Plugins.PluginLoader.DeletePengingPlugins(ref pluginsReportOutput);
+            Plugins.PluginLoader.ExtractPengingPlugins(ref pluginsReportOutput);
+            var plugins = Plugins.PluginLoader.LoadPlugins(ref pluginsReportOutput);
 
             if (plugins == null)
                 return;

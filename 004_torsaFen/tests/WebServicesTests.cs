@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using FenvaRa;
+using Plugins;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using torsaFen.ModuleManager;
 using Utilities;

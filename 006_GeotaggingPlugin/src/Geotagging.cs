@@ -1,5 +1,5 @@
 using DarkUI.Docking;
-using FenvaRa;
+using Plugins;
 
 namespace GeotaggingPlugin
 {

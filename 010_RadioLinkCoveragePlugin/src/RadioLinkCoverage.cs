@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using FenvaRa;
+using Plugins;
 using GMap.NET.WindowsForms;
 using DarkUI.Docking;
 using torsaFen.Forms.Docking;

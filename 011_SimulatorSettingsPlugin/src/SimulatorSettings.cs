@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GMap.NET;
 using torsaFen.ElbeLor.GMapMarkers;
-using FenvaRa;
+using Plugins;
 using System.Drawing;
 using DarkUI.Docking;
 using _Localization = global::Localization;

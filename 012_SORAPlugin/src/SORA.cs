@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Clipper2Lib;
 using DarkUI.Controls;
-using FenvaRa;
+using Plugins;
 using torsaFen;
 using GMap.NET.WindowsForms;
 using Utilities;

@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using FenvaRa;
+using Plugins;
 
 namespace TrimPlugin
 {

@@ -1,6 +1,6 @@
 using MavLinkNet;
 using System.Windows.Forms;
-using FenvaRa;
+using Plugins;
 
 namespace VibrationPlotPlugin
 {

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using AirspeedPlotPlugin;
 using BatteryWidgetPlugin;
 using DarkUI.Docking;
-using FenvaRa;
+using Plugins;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using MavLinkNet;

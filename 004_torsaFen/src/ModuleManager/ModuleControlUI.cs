@@ -213,7 +213,7 @@ namespace torsaFen.ModuleManager
                     {
                         using (System.IO.Compression.ZipArchive archive = new System.IO.Compression.ZipArchive(zipToOpen))
                         {
-                            FenvaRa.PluginLoader.ExtractToDirectory(archive, Utilities.Settings.GetUserPluginsDirectory(), true, out rebootRequired);
+                            Plugins.PluginLoader.ExtractToDirectory(archive, Utilities.Settings.GetUserPluginsDirectory(), true, out rebootRequired);
                         }
                     }
 

@@ -144,9 +144,9 @@ namespace torsaFen.ModuleManager
 
                 if (isInstalled)
                 {
-                    if (FenvaRa.PluginLoader.InstalledPluginsInfo != null)
+                    if (Plugins.PluginLoader.InstalledPluginsInfo != null)
                     {
-                        FenvaRa.PluginInfo pluginInfo = FenvaRa.PluginLoader.InstalledPluginsInfo.Find(item => item.PluginFileName.ToLower().Contains(module.ProductName.ToLower()));
+                        Plugins.PluginInfo pluginInfo = Plugins.PluginLoader.InstalledPluginsInfo.Find(item => item.PluginFileName.ToLower().Contains(module.ProductName.ToLower()));
                         installedVersion = pluginInfo.PluginVersion;
                     }
                 }

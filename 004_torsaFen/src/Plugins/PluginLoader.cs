@@ -15,7 +15,7 @@ using System.Reflection;
 using System.Text;
 using torsaFen;
 
-namespace FenvaRa
+namespace Plugins
 {
     // Define a structure to represent plugin information
     public struct PluginInfo

@@ -1,7 +1,7 @@
 using DarkUI.Docking;
 using System;
 
-namespace FenvaRa
+namespace Plugins
 {
     public interface IPlugin
     {

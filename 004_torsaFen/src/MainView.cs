@@ -1577,7 +1577,7 @@ namespace torsaFen
                     {
                         _dockMap.BeginInvoke((MethodInvoker)(() =>
                         {
-                            _dockMap.ElbeLor.MapControl.ZoomAndCenterMarkers("objects");
+                            _dockMap.Map.MapControl.ZoomAndCenterMarkers("objects");
                         }));
                     }
                 }
@@ -1648,7 +1648,7 @@ namespace torsaFen
                 }
             }
 
-            _dockMap.ElbeLor.MapControl.ZoomAndCenterMarkers("objects");
+            _dockMap.Map.MapControl.ZoomAndCenterMarkers("objects");
             Mission.IsDirty = true;
         }
 
@@ -1667,7 +1667,7 @@ namespace torsaFen
                 }
             }
 
-            _dockMap.ElbeLor.MapControl.ZoomAndCenterMarkers("objects");
+            _dockMap.Map.MapControl.ZoomAndCenterMarkers("objects");
             Mission.IsDirty = true;
         }
 

@@ -10,7 +10,7 @@ using DarkUI.Docking;
 using Localization;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using OxyPlot.Series;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using torsaFen.Forms.CustomControls.MissionElementUi;
 using torsaFen.Forms.Docking;
 using torsaFen.MissionStorage;
@@ -154,7 +154,7 @@ namespace torsaFen.Tests
             M.SelectedWaypoint = 2;
             Call(map, "insertWaypointBeforeToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.AreEqual(at(1).GetDistance(at(3)) / 2, at(1).GetDistance(at(2)), 1);
-            map.ElbeLor.SelectedPoint = M.GetWaypoint(2).WaypointTag;
+            map.Map.SelectedPoint = M.GetWaypoint(2).WaypointTag;
             Call(map, "deleteSelectedWaypointToolStripMenuItem_Click", null, EventArgs.Empty);
             Assert.AreEqual(5, M.WaypointCount);
 

@@ -51,8 +51,8 @@ namespace PhotoCameraPlugin
             this.Resize += (object sender, EventArgs e) => CreateGrid();
             MainView._dockMap.MainMap.HandleCreated += (s, e) =>
             {
-                if (!MainView._dockMap.ElbeLor.MapControl.Overlays.Contains(photoFootprintOverlay))
-                    MainView._dockMap.ElbeLor.MapControl.Overlays.Insert(0, photoFootprintOverlay);
+                if (!MainView._dockMap.Map.MapControl.Overlays.Contains(photoFootprintOverlay))
+                    MainView._dockMap.Map.MapControl.Overlays.Insert(0, photoFootprintOverlay);
             };
             MainView.Mission.CollectionChanged += Mission_CollectionChanged;
         }

@@ -70,9 +70,9 @@ namespace RadioLinkCoveragePlugin
                 tsButton.Image = MainView.isDayMode ? Properties.Resources.radioLink : Properties.Resources.radioLink_b;
             };
 
-            if (!MainView._dockMap.ElbeLor.MapControl.Overlays.Contains(infooverlay))
+            if (!MainView._dockMap.Map.MapControl.Overlays.Contains(infooverlay))
             {
-                MainView._dockMap.ElbeLor.MapControl.Overlays.Insert(0, infooverlay);
+                MainView._dockMap.Map.MapControl.Overlays.Insert(0, infooverlay);
             }
 
             MainView._dockMap.OnFlightRouteGenerated += OnFlightRouteGenerated;

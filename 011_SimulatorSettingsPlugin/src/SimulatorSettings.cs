@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using GMap.NET;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using Plugins;
 using System.Drawing;
 using DarkUI.Docking;
@@ -90,8 +90,8 @@ namespace SimulatorSettingsPlugin
                 ((ToolStripDropDownButton)foundItems[0]).DropDownItems.AddRange(new ToolStripItem[] { new ToolStripSeparator(), setSimHomeItem, setSimWindItem, restartSimItem, EnableSimOverlayItem ,new ToolStripSeparator() });
             }
 
-            if (!torsaFen.MainView._dockMap.ElbeLor.MapControl.Overlays.Contains(SimulatorOverlay))
-                torsaFen.MainView._dockMap.ElbeLor.MapControl.Overlays.Insert(0, SimulatorOverlay);
+            if (!torsaFen.MainView._dockMap.Map.MapControl.Overlays.Contains(SimulatorOverlay))
+                torsaFen.MainView._dockMap.Map.MapControl.Overlays.Insert(0, SimulatorOverlay);
         }
 
         void HookEvents()
@@ -221,7 +221,7 @@ namespace SimulatorSettingsPlugin
             ((Control)torsaFen.MainView.GetInstance()).KeyDown -= SimulatorSettings_KeyDown;
             ((Control)torsaFen.MainView._dockMap.MainMap).Cursor = cursorState;
 
-            GMap.NET.PointLatLng p = torsaFen.MainView._dockMap.ElbeLor.MapControl.FromLocalToLatLng(e.X, e.Y);
+            GMap.NET.PointLatLng p = torsaFen.MainView._dockMap.Map.MapControl.FromLocalToLatLng(e.X, e.Y);
             SendSimulatorHomePosition(p);
         }
 

@@ -85,8 +85,8 @@ namespace SORAPlugin
             tsButton.Click += TsButton_Click;
 
             // Add overlay to the map
-            if (!MainView._dockMap.ElbeLor.MapControl.Overlays.Contains(SoraVolumeOverlay))
-                MainView._dockMap.ElbeLor.MapControl.Overlays.Insert(0, SoraVolumeOverlay);
+            if (!MainView._dockMap.Map.MapControl.Overlays.Contains(SoraVolumeOverlay))
+                MainView._dockMap.Map.MapControl.Overlays.Insert(0, SoraVolumeOverlay);
 
             // Button icon theme changer based on active color mode
             MainView.ColorModeSwitched += delegate

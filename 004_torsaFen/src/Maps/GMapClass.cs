@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GMap.NET;
 using GMap.NET.WindowsForms;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using Utilities;
 
 namespace torsaFen.Maps

@@ -9,7 +9,7 @@ using GMap.NET.WindowsForms;
 using GMap.NET.WindowsForms.ToolTips;
 using Utilities;
 
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using Localization;
 
 namespace torsaFen.Forms.Docking
@@ -32,8 +32,8 @@ namespace torsaFen.Forms.Docking
             {
                 if (isArmed)
                 {
-                    ElbeLor.planetrack.Points.Clear();
-                    ElbeLor.planeoverlay.Routes.Clear();
+                    Map.planetrack.Points.Clear();
+                    Map.planeoverlay.Routes.Clear();
                 }
             }
             catch
@@ -280,7 +280,7 @@ namespace torsaFen.Forms.Docking
 
         void updatePlaneMarker()
         {
-            this.ElbeLor.planeoverlay.Markers.Clear();
+            this.Map.planeoverlay.Markers.Clear();
             if (MainView.MavConnection == null) return;
             if (MainView.MavConnection.CurrentState.IsVehicleArmed)
             {
@@ -304,7 +304,7 @@ namespace torsaFen.Forms.Docking
                         }
                     }
 
-                    this.ElbeLor.planeoverlay.Markers.Add(new GMapMarkerWP(
+                    this.Map.planeoverlay.Markers.Add(new GMapMarkerWP(
                     MainView.MavConnection.CurrentState.VehicleHomeLatLon,
                     -1,
                     "H",
@@ -325,22 +325,22 @@ namespace torsaFen.Forms.Docking
             if (double.IsNaN(previousLocation.Lat) && double.IsNaN(previousLocation.Lng))
             {
                 previousLocation = currentloc;
-                this.ElbeLor.planeoverlay.Routes.Clear();
+                this.Map.planeoverlay.Routes.Clear();
             }
 
             if (previousLocation.GetDistance(currentloc) > 25)
             {
-                this.ElbeLor.planeoverlay.Routes.Clear();
+                this.Map.planeoverlay.Routes.Clear();
 
-                lock (this.ElbeLor.planeoverlay.Routes)
+                lock (this.Map.planeoverlay.Routes)
                 {
-                    if (this.ElbeLor.planetrack.Points.Count >= MAX_TRACK_POINTS)
-                        this.ElbeLor.planetrack.Points.RemoveAt(0);
+                    if (this.Map.planetrack.Points.Count >= MAX_TRACK_POINTS)
+                        this.Map.planetrack.Points.RemoveAt(0);
 
                     if (currentloc.Lat != 0 && currentloc.Lng != 0)
-                        this.ElbeLor.planetrack.Points.Add(currentloc);
+                        this.Map.planetrack.Points.Add(currentloc);
 
-                    this.ElbeLor.planeoverlay.Routes.Add(this.ElbeLor.planetrack);
+                    this.Map.planeoverlay.Routes.Add(this.Map.planetrack);
                 }
 
                 // save last point
@@ -358,7 +358,7 @@ namespace torsaFen.Forms.Docking
 
                     if (vtol_status == 0)
                     {
-                        this.ElbeLor.planeoverlay.Markers.Add(new GMapMarkerArrow(
+                        this.Map.planeoverlay.Markers.Add(new GMapMarkerArrow(
                             plane.Item1,
                             plane.Item2,
                             0,
@@ -368,7 +368,7 @@ namespace torsaFen.Forms.Docking
                             ));
                     }
                     else
-                        this.ElbeLor.planeoverlay.Markers.Add(new GMapMarkerPlane(
+                        this.Map.planeoverlay.Markers.Add(new GMapMarkerPlane(
                             plane.Item1,
                             plane.Item2,
                             0,
@@ -381,7 +381,7 @@ namespace torsaFen.Forms.Docking
 
             // Current plane marker
             if (MainView.MavConnection.CurrentState.VehicleVTOL_Status == 0)
-                this.ElbeLor.planeoverlay.Markers.Add(new GMapMarkerArrow(
+                this.Map.planeoverlay.Markers.Add(new GMapMarkerArrow(
                         currentloc,
                         MainView.MavConnection.CurrentState.VehicleYaw,
                         0,
@@ -389,7 +389,7 @@ namespace torsaFen.Forms.Docking
                         ""
                         ));
             else
-                this.ElbeLor.planeoverlay.Markers.Add(new GMapMarkerPlane(
+                this.Map.planeoverlay.Markers.Add(new GMapMarkerPlane(
                         currentloc,
                         MainView.MavConnection.CurrentState.VehicleYaw,
                         0,
@@ -420,11 +420,11 @@ namespace torsaFen.Forms.Docking
             {
                 if (MainView.MavConnection.CurrentState.TargetGlobalIntUpdated || forceRedraw)
                 {
-                    ElbeLor.guidedoverlay.Markers.Clear();
+                    Map.guidedoverlay.Markers.Clear();
                     int TargetAGL = (int)Math.Floor(MainView.MavConnection.CurrentState.GuidedPositionAlt
                                                    - srtm.getAltitude(MainView.MavConnection.CurrentState.GuidedPositionLat, MainView.MavConnection.CurrentState.GuidedPositionLon).alt);
 
-                    ElbeLor.addGotoHereMarker(
+                    Map.addGotoHereMarker(
                         -1,
                         MainView.MavConnection.CurrentState.GuidedPositionLon,
                         MainView.MavConnection.CurrentState.GuidedPositionLat,
@@ -442,13 +442,13 @@ namespace torsaFen.Forms.Docking
             }
             else
             {
-                if (ElbeLor.guidedoverlay.Markers.Count > 0) ElbeLor.guidedoverlay.Markers.Clear();
+                if (Map.guidedoverlay.Markers.Count > 0) Map.guidedoverlay.Markers.Clear();
             }
         }
 
         int pickMarker(GMapMarker item)
         {
-            if (ElbeLor.isMouseDraging) return -1;
+            if (Map.isMouseDraging) return -1;
             if (item is GMapMarkerRect)
             {
                 if (item.Tag != null && item.Tag.ToString().Contains("temp_grid")) return -1;
@@ -460,16 +460,16 @@ namespace torsaFen.Forms.Docking
                     {
                         if (rec.InnerMarker is GMapMarkerRallyPoint)
                         {
-                            ElbeLor.SelectedRallyPoint = pointid;
-                            MainView.Mission.SelectedRallyWaypoint = ElbeLor.SelectedRallyPoint;
+                            Map.SelectedRallyPoint = pointid;
+                            MainView.Mission.SelectedRallyWaypoint = Map.SelectedRallyPoint;
                         }
                         else
                         {
-                            ElbeLor.SelectedPoint = pointid;
-                            MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
+                            Map.SelectedPoint = pointid;
+                            MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(Map.SelectedPoint);
                         }
                     }
-                    ElbeLor.CurrentRectMarker = rec;
+                    Map.CurrentRectMarker = rec;
                     return pointid;
                 }
             }
@@ -477,7 +477,7 @@ namespace torsaFen.Forms.Docking
             {
                 int pointid;
                 if (int.TryParse(item.Tag.ToString(), out pointid))
-                    ElbeLor.SelectedPoint = pointid;
+                    Map.SelectedPoint = pointid;
 
                 return pointid;
             }
@@ -486,18 +486,18 @@ namespace torsaFen.Forms.Docking
 
         void onMarkerEnter(GMapMarker item)
         {
-            if (ElbeLor.isMouseDown) return;
+            if (Map.isMouseDown) return;
             pickMarker(item);
         }
 
         void onMarkerLeave(GMapMarker item)
         {
-            if (ElbeLor.isMouseDown) return;
+            if (Map.isMouseDown) return;
             if (item is GMapMarkerRect)
-                ElbeLor.CurrentRectMarker = null;
+                Map.CurrentRectMarker = null;
 
-            ElbeLor.SelectedPoint = -1;
-            ElbeLor.SelectedPointReset();
+            Map.SelectedPoint = -1;
+            Map.SelectedPointReset();
         }
 
         void onMarkerClick(GMapMarker item, MouseEventArgs e)
@@ -509,9 +509,9 @@ namespace torsaFen.Forms.Docking
                     return;
                 }
                 pickMarker(item);
-                if (ElbeLor.SelectedPoint >= 0)
+                if (Map.SelectedPoint >= 0)
                 {
-                    MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
+                    MainView.Mission.SelectedWaypoint = MainView.Mission.GetWaypointIndexByTag(Map.SelectedPoint);
 
                     if (MainView.MavConnection != null)
                     {
@@ -534,7 +534,7 @@ namespace torsaFen.Forms.Docking
                             }
 
                             bool modeIsReturn = MainView.MavConnection.CurrentState.VehicleFlightMode.Equals("RETURN");
-                            int selectedWp = ElbeLor.SelectedPoint;
+                            int selectedWp = Map.SelectedPoint;
                             var setNextMissionWp = new torsaFen.Forms.Dialogs.ConfirmationDialog(L.GetResourceValue("NEXT WAYPOINT"),
                                        L.GetResourceValue("Set next mission waypoint to #") + (selectedWp + 1).ToString(),
                                        L.GetResourceValue("Yes"),

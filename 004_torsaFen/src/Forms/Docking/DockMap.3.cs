@@ -14,7 +14,7 @@ using Utilities;
 using DarkUI.Forms;
 using DarkUI.Docking;
 using DarkUI.Controls;
-using torsaFen.ElbeLor;
+using torsaFen.Maps;
 using ProjNet.CoordinateSystems.Transformations;
 using ProjNet.CoordinateSystems;
 
@@ -43,7 +43,7 @@ namespace torsaFen.Forms.Docking
             }
             if (MainView.Mission.WaypointCount > 0 && _toolsMode == DockWaypointManager.ToolsMode.MISSION)
             {
-                int selectedWpIndex = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
+                int selectedWpIndex = MainView.Mission.GetWaypointIndexByTag(Map.SelectedPoint);
                 bool navWaypoint = false;
 
                 MainMap.ContextMenuStrip = MapPlanningToolsMenu;
@@ -105,22 +105,22 @@ namespace torsaFen.Forms.Docking
         /// <param name="e"></param>
         private void onMouseDown(object sender, MouseEventArgs e)
         {
-            if (ElbeLor.isMouseClickOffMenu)
+            if (Map.isMouseClickOffMenu)
                 return;
 
-            ElbeLor.MouseDownStart = ElbeLor.MapControl.FromLocalToLatLng(e.X, e.Y);
+            Map.MouseDownStart = Map.MapControl.FromLocalToLatLng(e.X, e.Y);
 
             if (e.Button == MouseButtons.Right)
                 toggleContextMenu();
 
             try
             {
-                foreach (var ou in ElbeLor.objectsoverlay.Markers)
+                foreach (var ou in Map.objectsoverlay.Markers)
                 {
                     // PickBounds NEED TO BE RUN BEFORE CHECKING THE MIDPOITNS, OR WE WILL LOSE DETECTION OF NEWLY CREATED MIDPOINTS
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerFence)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerFence)
                     {
-                        var switchbounds = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerFence;
+                        var switchbounds = ou as torsaFen.Maps.GMapMarkers.GMapMarkerFence;
                         bool switchUsed = switchbounds.BoundsPicker((int)(e.X - (MainMap.Width * 0.5)), (int)(e.Y - (MainMap.Height * 0.5)), 15, e.Button == System.Windows.Forms.MouseButtons.Right && !MainView.MissionLocked);
 
                         if (!MainView.MissionLocked)
@@ -131,35 +131,35 @@ namespace torsaFen.Forms.Docking
                                                        e.Y,
                                                        15);
                             if (switchbounds.m_selectedIndex >= 0)
-                                ElbeLor.CurrentFenceMarker = switchbounds;
+                                Map.CurrentFenceMarker = switchbounds;
                         }
                     }
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerFenceCircle)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerFenceCircle)
                     {
-                        var switchbounds = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerFenceCircle;
+                        var switchbounds = ou as torsaFen.Maps.GMapMarkers.GMapMarkerFenceCircle;
 
                         if (!MainView.MissionLocked)
                         {
                             bool picked = switchbounds.RadiusPicker((int)(e.X - (MainMap.Width * 0.5)), (int)(e.Y - (MainMap.Height * 0.5)), 15);
 
                             if (picked)
-                                ElbeLor.CurrentFenceMarkerCircle = switchbounds;
+                                Map.CurrentFenceMarkerCircle = switchbounds;
                         }
                     }
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerLoiter)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerLoiter)
                     {
-                        var switchbounds = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerLoiter;
+                        var switchbounds = ou as torsaFen.Maps.GMapMarkers.GMapMarkerLoiter;
                         if (!MainView.MissionLocked && _toolsMode == DockWaypointManager.ToolsMode.MISSION)
                         {
                             bool picked = switchbounds.RadiusPicker((int)(e.X - (MainMap.Width * 0.5)), (int)(e.Y - (MainMap.Height * 0.5)), 15);
                             if (picked)
-                                ElbeLor.CurrentLoiterMarker = switchbounds;
+                                Map.CurrentLoiterMarker = switchbounds;
                         }
                     }
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerSurvey)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerSurvey)
                     {
                         var isScanGridWaypoint = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.SURVEY_GRID;
-                        var switchbounds = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerSurvey;
+                        var switchbounds = ou as torsaFen.Maps.GMapMarkers.GMapMarkerSurvey;
 
                         var seldPoint = 0;
                         try { int.TryParse(switchbounds.Tag.ToString(), out seldPoint); }
@@ -177,7 +177,7 @@ namespace torsaFen.Forms.Docking
                                                        e.Y,
                                                        15);
                             if (switchbounds.m_selectedIndex >= 0)
-                                ElbeLor.CurrentSurveyMarker = switchbounds;
+                                Map.CurrentSurveyMarker = switchbounds;
                         }
 
                         if (switchUsed || midpointUsed || switchbounds.m_selectedIndex >= 0)
@@ -186,10 +186,10 @@ namespace torsaFen.Forms.Docking
                         if (switchUsed)
                             break;
                     }
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerCoridor)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerCoridor)
                     {
                         var isScanCorridorWaypoint = MainView.Mission.GetCurrentWaypoint().Waypoint.id == (ushort)MAVLink.MAV_CMD.CORRIDOR_SCAN;
-                        var wp = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerCoridor;
+                        var wp = ou as torsaFen.Maps.GMapMarkers.GMapMarkerCoridor;
 
                         var seldPoint = 0;
                         try { int.TryParse(wp.Tag.ToString(), out seldPoint); }
@@ -209,7 +209,7 @@ namespace torsaFen.Forms.Docking
                                                        15);
                         }
                         if (wp.m_selectedIndex >= 0)
-                            ElbeLor.CurrentCoridorMarker = wp;
+                            Map.CurrentCoridorMarker = wp;
 
                         if (switchUsed || midpointUsed || wp.m_selectedIndex >= 0)
                             pickedPolygonToRedraw = new Tuple<bool, int>(true, seldPoint);
@@ -227,11 +227,11 @@ namespace torsaFen.Forms.Docking
 
             try
             {
-                foreach (var ou in ElbeLor.planeoverlay.Markers)
+                foreach (var ou in Map.planeoverlay.Markers)
                 {
-                    if (ou is torsaFen.ElbeLor.GMapMarkers.GMapMarkerPlane)
+                    if (ou is torsaFen.Maps.GMapMarkers.GMapMarkerPlane)
                     {
-                        var mm = ou as torsaFen.ElbeLor.GMapMarkers.GMapMarkerPlane;
+                        var mm = ou as torsaFen.Maps.GMapMarkers.GMapMarkerPlane;
                         var connectionName = "";
 
                         if (mm.PickMarker((int)(e.X - (MainMap.Width * 0.5)), (int)(e.Y - (MainMap.Height * 0.5)), ref connectionName, 60))
@@ -254,8 +254,8 @@ namespace torsaFen.Forms.Docking
 
             if (e.Button == MouseButtons.Left)
             {
-                ElbeLor.isMouseDown = true;
-                ElbeLor.isMouseDraging = false;
+                Map.isMouseDown = true;
+                Map.isMouseDraging = false;
             }
         }
         /// <summary>
@@ -270,7 +270,7 @@ namespace torsaFen.Forms.Docking
         /// <param name="e"></param>
         private void onMouseMove(object sender, MouseEventArgs e)
         {
-            var temp = ElbeLor.MapControl.FromLocalToLatLng(e.X, e.Y);
+            var temp = Map.MapControl.FromLocalToLatLng(e.X, e.Y);
             double alt = 0;
 
             var answer = srtm.getAltitude(temp.Lat, temp.Lng, 16);
@@ -284,110 +284,110 @@ namespace torsaFen.Forms.Docking
                 LBL_ASL.Text = "N/A";
             }
 
-            if (ElbeLor.MouseDownStart == temp)
+            if (Map.MouseDownStart == temp)
                 return;
 
-            ElbeLor.CurrentMarker.Position = temp;
-            if (e.Button == MouseButtons.Left && ElbeLor.isMouseDown)
+            Map.CurrentMarker.Position = temp;
+            if (e.Button == MouseButtons.Left && Map.isMouseDown)
             {
                 MainMap.HoldInvalidation = true;
-                if (ElbeLor.CurrentLoiterMarker != null)
+                if (Map.CurrentLoiterMarker != null)
                 {
                     if (MainView.MissionLocked || _toolsMode != DockWaypointManager.ToolsMode.MISSION)
                     {
-                        ElbeLor.CurrentLoiterMarker = null;
+                        Map.CurrentLoiterMarker = null;
                         return;
                     }
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    ElbeLor.CurrentLoiterMarker.DragRadius(point);
+                    Map.CurrentLoiterMarker.DragRadius(point);
                 }
-                else if (ElbeLor.CurrentFenceMarkerCircle != null)
+                else if (Map.CurrentFenceMarkerCircle != null)
                 {
                     if (MainView.MissionLocked)
                     {
-                        ElbeLor.CurrentFenceMarkerCircle = null;
+                        Map.CurrentFenceMarkerCircle = null;
                         return;
                     }
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    ElbeLor.CurrentFenceMarkerCircle.DragRadius(point);
+                    Map.CurrentFenceMarkerCircle.DragRadius(point);
                 }
-                else if (ElbeLor.CurrentFenceMarker != null)
+                else if (Map.CurrentFenceMarker != null)
                 {
                     if (MainView.MissionLocked)
                     {
-                        ElbeLor.CurrentFenceMarker = null;
+                        Map.CurrentFenceMarker = null;
                         return;
                     }
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    ElbeLor.CurrentFenceMarker.MoveSelectedBound(point);
+                    Map.CurrentFenceMarker.MoveSelectedBound(point);
                 }
-                else if (ElbeLor.CurrentSurveyMarker != null)
+                else if (Map.CurrentSurveyMarker != null)
                 {
                     if (MainView.MissionLocked || _toolsMode != DockWaypointManager.ToolsMode.MISSION)
                     {
-                        ElbeLor.CurrentSurveyMarker = null;
+                        Map.CurrentSurveyMarker = null;
                         return;
                     }
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    ElbeLor.CurrentSurveyMarker.MoveSelectedBound(point);
+                    Map.CurrentSurveyMarker.MoveSelectedBound(point);
                 }
-                else if (ElbeLor.CurrentCoridorMarker != null)
+                else if (Map.CurrentCoridorMarker != null)
                 {
                     if (MainView.MissionLocked || _toolsMode != DockWaypointManager.ToolsMode.MISSION)
                     {
-                        ElbeLor.CurrentCoridorMarker = null;
+                        Map.CurrentCoridorMarker = null;
                         return;
                     }
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    ElbeLor.CurrentCoridorMarker.MoveSelectedBound(point);
+                    Map.CurrentCoridorMarker.MoveSelectedBound(point);
                 }
-                else if (ElbeLor.CurrentRectMarker != null && ElbeLor.SelectedPoint >= 0)
+                else if (Map.CurrentRectMarker != null && Map.SelectedPoint >= 0)
                 {
                     if (MainView.MissionLocked)
                     {
-                        ElbeLor.CurrentRectMarker = null;
+                        Map.CurrentRectMarker = null;
                         return;
                     }
-                    ElbeLor.isMouseDraging = true;
+                    Map.isMouseDraging = true;
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    if (ElbeLor.CurrentRectMarker.InnerMarker is torsaFen.ElbeLor.GMapMarkers.GMapMarkerFenceCircle)
+                    if (Map.CurrentRectMarker.InnerMarker is torsaFen.Maps.GMapMarkers.GMapMarkerFenceCircle)
                     {
                         if (_toolsMode != DockWaypointManager.ToolsMode.FENCE)
                         {
-                            ElbeLor.CurrentRectMarker = null;
-                            ElbeLor.isMouseDraging = false;
+                            Map.CurrentRectMarker = null;
+                            Map.isMouseDraging = false;
                             return;
                         }
-                        ElbeLor.CurrentRectMarker.InnerMarker.Position = point;
-                        ElbeLor.CurrentRectMarker.Position = point;
+                        Map.CurrentRectMarker.InnerMarker.Position = point;
+                        Map.CurrentRectMarker.Position = point;
                     }
                     else
                     {
                         if (_toolsMode != DockWaypointManager.ToolsMode.MISSION)
                         {
-                            ElbeLor.CurrentRectMarker = null;
-                            ElbeLor.isMouseDraging = false;
+                            Map.CurrentRectMarker = null;
+                            Map.isMouseDraging = false;
                             return;
                         }
-                        ElbeLor.CurrentRectMarker.Position = point;
-                        if (ElbeLor.CurrentRectMarker.InnerMarker != null)
-                            ElbeLor.CurrentRectMarker.InnerMarker.Position = point;
+                        Map.CurrentRectMarker.Position = point;
+                        if (Map.CurrentRectMarker.InnerMarker != null)
+                            Map.CurrentRectMarker.InnerMarker.Position = point;
                     }
                 }
-                else if (ElbeLor.CurrentRectMarker != null && ElbeLor.SelectedRallyPoint >= 0)
+                else if (Map.CurrentRectMarker != null && Map.SelectedRallyPoint >= 0)
                 {
                     if (MainView.MissionLocked || _toolsMode != DockWaypointManager.ToolsMode.RALLY)
                     {
-                        ElbeLor.CurrentRectMarker = null;
+                        Map.CurrentRectMarker = null;
                         return;
                     }
-                    ElbeLor.isMouseDraging = true;
+                    Map.isMouseDraging = true;
                     PointLatLng point = MainMap.FromLocalToLatLng(e.X, e.Y);
-                    if (ElbeLor.CurrentRectMarker.InnerMarker is torsaFen.ElbeLor.GMapMarkers.GMapMarkerRallyPoint)
+                    if (Map.CurrentRectMarker.InnerMarker is torsaFen.Maps.GMapMarkers.GMapMarkerRallyPoint)
                     {
-                        ElbeLor.CurrentRectMarker.Position = point;
-                        if (ElbeLor.CurrentRectMarker.InnerMarker != null)
-                            ElbeLor.CurrentRectMarker.InnerMarker.Position = point;
+                        Map.CurrentRectMarker.Position = point;
+                        if (Map.CurrentRectMarker.InnerMarker != null)
+                            Map.CurrentRectMarker.InnerMarker.Position = point;
                     }
                 }
                 else
@@ -395,62 +395,62 @@ namespace torsaFen.Forms.Docking
                     if (FollowUAV)
                         onFollowUAV_StatusChanged(new EventArgs());
 
-                    var dif_Lat = ElbeLor.MouseDownStart.Lat - temp.Lat;
-                    var dif_Lng = ElbeLor.MouseDownStart.Lng - temp.Lng;
+                    var dif_Lat = Map.MouseDownStart.Lat - temp.Lat;
+                    var dif_Lng = Map.MouseDownStart.Lng - temp.Lng;
 
-                    if (ElbeLor.MapControl.IsZoomChanged)
+                    if (Map.MapControl.IsZoomChanged)
                     {
-                        System.Drawing.PointF center = new System.Drawing.PointF((float)(ElbeLor.MapControl.Width / 2), (float)(ElbeLor.MapControl.Height / 2));
-                        ElbeLor.MapControl.Position = ElbeLor.MapControl.FromLocalToLatLng((int)center.X, (int)center.Y);
-                        ElbeLor.MapControl.IsZoomChanged = false;
+                        System.Drawing.PointF center = new System.Drawing.PointF((float)(Map.MapControl.Width / 2), (float)(Map.MapControl.Height / 2));
+                        Map.MapControl.Position = Map.MapControl.FromLocalToLatLng((int)center.X, (int)center.Y);
+                        Map.MapControl.IsZoomChanged = false;
                     }
 
-                    ElbeLor.MapControl.Position = new PointLatLng(ElbeLor.MapControl.Position.Lat + dif_Lat, ElbeLor.MapControl.Position.Lng + dif_Lng);
+                    Map.MapControl.Position = new PointLatLng(Map.MapControl.Position.Lat + dif_Lat, Map.MapControl.Position.Lng + dif_Lng);
                 }
                 MainMap.Invalidate();
             }
             else if (e.Button == MouseButtons.None)
             {
                 // Handle cleanups for loiter (otherwise we will get a duplicated loiter icon, on each other.
-                if (ElbeLor.CurrentLoiterMarker != null)
+                if (Map.CurrentLoiterMarker != null)
                 {
                     int currentWp;
-                    int.TryParse(ElbeLor.CurrentLoiterMarker.Tag.ToString(), out currentWp); // SelectedPoint holds the IS tag, not index.
+                    int.TryParse(Map.CurrentLoiterMarker.Tag.ToString(), out currentWp); // SelectedPoint holds the IS tag, not index.
                     int selectedMissionWaypoint = MainView.Mission.GetWaypointIndexByTag(currentWp);
-                    MainView.Mission.ModifyLoiterRadius(selectedMissionWaypoint, ElbeLor.CurrentLoiterMarker.m_loiterRadius);
-                    ElbeLor.CurrentLoiterMarker = null;
+                    MainView.Mission.ModifyLoiterRadius(selectedMissionWaypoint, Map.CurrentLoiterMarker.m_loiterRadius);
+                    Map.CurrentLoiterMarker = null;
                 }
 
-                if (ElbeLor.CurrentFenceMarker != null)
+                if (Map.CurrentFenceMarker != null)
                 {
-                    ElbeLor.CurrentFenceMarker = null;
+                    Map.CurrentFenceMarker = null;
                 }
 
-                if (ElbeLor.CurrentFenceMarkerCircle != null)
+                if (Map.CurrentFenceMarkerCircle != null)
                 {
                     int currentWp = 0;
-                    try { int.TryParse(ElbeLor.CurrentFenceMarkerCircle.Tag.ToString(), out currentWp); } catch (Exception ex) { MainView.log.Error("DockMap:OnMouseMove CurrentFenceMarker failed", ex); } // SelectedPoint holds the IS tag, not index.
-                    MainView.Mission.ModifyFenceRadius(currentWp, ElbeLor.CurrentFenceMarkerCircle.m_fenceRadius);
-                    ElbeLor.CurrentFenceMarkerCircle = null;
+                    try { int.TryParse(Map.CurrentFenceMarkerCircle.Tag.ToString(), out currentWp); } catch (Exception ex) { MainView.log.Error("DockMap:OnMouseMove CurrentFenceMarker failed", ex); } // SelectedPoint holds the IS tag, not index.
+                    MainView.Mission.ModifyFenceRadius(currentWp, Map.CurrentFenceMarkerCircle.m_fenceRadius);
+                    Map.CurrentFenceMarkerCircle = null;
                 }
 
-                if (ElbeLor.CurrentSurveyMarker != null)
+                if (Map.CurrentSurveyMarker != null)
                 {
                     int currentWpTag = 0;
-                    try { int.TryParse(ElbeLor.CurrentSurveyMarker.Tag.ToString(), out currentWpTag); } catch (Exception ex) {MainView.log.Error("DockMap:OnMouseMove CurrentSurveyMarker failed", ex); }
+                    try { int.TryParse(Map.CurrentSurveyMarker.Tag.ToString(), out currentWpTag); } catch (Exception ex) {MainView.log.Error("DockMap:OnMouseMove CurrentSurveyMarker failed", ex); }
                     MainView.Mission.GetWaypoint(MainView.Mission.GetWaypointIndexByTag(currentWpTag)).Update(); // Refresh mission item - to redraw the polygon, which is only redrawn when the waypoint is saved.
-                    ElbeLor.CurrentSurveyMarker = null;
+                    Map.CurrentSurveyMarker = null;
                 }
 
-                if (ElbeLor.CurrentCoridorMarker != null)
+                if (Map.CurrentCoridorMarker != null)
                 {
                     int currentWpTag = 0;
-                    try { int.TryParse(ElbeLor.CurrentCoridorMarker.Tag.ToString(), out currentWpTag); } catch (Exception ex) { MainView.log.Error("DockMap:OnMouseMove CurrentCorridorMarker failed", ex); }
+                    try { int.TryParse(Map.CurrentCoridorMarker.Tag.ToString(), out currentWpTag); } catch (Exception ex) { MainView.log.Error("DockMap:OnMouseMove CurrentCorridorMarker failed", ex); }
                     MainView.Mission.GetWaypoint(MainView.Mission.GetWaypointIndexByTag(currentWpTag)).Update(); // Refresh mission item - to redraw the polygon, which is only redrawn when the waypoint is saved.
-                    ElbeLor.CurrentCoridorMarker = null;
+                    Map.CurrentCoridorMarker = null;
                 }
 
-                ElbeLor.isMouseDown = false;
+                Map.isMouseDown = false;
             }
         }
         /// <summary>
@@ -462,13 +462,13 @@ namespace torsaFen.Forms.Docking
         /// <param name="e"></param>
         private void onMouseUp(object sender, MouseEventArgs e)
         {
-            ElbeLor.MouseDownEnd = MainMap.FromLocalToLatLng(e.X, e.Y);
+            Map.MouseDownEnd = MainMap.FromLocalToLatLng(e.X, e.Y);
 
-            if (ElbeLor.isMouseDown)
+            if (Map.isMouseDown)
             {// mouse down map drag ignored
                 if (e.Button == MouseButtons.Left)
                 {
-                    ElbeLor.isMouseDown = false;
+                    Map.isMouseDown = false;
                 }
                 try
                 {
@@ -481,33 +481,33 @@ namespace torsaFen.Forms.Docking
                 }
             } // mouse down map drag
 
-            if (ElbeLor.isMouseDraging && e.Button == MouseButtons.Left)
+            if (Map.isMouseDraging && e.Button == MouseButtons.Left)
             { // group drag
                 int currentWpTag;
 
-                if (!int.TryParse(ElbeLor.CurrentRectMarker.Tag.ToString(), out currentWpTag))
+                if (!int.TryParse(Map.CurrentRectMarker.Tag.ToString(), out currentWpTag))
                 {
                     currentWpTag = -1;
                 }
 
-                if (ElbeLor.CurrentRectMarker.InnerMarker is torsaFen.ElbeLor.GMapMarkers.GMapMarkerRallyPoint)
+                if (Map.CurrentRectMarker.InnerMarker is torsaFen.Maps.GMapMarkers.GMapMarkerRallyPoint)
                 {
-                    MainView.Mission.ModifyRallyPosition(MainView.Mission.SelectedRallyWaypoint, new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, 0));
+                    MainView.Mission.ModifyRallyPosition(MainView.Mission.SelectedRallyWaypoint, new PointLatLngAlt(Map.MouseDownEnd.Lat, Map.MouseDownEnd.Lng, 0));
                 }
-                else if (ElbeLor.CurrentRectMarker.InnerMarker is torsaFen.ElbeLor.GMapMarkers.GMapMarkerFenceCircle)
+                else if (Map.CurrentRectMarker.InnerMarker is torsaFen.Maps.GMapMarkers.GMapMarkerFenceCircle)
                 {
                     var currentWp = 0;
-					try { int.TryParse(ElbeLor.CurrentRectMarker.Tag.ToString(), out currentWp);} 
+					try { int.TryParse(Map.CurrentRectMarker.Tag.ToString(), out currentWp);} 
                     catch { } // SelectedPoint holds the IS tag, not index.
-                    try {MainView.Mission.ModifyFencePosition(currentWp, new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, 0));}
+                    try {MainView.Mission.ModifyFencePosition(currentWp, new PointLatLngAlt(Map.MouseDownEnd.Lat, Map.MouseDownEnd.Lng, 0));}
                     catch {} // WE might have switched the selected point back to a regular fence, which broke the link with our parent, which is the mission builder.
                 }
-                else if(ElbeLor.CurrentRectMarker!=null)
+                else if(Map.CurrentRectMarker!=null)
                 {
-                    MainView.Mission.ModifyPosition(MainView.Mission.GetWaypointIndexByTag(currentWpTag), new PointLatLngAlt(ElbeLor.MouseDownEnd.Lat, ElbeLor.MouseDownEnd.Lng, double.NaN), true, false);
+                    MainView.Mission.ModifyPosition(MainView.Mission.GetWaypointIndexByTag(currentWpTag), new PointLatLngAlt(Map.MouseDownEnd.Lat, Map.MouseDownEnd.Lng, double.NaN), true, false);
                 }
-                ElbeLor.CurrentRectMarker = null;
-                ElbeLor.SelectedPointReset();
+                Map.CurrentRectMarker = null;
+                Map.SelectedPointReset();
             }
 
             if (pickedPolygonToRedraw !=null)
@@ -520,7 +520,7 @@ namespace torsaFen.Forms.Docking
                 }
             }
 
-            ElbeLor.isMouseDraging = false;
+            Map.isMouseDraging = false;
         }
        
         /// <summary>
@@ -533,7 +533,7 @@ namespace torsaFen.Forms.Docking
             if (MainView.MissionLocked || e.Button != MouseButtons.Left ||  MainView.Mission.SyncInProgress) return;
 
             var alt = 100;
-            AddWPToMap(ElbeLor.CurrentMarker.Position.Lat, ElbeLor.CurrentMarker.Position.Lng, alt);
+            AddWPToMap(Map.CurrentMarker.Position.Lat, Map.CurrentMarker.Position.Lng, alt);
         }
         private void AddWPToMap(double lat, double lng, int alt)
         {
@@ -661,7 +661,7 @@ namespace torsaFen.Forms.Docking
         {
             // Clear overlays from previous routes and polygons.
             if (e.Action == MissionStorage.Mission.Action.Reset)
-                ElbeLor.MapCleanup();
+                Map.MapCleanup();
 
             DrawMarkers(ref MainView.Mission, -1, -1, -1);
         }

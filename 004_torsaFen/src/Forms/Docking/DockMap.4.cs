@@ -10,8 +10,7 @@ using torsaFen.MissionStorage;
 using torsaFen.Maps;
 using MavLinkNet;
 using Localization;
-using torsaFen.ElbeLor;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using DarkUI.Docking;
 using DarkUI.Controls;
 using System.Threading;
@@ -27,10 +26,10 @@ namespace torsaFen.Forms.Docking
         {
             GenerateFlightRoute();
 
-            MainView._dockMap.ElbeLor.MapControl.HoldInvalidation = false;
-            if(ElbeLor.objectsoverlay != null)
+            MainView._dockMap.Map.MapControl.HoldInvalidation = false;
+            if(Map.objectsoverlay != null)
             {
-                ElbeLor.objectsoverlay.Markers.Clear();
+                Map.objectsoverlay.Markers.Clear();
             }
 
             PointLatLngAlt currentCenterLLA = new PointLatLngAlt(0, 0, 0);
@@ -84,13 +83,13 @@ namespace torsaFen.Forms.Docking
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
 
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), commandText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), commandText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.DO_JUMP:
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), string.Format("{0}: {1} ", L.GetResourceValue("Jump to waypoint:"), param_1 + 1) + string.Format("\n{0} {1} {2}.", L.GetResourceValue("Repeat"), param_2, L.GetResourceValue("times")), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), string.Format("{0}: {1} ", L.GetResourceValue("Jump to waypoint:"), param_1 + 1) + string.Format("\n{0} {1} {2}.", L.GetResourceValue("Repeat"), param_2, L.GetResourceValue("times")), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.NAV_DELAY:
@@ -101,7 +100,7 @@ namespace torsaFen.Forms.Docking
                                     waitText = string.Format("{0} {1}:{2}:{3}", L.GetResourceValue("Wait for (H:M:S)"), param_2, param_3, param_4);
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), waitText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), waitText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.DO_VTOL_TRANSITION:
@@ -109,13 +108,13 @@ namespace torsaFen.Forms.Docking
                                 commandText += param_1 == 3 ? L.GetResourceValue("Copter") : L.GetResourceValue("Airplane");
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), commandText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), commandText, currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.DO_SET_CAM_TRIGG_DIST:
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), param_1 != 0
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), param_1 != 0
                                     ? L.GetResourceValue("Enable camera trigger") + "\n" + L.GetResourceValue("Distance") + ": " + MainView.UnitsConverter.DistanceToDisplayUnits(param_1).ToString("0.00") + " (" + MainView.UnitsConverter.GetDistanceUnits + ")."
                                     : L.GetResourceValue("Disable camera trigger"), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
@@ -123,13 +122,13 @@ namespace torsaFen.Forms.Docking
                             case (ushort)MavCmd.RETURN_TO_LAUNCH:
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), L.GetResourceValue("Return to launch and land."), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), L.GetResourceValue("Return to launch and land."), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.DO_CHANGE_SPEED:
                                 wpNumber++;
                                 if (wpNumber == 0) wpNumber++;
-                                ElbeLor.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), L.GetResourceValue("Change airspeed to") + " " + MainView.UnitsConverter.SpeedToDisplayUnits(param_2).ToString("0.00") + " (" + MainView.UnitsConverter.GetSpeedUnits + ")", currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                Map.addCommandMarker(missionIndex.ToString(), missionIndex.ToString(), L.GetResourceValue("Change airspeed to") + " " + MainView.UnitsConverter.SpeedToDisplayUnits(param_2).ToString("0.00") + " (" + MainView.UnitsConverter.GetSpeedUnits + ")", currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                 break;
 
                             case (ushort)MavCmd.DO_LAND_START:
@@ -145,7 +144,7 @@ namespace torsaFen.Forms.Docking
                                             double lng = mission.GetWaypoint(IndJ).Waypoint.lng;
                                             wpNumber--;
                                             if (wpNumber == 0) wpNumber--;
-                                            ElbeLor.addCommandMarker(missionIndex.ToString(), "LS", L.GetResourceValue("Land start"), lng, lat, wpNumber);
+                                            Map.addCommandMarker(missionIndex.ToString(), "LS", L.GetResourceValue("Land start"), lng, lat, wpNumber);
                                             NavTargetFound = true;
                                             break;
                                         }
@@ -154,14 +153,14 @@ namespace torsaFen.Forms.Docking
                                     {
                                         wpNumber++;
                                         if (wpNumber == 0) wpNumber++;
-                                        ElbeLor.addCommandMarker(missionIndex.ToString(), "LS", L.GetResourceValue("Land start"), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
+                                        Map.addCommandMarker(missionIndex.ToString(), "LS", L.GetResourceValue("Land start"), currentCenterLLA.Lng, currentCenterLLA.Lat, wpNumber);
                                     }
                                 }
                                 break;
 
                             case (ushort)MavCmd.NAV_TAKEOFF:
                             case (ushort)MavCmd.NAV_VTOL_TAKEOFF:
-                                ElbeLor.addTakeoffMarker(missionIndex, 
+                                Map.addTakeoffMarker(missionIndex, 
                                     string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") + 
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)}")
                                     , longitude, latitude);
@@ -170,14 +169,14 @@ namespace torsaFen.Forms.Docking
                             case (ushort)MavCmd.NAV_LAND:
                             case (ushort)MavCmd.NAV_VTOL_LAND:
                                 string landType = param_2 > 0 ? "\nLand at Takeoff" : "";
-                                ElbeLor.addLandMarker(missionIndex,
+                                Map.addLandMarker(missionIndex,
                                     string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") +
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)} {landType}")
                                     , longitude, latitude);
                                 break;
 
                             case (ushort)MavCmd.NAV_LOITER_TO_ALT:
-                                ElbeLor.addLoiterMarker(missionIndex, 
+                                Map.addLoiterMarker(missionIndex, 
                                     string.Format($"{L.GetResourceValue("Target altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") +
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)} ") +
                                     string.Format($"\n{L.GetResourceValue("Radius")} ({MainView.UnitsConverter.GetDistanceUnits}): {(int)MainView.UnitsConverter.DistanceToDisplayUnits(param_2)}")
@@ -186,7 +185,7 @@ namespace torsaFen.Forms.Docking
 
                             case (ushort)MavCmd.NAV_LOITER_TIME:
                                 string yaw1 = float.IsNaN(param_4) ? "" : string.Format($"\nYaw: {(int)param_4}");
-                                ElbeLor.addLoiterMarker(missionIndex,
+                                Map.addLoiterMarker(missionIndex,
                                     string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") +
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)} ") +
                                     string.Format($"\n{L.GetResourceValue("Hold time (sec)")}: {param_1} ") +
@@ -196,7 +195,7 @@ namespace torsaFen.Forms.Docking
 
                             case (ushort)MavCmd.NAV_LOITER_UNLIM:
                                 string yaw2 = float.IsNaN(param_4) ? "" : string.Format($"\nYaw: {(int)param_4}");
-                                ElbeLor.addLoiterMarker(missionIndex, 
+                                Map.addLoiterMarker(missionIndex, 
                                     string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") +
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)} ") +
                                     string.Format($"\n{L.GetResourceValue("Radius")} ({MainView.UnitsConverter.GetDistanceUnits}): {(int)MainView.UnitsConverter.DistanceToDisplayUnits(param_3)} {yaw2}")
@@ -205,7 +204,7 @@ namespace torsaFen.Forms.Docking
 
                             case (ushort)MavCmd.NAV_LOITER_TURNS:
                                 string yaw3 = float.IsNaN(param_4) ? "" : string.Format($"\nYaw: {(int)param_4}");
-                                ElbeLor.addLoiterMarker(missionIndex, 
+                                Map.addLoiterMarker(missionIndex, 
                                     string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ") +
                                     string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)} ") +
                                     string.Format($"\n{L.GetResourceValue("Turns")} {param_1} ") +
@@ -228,21 +227,21 @@ namespace torsaFen.Forms.Docking
                                     area += $"\n{L.GetResourceValue("Sidelap")}:{survey.Camera.Sidelap}";
                                 }
 
-                                ElbeLor.addSurveyGridMarker(missionIndex.ToString(), item.Bounds, item.CalibrationLocations, item.Position, area, isSelected);
+                                Map.addSurveyGridMarker(missionIndex.ToString(), item.Bounds, item.CalibrationLocations, item.Position, area, isSelected);
                                 break;
 
                             case (ushort)MavCmd.CORRIDOR_SCAN:
                                 GenericMissionItem item2 = MainView.Mission.GetWaypoint(i);
                                 item2.Update();
-                                ElbeLor.addCoridorGridMarker(missionIndex.ToString(), item2.Bounds, item2.CalibrationLocations, item2.Position, isSelected);
+                                Map.addCoridorGridMarker(missionIndex.ToString(), item2.Bounds, item2.CalibrationLocations, item2.Position, isSelected);
                                 break;
 
                             case (ushort)MavCmd.DO_SET_ROI_LOCATION:     // Draw ROI marker
-                                ElbeLor.addROIMarker(missionIndex.ToString(), L.GetResourceValue("Camera ROI"), longitude, latitude);
+                                Map.addROIMarker(missionIndex.ToString(), L.GetResourceValue("Camera ROI"), longitude, latitude);
                                 break;
 
                             default:
-                                ElbeLor.addWaypointMarker(missionIndex
+                                Map.addWaypointMarker(missionIndex
                                     , string.Format($"{L.GetResourceValue("Altitude")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(altitude)} ")
                                                    + string.Format($"\n{L.GetResourceValue("AGL")} ({MainView.UnitsConverter.GetAltitudeUnits}): {(int)MainView.UnitsConverter.AltitudeToDisplayUnits(AGL)}")
                                     , longitude, latitude, null, true, MainView.drawAltitudeButtons && !MainView.MissionLocked);
@@ -265,13 +264,13 @@ namespace torsaFen.Forms.Docking
                     gf.Waypoint.id == (ushort)MavCmd.FENCE_POLYGON_VERTEX_EXCLUSION )
                 {
                     int gftype = gf.Waypoint.id == (ushort)MavCmd.FENCE_POLYGON_VERTEX_INCLUSION ? 0 : 1;
-                    ElbeLor.addGeoFenceMarker(gfCount.ToString(),  gf.Bounds, gftype, isSelected);
+                    Map.addGeoFenceMarker(gfCount.ToString(),  gf.Bounds, gftype, isSelected);
                 }
                 else if (gf.Waypoint.id == (ushort)MavCmd.FENCE_CIRCLE_INCLUSION ||
                          gf.Waypoint.id == (ushort)MavCmd.FENCE_CIRCLE_EXCLUSION)
                 {
                     int gftype = gf.Waypoint.id == (ushort)MavCmd.FENCE_CIRCLE_INCLUSION ? 0 : 1;
-                    ElbeLor.addGeoFenceCircleMarker(gfCount.ToString(), gf.Waypoint.lng, gf.Waypoint.lat, gf.Waypoint.p1, gftype, isSelected);
+                    Map.addGeoFenceCircleMarker(gfCount.ToString(), gf.Waypoint.lng, gf.Waypoint.lat, gf.Waypoint.p1, gftype, isSelected);
                 }
 
                 gfCount++;
@@ -280,7 +279,7 @@ namespace torsaFen.Forms.Docking
             int count = 0;
             foreach (RallyPoint rp in mission.GetRallyPoints())
             {
-                ElbeLor.addRallyPointMarker(count.ToString(), L.GetResourceValue("Rally Point"), rp.Waypoint.lng, rp.Waypoint.lat);
+                Map.addRallyPointMarker(count.ToString(), L.GetResourceValue("Rally Point"), rp.Waypoint.lng, rp.Waypoint.lat);
                 count++;
             }
 
@@ -309,7 +308,7 @@ namespace torsaFen.Forms.Docking
             try
             {
                 foreach (PointLatLngAlt p in list)
-                    ElbeLor.objectsoverlay.Markers.Add(new GMapMarkerFootprint(p.ToPointLatLng()));
+                    Map.objectsoverlay.Markers.Add(new GMapMarkerFootprint(p.ToPointLatLng()));
             }
             catch
             {
@@ -378,7 +377,7 @@ namespace torsaFen.Forms.Docking
 
             try
             {
-                ElbeLor.RegeneratePolygon(Route, DisplayDistances, jumpstart, true);
+                Map.RegeneratePolygon(Route, DisplayDistances, jumpstart, true);
                 // Raise FlightRouteGenerated Event
                 onFlightRouteGenerated(new FlightRouteEventArgs { Route = Route });
             }
@@ -388,7 +387,7 @@ namespace torsaFen.Forms.Docking
             {
                 try
                 {
-                    string dist = Math.Floor(MainView.UnitsConverter.DistanceToDisplayUnits(ElbeLor.getMissionDistance(Route))).ToString();
+                    string dist = Math.Floor(MainView.UnitsConverter.DistanceToDisplayUnits(Map.getMissionDistance(Route))).ToString();
                     MainView._dockMap.LBL_MissionDistance.Text = dist + " " + MainView.UnitsConverter.GetDistanceUnits;
                     MainView._dockMap.MapInfoPanel.Width = MainView._dockMap.MapInfoPanel.Padding.Left + MainView._dockMap.MapInfoPanel.Padding.Right;
                     foreach(Control c in MainView._dockMap.MapInfoPanel.Controls)
@@ -563,7 +562,7 @@ namespace torsaFen.Forms.Docking
         // OnMapClick event
         private void goToLocation(object sender, EventArgs e)
         {
-            GoToLocationAction(new GMap.NET.PointLatLng(ElbeLor.MouseDownStart.Lat, ElbeLor.MouseDownStart.Lng), true, float.NaN, float.NaN);
+            GoToLocationAction(new GMap.NET.PointLatLng(Map.MouseDownStart.Lat, Map.MouseDownStart.Lng), true, float.NaN, float.NaN);
         }
 
         float toggleLoiterYaw()

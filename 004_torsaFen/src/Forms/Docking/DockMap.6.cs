@@ -118,7 +118,7 @@ namespace torsaFen.Forms.Docking
                 );
                 return;
             }
-            int selectedWp = ElbeLor.SelectedPoint;
+            int selectedWp = Map.SelectedPoint;
             Task.Run(() =>
             {
                 try
@@ -139,23 +139,23 @@ namespace torsaFen.Forms.Docking
 
         private void deleteSelectedWaypointToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int indx = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
+            int indx = MainView.Mission.GetWaypointIndexByTag(Map.SelectedPoint);
             MainView.Mission.DeleteWaypoint((ushort)indx);
-            ElbeLor.CurrentRectMarker = null; // for interchangable markers
-            ElbeLor.SelectedPointReset();
+            Map.CurrentRectMarker = null; // for interchangable markers
+            Map.SelectedPointReset();
         }
 
         private void setAltitudeOverTerrainToolStripMenuItem_Click(object sender, EventArgs e)
         {
             try
             {
-                Utilities.Locationwp wprad = MainView.Mission.GetWaypoint((ushort)ElbeLor.SelectedPoint).Waypoint;
+                Utilities.Locationwp wprad = MainView.Mission.GetWaypoint((ushort)Map.SelectedPoint).Waypoint;
                 if (wprad.alt < 0) return;
                 if (wprad.id == (ushort)MAV_CMD.TAKEOFF || wprad.id == (ushort)MAV_CMD.VTOL_TAKEOFF || wprad.id == (ushort)MAV_CMD.LAND || wprad.id == (ushort)MAV_CMD.VTOL_LAND) return;
                 float alt = (float)(Utilities.srtm.getAltitude(wprad.lat, wprad.lng).alt - MainView.Mission.HomePosition.alt + wprad.alt);
-                int indx = MainView.Mission.GetWaypointIndexByTag(ElbeLor.SelectedPoint);
+                int indx = MainView.Mission.GetWaypointIndexByTag(Map.SelectedPoint);
                 MainView.Mission.ModifyAltitude((ushort)indx, alt, false);
-                ElbeLor.SelectedPointReset();
+                Map.SelectedPointReset();
             }
             catch { }
         }
@@ -167,8 +167,8 @@ namespace torsaFen.Forms.Docking
             try
             {
                 MainView.Mission.InsertWaypointBefore();
-                ElbeLor.CurrentRectMarker = null;
-                ElbeLor.SelectedPointReset();
+                Map.CurrentRectMarker = null;
+                Map.SelectedPointReset();
             }
             catch { }
         }
@@ -180,8 +180,8 @@ namespace torsaFen.Forms.Docking
             try
             {
                 MainView.Mission.InsertWaypointAfter();
-                ElbeLor.CurrentRectMarker = null;
-                ElbeLor.SelectedPointReset();
+                Map.CurrentRectMarker = null;
+                Map.SelectedPointReset();
             }
             catch { }
         }
@@ -196,8 +196,8 @@ namespace torsaFen.Forms.Docking
                 MainView.Mission.ModifyCommand(indx, (ushort)MAV_CMD.DO_SET_ROI_LOCATION);
                 float alt = (float)Utilities.srtm.getAltitude(MainView.Mission.GetWaypoint(indx).Waypoint.lat, MainView.Mission.GetWaypoint(indx).Waypoint.lng).alt;
                 MainView.Mission.ModifyAltitude(indx, alt, true);
-                ElbeLor.CurrentRectMarker = null;
-                ElbeLor.SelectedPointReset();
+                Map.CurrentRectMarker = null;
+                Map.SelectedPointReset();
             }
             catch { }
         }
@@ -245,7 +245,7 @@ namespace torsaFen.Forms.Docking
                     MainView.Mission.DeleteWaypoint(indx);
                     break;
             }
-            ElbeLor.SelectedPointReset();
+            Map.SelectedPointReset();
         }
 
         private void refineUavGPSPosition(object sender, EventArgs e)
@@ -279,7 +279,7 @@ namespace torsaFen.Forms.Docking
             MainView._dockMap.MainMap.MouseDown -= RefineMouseDown;
             MainView.GetInstance().KeyDown -= RefineKeyDown;
             MainView._dockMap.MainMap.Cursor = Cursors.Arrow;
-            PointLatLng pll = MainView._dockMap.ElbeLor.MapControl.FromLocalToLatLng(e.X, e.Y);
+            PointLatLng pll = MainView._dockMap.Map.MapControl.FromLocalToLatLng(e.X, e.Y);
             if (MainView.MavConnection != null && MainView.MavConnection.CurrentState.VehiclePosition != null)
             {
                 Utilities.PointLatLngAlt uavPosition = new Utilities.PointLatLngAlt(MainView.MavConnection.CurrentState.VehiclePosition);

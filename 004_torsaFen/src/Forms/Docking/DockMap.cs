@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using torsaFen.Forms.CustomControls;
-using torsaFen.ElbeLor;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps;
+using torsaFen.Maps.GMapMarkers;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 using Localization;
@@ -17,7 +17,7 @@ namespace torsaFen.Forms.Docking
     public partial class DockMap : DarkUI.Docking.DarkDocument
     {
         //Declaring variables
-        public Maps.GMapClass ElbeLor = new Maps.GMapClass();
+        public Maps.GMapClass Map = new Maps.GMapClass();
 
         public SeldaTra.Geolocation geoLocation;
 
@@ -286,7 +286,7 @@ namespace torsaFen.Forms.Docking
                         at.Y + ((a & AnchorStyles.Top) != 0 ? 0 : (a & AnchorStyles.Bottom) != 0 ? dh : dh / 2));
                 };
             }
-            ElbeLor.InitializeMap(MainMap);
+            Map.InitializeMap(MainMap);
 
             MainMap.MaxZoom = 21;
             MainMap.ForceDoubleBuffer = true;
@@ -389,7 +389,7 @@ namespace torsaFen.Forms.Docking
             MapPlanningToolsMenu.Closing += (object sender, ToolStripDropDownClosingEventArgs e) =>
             {
                 if (e.CloseReason != ToolStripDropDownCloseReason.ItemClicked)
-                    ElbeLor.SelectedPointReset();
+                    Map.SelectedPointReset();
             };
             SetInitialValuesToITB(ITB_ChangeLoiterYaw, 0.0f, 10.0f, new List<InteractiveTextBox.Range>() { new InteractiveTextBox.Range { minValue = 0.0f, maxValue = 359.0f } });
             SetInitialValuesToITB(ITB_ChangeLoiterRadius, (float)MainView.UnitsConverter.DistanceToDisplayUnits(DEFAULT_LOITER_RADIUS), (float)MainView.UnitsConverter.DistanceToDisplayUnits(10.0d), new List<InteractiveTextBox.Range>() { new InteractiveTextBox.Range { minValue = (float)MainView.UnitsConverter.DistanceToDisplayUnits(-1000.0d), maxValue = (float)MainView.UnitsConverter.DistanceToDisplayUnits(-DEFAULT_LOITER_RADIUS) }, new InteractiveTextBox.Range { minValue = (float)MainView.UnitsConverter.DistanceToDisplayUnits(DEFAULT_LOITER_RADIUS), maxValue = (float)MainView.UnitsConverter.DistanceToDisplayUnits(1000.0d) } });
@@ -405,8 +405,8 @@ namespace torsaFen.Forms.Docking
 
                 try
                 {
-                    ElbeLor.planeoverlay.Routes.Clear();
-                    ElbeLor.planetrack.Points.Clear();
+                    Map.planeoverlay.Routes.Clear();
+                    Map.planetrack.Points.Clear();
                 }
                 catch (Exception ex)
                 {
@@ -454,8 +454,8 @@ namespace torsaFen.Forms.Docking
         {
             if (!laptopMarkerPosition.Equals(geoLocation.GetLocation) && geoLocation.GetLocation != PointLatLng.Empty)
             {
-                ElbeLor.groundoverlay.Markers.Clear();
-                ElbeLor.groundoverlay.Markers.Add(new GMapMarkerGCS(geoLocation.GetLocation) { ToolTipMode = MarkerTooltipMode.Never, IsHitTestVisible = false });
+                Map.groundoverlay.Markers.Clear();
+                Map.groundoverlay.Markers.Add(new GMapMarkerGCS(geoLocation.GetLocation) { ToolTipMode = MarkerTooltipMode.Never, IsHitTestVisible = false });
                 System.Diagnostics.Debug.WriteLine("Geolocation Changed");
                 laptopMarkerPosition = geoLocation.GetLocation;
             }

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     public class GMapMarkerGCS : GMapMarker
     {

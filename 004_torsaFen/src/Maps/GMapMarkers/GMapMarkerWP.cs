@@ -4,7 +4,7 @@ using System.Drawing;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     class GMapMarkerWP : GMapMarker
     {

@@ -5,7 +5,7 @@ using Utilities;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     [Serializable]
     public class GMapMarkerFenceCircle : GMapMarker

@@ -8,7 +8,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     [Serializable]
     public class GMapMarkerRect : GMapMarker

@@ -12,10 +12,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using GMap.NET;
 using GMap.NET.WindowsForms;
-using torsaFen.ElbeLor.GMapMarkers;
+using torsaFen.Maps.GMapMarkers;
 using Utilities;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     [Serializable]
     public class GMapMarkerLoiter : GMapMarker

@@ -3,7 +3,7 @@ using System.Drawing;
 using GMap.NET;
 using GMap.NET.WindowsForms;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     internal class GMapMarkerCommand : GMapMarker
     {

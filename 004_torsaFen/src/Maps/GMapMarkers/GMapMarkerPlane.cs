@@ -9,7 +9,7 @@ using GMap.NET.WindowsForms;
 using System;
 using System.Drawing;
 
-namespace torsaFen.ElbeLor.GMapMarkers
+namespace torsaFen.Maps.GMapMarkers
 {
     [Serializable]
     public class GMapMarkerPlane : GMapMarker

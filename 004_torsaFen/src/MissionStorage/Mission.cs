@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using Utilities;
 
 using torsaFen.Mavlink;
-using torsaFen.CytaTia.MissionFile;
+using torsaFen.Planning.MissionFile;
 
 
 namespace torsaFen.MissionStorage

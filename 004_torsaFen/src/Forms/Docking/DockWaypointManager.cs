@@ -1,6 +1,6 @@
 using DarkUI.Docking;
 using torsaFen.SeldaTra;
-using torsaFen.CytaTia;
+using torsaFen.Planning;
 using torsaFen.MissionStorage;
 using GMap.NET.WindowsForms;
 using Localization;

@@ -8,18 +8,18 @@ using System.IO;
 using System.Resources;
 using Utilities;
 using File = System.IO.File;
-using QGPlan = torsaFen.CytaTia.MissionFile.QGPlan;
-using QGGeofence = torsaFen.CytaTia.MissionFile.QGGeofence;
-using QGGeofencePolygon = torsaFen.CytaTia.MissionFile.QGGeofencePolygon;
-using QGGeofenceCircle = torsaFen.CytaTia.MissionFile.QGGeofenceCircle;
-using QGRallyPoints = torsaFen.CytaTia.MissionFile.QGRallyPoints;
-using QGRallyPoint = torsaFen.CytaTia.MissionFile.QGRallyPoint;
-using QGGrid = torsaFen.CytaTia.MissionFile.QGGrid;
-using QGMission = torsaFen.CytaTia.MissionFile.QGMission;
-using QGMissionItem = torsaFen.CytaTia.MissionFile.QGMissionItem;
-using QGCameraSetting = torsaFen.CytaTia.MissionFile.QGCameraSetting;
+using QGPlan = torsaFen.Planning.MissionFile.QGPlan;
+using QGGeofence = torsaFen.Planning.MissionFile.QGGeofence;
+using QGGeofencePolygon = torsaFen.Planning.MissionFile.QGGeofencePolygon;
+using QGGeofenceCircle = torsaFen.Planning.MissionFile.QGGeofenceCircle;
+using QGRallyPoints = torsaFen.Planning.MissionFile.QGRallyPoints;
+using QGRallyPoint = torsaFen.Planning.MissionFile.QGRallyPoint;
+using QGGrid = torsaFen.Planning.MissionFile.QGGrid;
+using QGMission = torsaFen.Planning.MissionFile.QGMission;
+using QGMissionItem = torsaFen.Planning.MissionFile.QGMissionItem;
+using QGCameraSetting = torsaFen.Planning.MissionFile.QGCameraSetting;
 
-namespace torsaFen.CytaTia
+namespace torsaFen.Planning
 {
     public class CmdParamName
     {
@@ -34,7 +34,7 @@ namespace torsaFen.CytaTia
     }
 }
 
-namespace torsaFen.CytaTia.MissionFile
+namespace torsaFen.Planning.MissionFile
 {
     class QGPlan
     {

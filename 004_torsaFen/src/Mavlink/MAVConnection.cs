@@ -471,7 +471,7 @@ namespace torsaFen.Mavlink
                 default:
                     return;
             }
-            cs.caldeliaMessageSeen = DateTime.Now;
+            cs.gimbalCameraMessageSeen = DateTime.Now;
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace torsaFen.Mavlink
             VehicleBatteryUsed = 0;
             lastcurrent = DateTime.MinValue;
             datetime = DateTime.MinValue;
-            caldeliaMessageSeen = DateTime.MinValue;
+            gimbalCameraMessageSeen = DateTime.MinValue;
 
             lastValidHeartbeat = DateTime.MinValue;
             connectedTime = DateTime.Now;
@@ -79,7 +79,7 @@ namespace torsaFen.Mavlink
         internal MAVSensors sensors_present = new MAVSensors();
         
         public DateTime datetime { get; set; }
-        public DateTime caldeliaMessageSeen { get; set; }
+        public DateTime gimbalCameraMessageSeen { get; set; }
         public DateTime lastValidHeartbeat = DateTime.MinValue;
         public DateTime lastcurrent { get; set; }
 
@@ -1015,14 +1015,14 @@ namespace torsaFen.Mavlink
         public float gndCrsAlt { get; set; }
 
         /// <summary>
-        /// Returns true if a CaldeLia related message was recieved in the
+        /// Returns true if a GimbalCamera related message was recieved in the
         /// last 10 seconds.
         /// </summary>
         public bool NV_Connected
         {
             get
             {
-                if (DateTime.Now > caldeliaMessageSeen.AddSeconds(10))
+                if (DateTime.Now > gimbalCameraMessageSeen.AddSeconds(10))
                     return false;
                 else
                     return true;

@@ -1,49 +1,49 @@
 using System;
 using System.IO;
 using System.Threading;
-using DalraDex;
+using GimbalJoystick;
 using JoystickControlApi;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
-namespace DalraDex.Tests
+namespace GimbalJoystick.Tests
 {
     [TestClass]
-    public class CaldeLiaTests
+    public class GimbalCameraTests
     {
         [TestMethod]
         public void Joystick_MovesCameraState()
         {
-            var caldeLia = new CaldeLia();
-            caldeLia.Joystick.m_iJoystickButtonsSelect[(int)CaldeLia.JoystickFunctionIndex.ZOOM_IN] = 0;
-            caldeLia.Joystick.m_iJoystickButtonsSelect[6] = 1; // record
+            var gimbalCamera = new GimbalCamera();
+            gimbalCamera.Joystick.m_iJoystickButtonsSelect[(int)GimbalCamera.JoystickFunctionIndex.ZOOM_IN] = 0;
+            gimbalCamera.Joystick.m_iJoystickButtonsSelect[6] = 1; // record
             var updated = new AutoResetEvent(false);
-            caldeLia.gotJoystickUpdate += (s, e) => updated.Set();
-            caldeLia.StartJoystickThread();
+            gimbalCamera.gotJoystickUpdate += (s, e) => updated.Set();
+            gimbalCamera.StartJoystickThread();
             try
             {
-                Assert.AreEqual("USB joystick 0", caldeLia.GetJoyName());
+                Assert.AreEqual("USB joystick 0", gimbalCamera.GetJoyName());
 
                 JoystickControl.SetAxis(0, 255);
                 Assert.IsTrue(updated.WaitOne(2000));
-                Assert.AreEqual(0, caldeLia.Joystick.m_iJoystickRoll);  // full deflection, reversed by default
-                Assert.AreEqual(512, caldeLia.Joystick.m_iJoystickPitch);
+                Assert.AreEqual(0, gimbalCamera.Joystick.m_iJoystickRoll);  // full deflection, reversed by default
+                Assert.AreEqual(512, gimbalCamera.Joystick.m_iJoystickPitch);
 
                 JoystickControl.SetButton(0, true);
                 Assert.IsTrue(updated.WaitOne(2000));
-                Assert.IsTrue(caldeLia.Camera.ZoomInState);
+                Assert.IsTrue(gimbalCamera.Camera.ZoomInState);
 
                 JoystickControl.SetButton(1, true);
                 Assert.IsTrue(updated.WaitOne(2000));
-                Assert.IsTrue(caldeLia.Camera.SetRecordStatus);
+                Assert.IsTrue(gimbalCamera.Camera.SetRecordStatus);
 
                 JoystickControl.SetButton(0, false);
                 Assert.IsTrue(updated.WaitOne(2000));
-                Assert.IsFalse(caldeLia.Camera.ZoomInState);
-                Assert.IsTrue(caldeLia.Camera.SetRecordStatus);  // record toggles on press only
+                Assert.IsFalse(gimbalCamera.Camera.ZoomInState);
+                Assert.IsTrue(gimbalCamera.Camera.SetRecordStatus);  // record toggles on press only
             }
             finally
             {
-                caldeLia.StopJoystickThread();
+                gimbalCamera.StopJoystickThread();
                 JoystickControl.SetAxis(0, 128);
                 JoystickControl.SetButton(1, false);
             }
@@ -53,7 +53,7 @@ namespace DalraDex.Tests
         public void Configuration_SaveRestore_RoundTrip()
         {
             string file = Path.GetTempFileName();
-            var saved = new CaldeLia { InputMode = 1, PELCO_Port = "COM7", DoAutoTracking = false, MaxRepositionDistance = 80 };
+            var saved = new GimbalCamera { InputMode = 1, PELCO_Port = "COM7", DoAutoTracking = false, MaxRepositionDistance = 80 };
             saved.Joystick.m_iJoystickButtonsSelect[6] = 3;
             saved.Joystick.m_iJoystickPitchReverse = 1;
             saved.Joystick.m_iSensitivity = 48.5f;
@@ -64,7 +64,7 @@ namespace DalraDex.Tests
             saved.setXboxJoystickId(1);
             saved.SaveConfiguration(file);
 
-            var restored = new CaldeLia();
+            var restored = new GimbalCamera();
             restored.RestoreConfiguration(file);
             File.Delete(file);
 
@@ -88,12 +88,12 @@ namespace DalraDex.Tests
         [TestMethod]
         public void ScaleJoystickInput_ReverseSensitivityClamp()
         {
-            Assert.AreEqual(512, CaldeLia.scaleJoystickInput(128, 1, 32));                  // centre
-            Assert.AreEqual(552, CaldeLia.scaleJoystickInput(160, 1, 32));
-            Assert.AreEqual(472, CaldeLia.scaleJoystickInput(160, -1, 32));                 // reverse mirrors about the centre
-            Assert.AreEqual(592, CaldeLia.scaleJoystickInput(160, 1, 64));                  // double sensitivity, double deflection
-            Assert.AreEqual(1023, CaldeLia.scaleJoystickInput(255, 1, 32));                 // clamped high
-            Assert.AreEqual(0, CaldeLia.scaleJoystickInput(0, 1, 32));                      // clamped low
+            Assert.AreEqual(512, GimbalCamera.scaleJoystickInput(128, 1, 32));                  // centre
+            Assert.AreEqual(552, GimbalCamera.scaleJoystickInput(160, 1, 32));
+            Assert.AreEqual(472, GimbalCamera.scaleJoystickInput(160, -1, 32));                 // reverse mirrors about the centre
+            Assert.AreEqual(592, GimbalCamera.scaleJoystickInput(160, 1, 64));                  // double sensitivity, double deflection
+            Assert.AreEqual(1023, GimbalCamera.scaleJoystickInput(255, 1, 32));                 // clamped high
+            Assert.AreEqual(0, GimbalCamera.scaleJoystickInput(0, 1, 32));                      // clamped low
         }
     }
 }

@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 
 using JoystickControlApi;
 
-namespace DalraDex
+namespace GimbalJoystick
 {
 #pragma warning disable 1591
     public enum NvCommands
@@ -135,7 +135,7 @@ namespace DalraDex
         }
     }
 
-    public class CaldeLia
+    public class GimbalCamera
     {
         IJoystickControl joystickControl;
         Thread m_oThread = null;
@@ -226,7 +226,7 @@ namespace DalraDex
 
         public int MaxRepositionDistance = 50; // in meters
 
-        public CaldeLia()
+        public GimbalCamera()
         {
             this.PELCO_Port = "COM1";
             this.InputMode = 0;

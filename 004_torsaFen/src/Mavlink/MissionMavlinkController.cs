@@ -229,8 +229,8 @@ namespace torsaFen.Mavlink
       {
         this.itemIndicesToRead.Remove(index);
         this.missionItems[index] = locationWp;
-        int num = index * 100 / this.missionItemCountToRead;
-        if (this.OnProgressReport != null) this.OnProgressReport(this,num > 100 ? 100 : num);
+        int percent = index * 100 / this.missionItemCountToRead;
+        if (this.OnProgressReport != null) this.OnProgressReport(this,percent > 100 ? 100 : percent);
         double totalMilliseconds = (DateTime.Now - this.missionItemTransferedLast).TotalMilliseconds;
         this.retryTimeoutMilliseconds = (int)((double)this.retryTimeoutMilliseconds * 0.5 + totalMilliseconds * 1.5 * 0.5);
         this.retryTimeoutMilliseconds = Math.Min(retryTimeoutMillisecondsMax, this.retryTimeoutMilliseconds);
@@ -258,22 +258,22 @@ namespace torsaFen.Mavlink
     private void HandleMissionRequest(UasMessage m)
     {
       MavMissionType missionType = MavMissionType.MISSION;
-      ushort num = ushort.MaxValue;
-      bool flag1 = false;
-      bool flag2 = false;
+      ushort seq = ushort.MaxValue;
+      bool isIntRequest = false;
+      bool requestedTooSoon = false;
       if (m is UasMissionRequestInt)
       {
         UasMissionRequestInt uasMissionRequestInt = m as UasMissionRequestInt;
         missionType = uasMissionRequestInt.MissionType;
-        num = uasMissionRequestInt.Seq;
-        flag1 = true;
+        seq = uasMissionRequestInt.Seq;
+        isIntRequest = true;
       }
       else if (m is UasMissionRequest)
       {
         UasMissionRequest uasMissionRequest = m as UasMissionRequest;
         missionType = uasMissionRequest.MissionType;
-        num = uasMissionRequest.Seq;
-        flag1 = false;
+        seq = uasMissionRequest.Seq;
+        isIntRequest = false;
       }
       if (missionType != this.planType)
       {
@@ -283,57 +283,57 @@ namespace torsaFen.Mavlink
       {
         Debug.WriteLine(string.Format("{0} != {1}", this.expectedAck, MissionMavlinkController.AckType.AckMissionRequest));
       }
-      else if ((int)num > this.writeMissionItems.Count() - 1)
+      else if (seq > this.writeMissionItems.Count() - 1)
       {
-        PostToMessages(string.Format("Vehicle requested item outside range, count:request {0}:{1}. Send to Vehicle failed.",this.writeMissionItems.Count(), num));
+        PostToMessages(string.Format("Vehicle requested item outside range, count:request {0}:{1}. Send to Vehicle failed.",this.writeMissionItems.Count(), seq));
         this.FinishTransaction(false);
       }
       else
       {
-        string msg = string.Format("Requested item: {0} {1}/{2} {3}", planType, num, this.writeMissionItems.Count(), num == 0 ? "home" : "");
+        string msg = string.Format("Requested item: {0} {1}/{2} {3}", planType, seq, this.writeMissionItems.Count(), seq == 0 ? "home" : "");
 
-        this.lastMissionRequest = (int)num;
-        if (!this.itemIndicesToWrite.Contains((int)num))
+        this.lastMissionRequest = seq;
+        if (!this.itemIndicesToWrite.Contains(seq))
         {
           if ((DateTime.Now - this.missionItemRequestLast).TotalMilliseconds < this.maxMissionItemSendInterval_mS)
           {
-            flag2 = true;
+            requestedTooSoon = true;
           }
           else
           {
             ++this.missionItemRequestRetryCount;
             msg += string.Format(" again ++{0}", missionItemRequestRetryCount);
-            Debug.WriteLine(string.Format("handleMissionRequest {0}, sending again: {1} {2}s", num, this.missionItemRequestRetryCount, (DateTime.Now - this.missionItemRequestLast).TotalMilliseconds));
+            Debug.WriteLine(string.Format("handleMissionRequest {0}, sending again: {1} {2}s", seq, this.missionItemRequestRetryCount, (DateTime.Now - this.missionItemRequestLast).TotalMilliseconds));
           }
         }
         else
         {
-          this.itemIndicesToWrite.Remove((int)num);
+          this.itemIndicesToWrite.Remove(seq);
           double totalMilliseconds = (DateTime.Now - this.missionItemUploadedLast).TotalMilliseconds;
           this.maxMissionItemSendInterval_mS = this.maxMissionItemSendInterval_mS * 0.5 + totalMilliseconds * 1.5 * 0.5;
-          this.maxMissionItemSendInterval_mS = Math.Max(30.0, this.maxMissionItemSendInterval_mS);
-          this.maxMissionItemSendInterval_mS = Math.Min(3000.0, this.maxMissionItemSendInterval_mS);
-          Debug.WriteLine(string.Format("Sending Mission Item {0} of {1}, {2}ms, new int {3}ms", num, this.writeMissionItems.Count(), totalMilliseconds, this.maxMissionItemSendInterval_mS));
+          this.maxMissionItemSendInterval_mS = Math.Max(maxMissionItemSendIntervalMin_mS, this.maxMissionItemSendInterval_mS);
+          this.maxMissionItemSendInterval_mS = Math.Min(maxMissionItemSendIntervalMax_mS, this.maxMissionItemSendInterval_mS);
+          Debug.WriteLine(string.Format("Sending Mission Item {0} of {1}, {2}ms, new int {3}ms", seq, this.writeMissionItems.Count(), totalMilliseconds, this.maxMissionItemSendInterval_mS));
           this.missionItemRequestRetryCount = 0;
-          int num2 = (int)num * 100 / this.writeMissionItems.Count();
-          if (this.OnProgressReport != null) this.OnProgressReport(this, num2 > 100 ? 100 : num2);
+          int percent = seq * 100 / this.writeMissionItems.Count();
+          if (this.OnProgressReport != null) this.OnProgressReport(this, percent > 100 ? 100 : percent);
           this.missionItemUploadedLast = DateTime.Now;
         }
-        Locationwp locationWp = this.writeMissionItems[(int)num];
-        if(!flag2)
+        Locationwp locationWp = this.writeMissionItems[seq];
+        if(!requestedTooSoon)
         {
-          if (flag1)
+          if (isIntRequest)
           {
             UasMissionItemInt missionItemInt = new UasMissionItemInt()
             {
               TargetSystem = this.connection.SystemId,
               TargetComponent = this.connection.ComponentId,
               MissionType = this.planType,
-              Seq = num,
+              Seq = seq,
               Frame = (MavFrame)locationWp.frame,
               Command = (MavCmd)locationWp.id,
-              Current = num == 0 ? (byte)1 : (byte)0,
-              Autocontinue = (byte)1,
+              Current = seq == 0 ? (byte)1 : (byte)0,
+              Autocontinue = 1,
               X = (int)(locationWp.lat * 1E+07),
               Y = (int)(locationWp.lng * 1E+07),
               Z = locationWp.alt,
@@ -351,11 +351,11 @@ namespace torsaFen.Mavlink
               TargetSystem = this.connection.SystemId,
               TargetComponent = this.connection.ComponentId,
               MissionType = this.planType,
-              Seq = num,
+              Seq = seq,
               Frame = (MavFrame)locationWp.frame,
               Command = (MavCmd)locationWp.id,
-              Current = num == 0 ? (byte)1 : (byte)0,
-              Autocontinue = (byte)1,
+              Current = seq == 0 ? (byte)1 : (byte)0,
+              Autocontinue = 1,
               X = (float)locationWp.lat,
               Y = (float)locationWp.lng,
               Z = locationWp.alt,
@@ -526,14 +526,14 @@ namespace torsaFen.Mavlink
       switch (ack)
       {
         case MissionMavlinkController.AckType.AckMissionItem:
-          this.ackTimeoutTimer.Interval = (double) this.retryTimeoutMilliseconds;
+          this.ackTimeoutTimer.Interval = this.retryTimeoutMilliseconds;
           break;
         case MissionMavlinkController.AckType.AckNone:
         case MissionMavlinkController.AckType.AckMissionCount:
         case MissionMavlinkController.AckType.AckMissionRequest:
         case MissionMavlinkController.AckType.AckMissionClearAll:
         case MissionMavlinkController.AckType.AckGuidedItem:
-          this.ackTimeoutTimer.Interval = 3500.0;
+          this.ackTimeoutTimer.Interval = ackTimeoutMilliseconds;
           break;
         default:
           break;

@@ -161,7 +161,7 @@ namespace torsaFen.MissionStorage
             if (missionOriginator._waypoints.Count > 0)
             {
                 HomePosition = missionOriginator._waypoints[0].Waypoint;
-                HomePosition.alt = (float)srtm.getAltitude(missionOriginator._waypoints[0].Waypoint.lat, missionOriginator._waypoints[0].Waypoint.lng, (double)16).alt;
+                HomePosition.alt = (float)srtm.getAltitude(missionOriginator._waypoints[0].Waypoint.lat, missionOriginator._waypoints[0].Waypoint.lng, 16).alt;
             }
 
 
@@ -538,7 +538,7 @@ namespace torsaFen.MissionStorage
             waypoint.id = commandID;
 
             if (waypoint.id == (ushort)MAVLink.MAV_CMD.DO_SET_ROI_LOCATION)
-                waypoint.alt = (float)srtm.getAltitude(waypoint.lat, waypoint.lng, (double)16).alt;
+                waypoint.alt = (float)srtm.getAltitude(waypoint.lat, waypoint.lng, 16).alt;
 
             SetDefaultValues(ref waypoint);
 
@@ -794,7 +794,7 @@ namespace torsaFen.MissionStorage
                 waypoint.alt = (float)pnew.Alt;
 
             if (waypoint.id == (ushort)MAVLink.MAV_CMD.DO_SET_ROI_LOCATION)
-                waypoint.alt = (float)srtm.getAltitude(waypoint.lat, waypoint.lng, (double)16).alt;
+                waypoint.alt = (float)srtm.getAltitude(waypoint.lat, waypoint.lng, 16).alt;
 
             missionOriginator._waypoints[wpID].Waypoint = waypoint;
 

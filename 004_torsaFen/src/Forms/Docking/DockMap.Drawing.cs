@@ -605,7 +605,7 @@ namespace torsaFen.Forms.Docking
 
         public void holdLocationModify(double lat, double lng)
         {
-            double radius = 80;
+            double radius = DEFAULT_LOITER_RADIUS;
             if (MainView.MavConnection.ParamList["NAV_LOITER_RAD"] != null)
                 radius = MainView.MavConnection.ParamList["NAV_LOITER_RAD"].GetValue();
 

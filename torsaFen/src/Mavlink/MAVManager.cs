@@ -22,10 +22,8 @@ namespace torsaFen.Mavlink
 
             lock (connections)
             {
-            MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(connectionInterface.ConnectionName));
-            if (existing != null)
-            {
-                lock (connections)
+                MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(connectionInterface.ConnectionName));
+                if (existing != null)
                 {
                     // The new connection is started and added before the old one is stopped and
                     // removed, so a connection with this name stays in the list throughout.
@@ -36,19 +34,15 @@ namespace torsaFen.Mavlink
                     existing.StopConnectionThread();
 
                     connections.Remove(existing);
+                    return true;
                 }
-                return true;
-            }
-            else
-            {
-                lock (connections)
+                else
                 {
                     connectionInterface.StartConnectionThread();
 
                     connections.Add(connectionInterface);
+                    return true;
                 }
-                return true;
-            }
             }
         }
 
@@ -58,18 +52,15 @@ namespace torsaFen.Mavlink
             // list.
             lock (connections)
             {
-            if (connections.Contains(connectionInterface))
-            {
-                lock (connections)
+                if (connections.Contains(connectionInterface))
                 {
                     connectionInterface.StopConnectionThread();
 
                     connections.Remove(connectionInterface);
+                    return true;
                 }
-                return true;
-            }
-            else
-                return false;
+                else
+                    return false;
             }
         }
 
@@ -78,19 +69,16 @@ namespace torsaFen.Mavlink
             // Only the first connection with this name is stopped and removed.
             lock (connections)
             {
-            MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(name));
-            if (existing != null)
-            {
-                lock (connections)
+                MAVConnection existing = connections.Find(x => x.ConnectionName.Equals(name));
+                if (existing != null)
                 {
                     existing.StopConnectionThread();
 
                     connections.Remove(existing);
+                    return true;
                 }
-                return true;
-            }
-            else
-                return false;
+                else
+                    return false;
             }
         }
 

@@ -71,7 +71,6 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             applyActionButton.OnCancelPressed += (_sender, _e) =>
             {
                 useLoiterYaw.IsChecked = !float.IsNaN(wp.p4);
-                loiterYawRow.Visible = useLoiterYaw.IsChecked;
                 loiterYawRow.Value = float.IsNaN(wp.p4) ? 0 : wp.p4;
 
                 loiterRadiusRow.Value =

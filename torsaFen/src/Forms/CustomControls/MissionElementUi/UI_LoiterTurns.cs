@@ -45,7 +45,6 @@ namespace torsaFen.Forms.CustomControls.MissionElementUi
             applyActionButton.OnCancelPressed += (sender, e) =>
             {
                 useLoiterYaw.IsChecked = !float.IsNaN(wp.p4);
-                loiterYawRow.Visible = useLoiterYaw.IsChecked;
                 loiterYawRow.Value = float.IsNaN(wp.p4) ? 0 : wp.p4;
                 loiterRadiusRow.Value = (float)MainView.UnitsConverter.DistanceToDisplayUnits(wp.p3 == 0 ? 100 : wp.p3);
                 loiterTurnsRow.Value = wp.p1;

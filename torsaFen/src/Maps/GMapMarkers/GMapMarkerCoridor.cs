@@ -217,11 +217,12 @@ namespace torsaFen.Maps.GMapMarkers
                 p.StartCap = LineCap.ArrowAnchor;
             else
                 p.EndCap = LineCap.ArrowAnchor;
+            var r = Math.Abs(loiterRadius);
             g.DrawArc(p,
-                (int)(location.X - Math.Abs(loiterRadius)),
-                (int)(location.Y - Math.Abs(loiterRadius)),
-                (int)(Math.Abs(loiterRadius) * 2),
-                (int)(Math.Abs(loiterRadius) * 2),
+                (int)(location.X - r),
+                (int)(location.Y - r),
+                (int)(r * 2),
+                (int)(r * 2),
                 0, 350);
             p.Dispose();
         }

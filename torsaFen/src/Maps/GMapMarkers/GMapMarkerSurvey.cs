@@ -188,6 +188,8 @@ namespace torsaFen.Maps.GMapMarkers
             if (!m_editable)
                 return;
 
+            SolidBrush handleBrush = new SolidBrush(Color.White);
+            Pen handlePen = new Pen(Color.Black, 2);
             if (m_points.Count > 0)
             {
                 long minX, maxX, minY, maxY;
@@ -205,12 +207,8 @@ namespace torsaFen.Maps.GMapMarkers
                     if (point.Y < minY)
                         minY = point.Y;
 
-                    using (var handleBrush = new SolidBrush(Color.White))
-                    using (var handlePen = new Pen(Color.Black, 2))
-                    {
-                        g.FillEllipse(handleBrush, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
-                        g.DrawEllipse(handlePen, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
-                    }
+                    g.FillEllipse(handleBrush, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
+                    g.DrawEllipse(handlePen, (float)(point.X - pointRad), (float)(point.Y - pointRad), m_wprad, m_wprad);
                 }
                 // Rendering of polygon, at this time also adding the polyon label outline
                 if (!string.IsNullOrEmpty(m_textInfo) && MainView._dockMap.MainMap.Zoom > 14)
@@ -233,8 +231,6 @@ namespace torsaFen.Maps.GMapMarkers
                 }
             }
 
-            using (var handleBrush = new SolidBrush(Color.White))
-            using (var handlePen = new Pen(Color.Black, 2))
             foreach (var mpoint in m_midPoints)
             {
                 g.FillEllipse(handleBrush, (float)(mpoint.X - pointRad), (float)(mpoint.Y - pointRad), m_wprad, m_wprad);
@@ -242,6 +238,8 @@ namespace torsaFen.Maps.GMapMarkers
                 g.DrawLine(handlePen, (float)mpoint.X - pointRad + 3, (float)mpoint.Y, mpoint.X + pointRad - 3, mpoint.Y);
                 g.DrawLine(handlePen, (float)mpoint.X, mpoint.Y - pointRad + 3, mpoint.X, mpoint.Y + pointRad - 3);
             }
+            handleBrush.Dispose();
+            handlePen.Dispose();
         }
 
         void DrawCirclePattern(Graphics g, GPoint location, int loiterRadius)

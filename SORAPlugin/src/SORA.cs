@@ -103,7 +103,7 @@ namespace SORAPlugin
 
         private void Mission_CollectionChanged(object sender, torsaFen.MissionStorage.Mission.CollectionChangedEventArguments e)
         {
-            Task.Run(() => CalculateVolumes());
+            Task.Run(() => { lock (SoraVolumeOverlay.Polygons) CalculateVolumes(); });
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace SORAPlugin
         private void TsButton_Click(object sender, EventArgs e)
         {
             IsOverlayEnabled = !IsOverlayEnabled;
-            Task.Run(() => CalculateVolumes());
+            Task.Run(() => { lock (SoraVolumeOverlay.Polygons) CalculateVolumes(); });
         }
 
         /// <summary>

@@ -240,6 +240,49 @@ namespace PluginTests
             Assert.AreEqual(3 * 3.1, fg, 1.5);
             Assert.AreEqual(contingency, cv, 1.5);
             Assert.AreEqual(contingency + 50, grb, 1.5);
+
+            // Changes that come together leave one set of volumes, not one set per change.
+            MainView.Mission.AddWPRange(route, true);
+            sora.GetType().GetProperty("IsOverlayEnabled", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sora, true);
+            Call(sora, "CalculateVolumes");
+            var volumes = Field<GMapOverlay>(sora, "SoraVolumeOverlay").Polygons;
+            int once = volumes.Count;
+            for (int i = 0; i < 20; i++)
+                Call(sora, "Mission_CollectionChanged", null, null);
+            Thread.Sleep(3000);
+            lock (volumes) Assert.AreEqual(once, volumes.Count);
+            MainView.Mission.ClearMission();
+        }
+
+        [TestMethod]
+        public void MissionDownload_ThatFails_LeavesTheMissionMarkedAsNotOnTheVehicle()
+        {
+            using (var link = new Link())
+            {
+                MainView.Mission.IsDirty = false;
+                Field<Vehicle.SimVehicle>(link, "vehicle").Dispose();   // the vehicle falls silent
+                view.BTN_Download_Click(null, EventArgs.Empty);
+                link.Mav.StopConnectionThread();                         // and the link drops
+                Assert.IsTrue(WaitFor(() => MainView.Mission.IsDirty));
+            }
+        }
+
+        [TestMethod]
+        public void SafetyConfig_WaitingForAParameter_LeavesTheWindowFreeToClose()
+        {
+            using (var link = new Link())
+            {
+                // The vehicle lacks one of the parameters, so the form keeps asking for it.
+                Assert.IsTrue(WaitFor(() => link.Mav.ParamList["FW_AIRSPD_TRIM"] != null && link.Mav.ParamList.Count == link.Mav.ParamList.TotalReported));
+                Field<List<Tuple<string, MavParamType, float>>>(Field<Vehicle.SimVehicle>(link, "vehicle"), "parameters").RemoveAll(p => p.Item1 == "FW_AIRSPD_TRIM");
+                link.Mav.ParamList.RemoveAll(p => p.Name == "FW_AIRSPD_TRIM");
+                var watch = Stopwatch.StartNew();
+                Call(view, "safetySettingsToolStripMenuItem_Click", null, EventArgs.Empty);
+                Assert.IsTrue(watch.ElapsedMilliseconds < 2000);
+                DarkDockContent config = view.DockPanel.GetDocuments().Single(d => d.SerializationKey == "SafetyConfigUI");
+                Call(config, "darkButton2_Click", null, EventArgs.Empty);   // Close
+                Assert.IsNull(config.DockPanel);
+            }
         }
 
         [TestMethod]

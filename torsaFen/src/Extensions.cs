@@ -1,6 +1,6 @@
 /*
- * Blocks the calling thread until a task finishes and returns its result, awaiting it on a
- * thread-pool thread; a failure is rethrown unwrapped through GetResult.
+ * Starts an async function on a thread-pool thread and blocks the calling thread until it finishes,
+ * returning its result; a failure is rethrown unwrapped through GetResult.
  */
 using System;
 using System.Threading.Tasks;
@@ -12,10 +12,10 @@ namespace torsaFen
     /// </summary>
     public static class Extensions
     {
-        public static T AwaitSync<T>(this Task<T> infunc)
+        public static T AwaitSync<T>(this Func<Task<T>> infunc)
         {
             // Method offloaded to a task, important to avoid deadlock
-            var task = Task.Run(async () => await infunc.ConfigureAwait(true));
+            var task = Task.Run(infunc);
 
             // Wait for result
             return task.GetAwaiter().GetResult();

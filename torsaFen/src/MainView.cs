@@ -1560,7 +1560,7 @@ namespace torsaFen
                     ControlPropertyHelper.SetControlPropertyThreadSafe(MainProgressBar, "Visible", true);
                     bool res = Mission.DownloadWPS(MainProgressBar);
                     ControlPropertyHelper.SetControlPropertyThreadSafe(MainProgressBar, "Visible", false);
-                    Mission.IsDirty = false;
+                    Mission.IsDirty = !res;
                 });
             }
             catch (Exception ex)
@@ -1697,7 +1697,8 @@ namespace torsaFen
                 DialogResult result = openFileDialog.ShowDialog();
                 if (result != DialogResult.OK) return;
 
-                Mission.SaveToFile(openFileDialog.FileName);
+                if (!Mission.SaveToFile(openFileDialog.FileName))
+                    DarkMessageBox.ShowError("Unable to save mission to " + openFileDialog.FileName + ".", "Save error");
                 Text = "Drone Intelligence " + getAppVersion() + "  [" + Mission.MissionFilename + "]";
             }
         }

@@ -316,7 +316,9 @@ namespace torsaFen.Tests
             saved.AddFence(W(P.gps_offset(-500, 0), (CMD)5002));
             saved.AddFence(W(P.gps_offset(-500, 500), (CMD)5003, p1: 150));
             saved.AddRally(W(P.gps_offset(-300, 300), CMD.RALLY_POINT));
-            saved.SaveToFile(plan);
+            Assert.IsTrue(saved.SaveToFile(plan));
+            Assert.IsFalse(saved.SaveToFile(Path.Combine(plan, "under-a-file.plan")));   // a path that cannot be written
+            Assert.AreEqual(plan, saved.MissionFilename);
             var opened = new Mission();
             opened.LoadFromFile(plan);
             CollectionAssert.AreEqual(Commands(saved), Commands(opened));

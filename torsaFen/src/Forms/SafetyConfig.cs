@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using DarkUI.Controls;
 using DarkUI.Docking;
@@ -123,9 +124,9 @@ namespace torsaFen.Forms
         foreach (Control control in this.Controls)
           Localization.ComponentResourceManagerEx.ApplyResource(this.L.GetResourcesManager(), control);
       }
-      this.HandleCreated += (EventHandler) ((s, e) =>
+      this.HandleCreated += (EventHandler) (async (s, e) =>
       {
-        if (this.RequestSafetyParams())
+        if (await Task.Run(() => this.RequestSafetyParams()))
         {
           this.HookEvents();
           this.UpdateUI();

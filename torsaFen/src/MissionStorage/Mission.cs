@@ -1608,10 +1608,8 @@ namespace torsaFen.MissionStorage
             OnCollectionChanged(this, new CollectionChangedEventArguments() { Action = Action.Load, ItemID = -1 });
         }
 
-        public void SaveToFile(string file)
+        public bool SaveToFile(string file)
         {
-            MissionFilename = file;
-
             try
             {
                 QGPlan plan = new QGPlan();
@@ -1786,8 +1784,10 @@ namespace torsaFen.MissionStorage
                 plan.mission.plannedHomePosition.Add(HomePosition.alt.ToString(CultureInfo.InvariantCulture));
 
                 File.WriteAllText(file, Newtonsoft.Json.JsonConvert.SerializeObject(plan, Newtonsoft.Json.Formatting.Indented));
+                MissionFilename = file;
+                return true;
             }
-            catch (Exception ex) { MainView.log.Error("Mission: Save mission to file failed", ex); }
+            catch (Exception ex) { MainView.log.Error("Mission: Save mission to file failed", ex); return false; }
         }
 
         /// <summary>
